@@ -1,0 +1,49 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+[Serializable]
+public class Button_CloseStump : MonoBehaviour
+{
+
+    public Button_CloseStump()
+    {
+    }
+
+    public void Start()
+    {
+    }
+
+    public void Update()
+    {
+        Button_CloseStump self_ = this;
+        // Escape triggers the same action as a click.
+        if (Input.GetKeyDown(KeyCode.Escape))
+            self_.ShowMenu();
+    }
+
+    public void OnMouseDown()
+    {
+        Button_CloseStump self_ = this;
+
+        self_.ShowMenu();
+    }
+
+    public void ShowMenu()
+    {
+        // The ButtonsBusy lock lets a click and an Escape in the same frame fire only once.
+        // Nothing in this class clears the lock again.
+        if ((!GlSingleton.I().GetBoolean("ButtonsBusy")))
+        {
+            GlSingleton.I().Set("ButtonsBusy", (bool) (true));
+            GlSingleton gl_ = GlSingleton.I();
+            (GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound((GameObject) (gameObject),
+                "ButtonClickSound");
+            Msg.Call("HideStump");
+        }
+    }
+
+    public void Main()
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+// Button_Main_ixviRen.cs
+// Button_Main_ixviRen - Выход из игры для ixviRen
+
+[System.Serializable]
+public class Button_Main_ixviRen : MonoBehaviour {
+		
+		public void OnMouseDown(){
+        // The store URL opens only if both the Niwi flag and NiwiUrl are in settings; the game
+        // quits in every case.
+        if( GlSingleton.I().GetSettingsBoolean("Niwi") &&
+            GlSingleton.I().ContSettings("NiwiUrl") ){
+		    if(Stat.isLog) Debug.Log("Close game and go to ixviRen url");
+            GlSingleton.I().GoToURL(GlSingleton.I().GetSettingsString("NiwiUrl"));
+        }
+        Application.Quit();
+		}
+}

@@ -1,0 +1,43 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Button_PlayStoryGame : MonoBehaviour
+{
+	public void Update ()
+	{
+		Button_PlayStoryGame thisV = this;
+		if (Input.GetKeyDown (KeyCode.Return) || Input.GetKeyDown (KeyCode.KeypadEnter)) {
+			thisV.Action ();
+		}
+	}
+	
+	public void OnMouseDown ()
+	{
+		Button_PlayStoryGame thisV = this;
+		thisV.Action ();
+	}
+	
+	public void Action ()
+	{
+		// Also requires the renderer to be visible, so a hidden button ignores Enter.
+		if (gameObject.renderer.enabled && Interface.CheckActive (gameObject)) {
+			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
+			// Returns with "ButtonsBusy" still set when gameplay is not loaded; nothing clears it
+			// here.
+			if (!((GlSingleton)GlSingleton.I()).GetBoolean ("GamePlayLoaded")) {
+				return;
+			}
+			((ConfigStory)GlSingleton.I().Get ("ConfigStory")).StartCoroutine_Auto (((ConfigStory)GlSingleton.I().Get ("ConfigStory")).PlayGame ());
+		}
+	}
+	
+	public void Main ()
+	{
+	}
+
+	public Button_PlayStoryGame()
+	{
+	}
+}

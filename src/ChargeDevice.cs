@@ -1,0 +1,447 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using UnityScript.Lang;
+using UnityEngine;
+
+[Serializable]
+public class ChargeDevice : MonoBehaviour
+{
+	public int energyID;
+
+	public float maxCount;
+
+	public float minOffs;
+
+	public float maxOffs;
+
+	public float lineOffs;
+
+	public float lineSizeOffs;
+
+	public bool timeCharge;
+
+	public bool noVisual;
+
+	public bool noSound;
+
+	public float count;
+
+	public float percent;
+
+	public float texOffs;
+
+	public float devSize;
+
+	public GameObject partLine;
+
+	public int devicesCount;
+
+	/// <summary>
+	/// Static registry from energyID to the first device registered with it; shared by all scenes
+	/// and instances.
+	/// </summary>
+	public static Hashtable devices;
+
+	private float oldTime;
+
+	public ChargeDevice()
+	{
+		minOffs = 0f;
+		maxOffs = 1f;
+		lineOffs = 0f;
+		lineSizeOffs = 0f;
+		timeCharge = false;
+		noVisual = false;
+		noSound = false;
+	}
+
+	public void OnEnable()
+	{
+		Msg.AddListener("SetMinCharge", new MsgDelegate1(SetMinCharge));
+		Msg.AddListener("SetMaxCharge", new MsgDelegate1(SetMaxCharge));
+		Msg.AddListener("SetCountCharge", new MsgDelegate2(SetCountCharge));
+		Msg.AddListener("AddCountCharge", new MsgDelegate2(AddCountCharge));
+	}
+
+	public void OnDisable()
+	{
+		Msg.RemoveListener("SetMinCharge", new MsgDelegate1(SetMinCharge));
+		Msg.RemoveListener("SetMaxCharge", new MsgDelegate1(SetMaxCharge));
+		Msg.RemoveListener("SetCountCharge", new MsgDelegate2(SetCountCharge));
+		Msg.RemoveListener("AddCountCharge", new MsgDelegate2(AddCountCharge));
+	}
+
+	public void Destruct()
+	{
+		// Only the registered owner removes the entry, so a duplicate with the same id never
+		// unregisters the owner.
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(devices[energyID], this))
+		{
+			devices.Remove(energyID);
+		}
+		MagicParticles magicParticles = (MagicParticles)base.gameObject.GetComponent("MagicParticles");
+		if ((bool)magicParticles)
+		{
+			magicParticles.Destruct();
+		}
+		if ((bool)partLine)
+		{
+			UnityEngine.Object.Destroy(partLine);
+		}
+		UnityEngine.Object.Destroy(this);
+	}
+
+	public void Start()
+	{
+		ChargeDevice chargeDevice = this;
+		if (devices == null)
+		{
+			devices = new Hashtable();
+		}
+		// The first device started for an id wins; later duplicates still respond to messages but
+		// never write the profile.
+		if (!devices.Contains(energyID))
+		{
+			devices.Add(energyID, this);
+		}
+		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		if (!noVisual && !partLine)
+		{
+			partLine = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("ParticleLine"));
+			partLine.transform.rotation = base.gameObject.transform.rotation;
+			partLine.transform.position = base.gameObject.transform.position;
+			float num = partLine.transform.position.z - 0.1f;
+			Vector3 vector = partLine.transform.position;
+			vector.z = num;
+			partLine.transform.position = vector;
+			partLine.transform.parent = base.gameObject.transform;
+			MeshFilter meshFilter = (MeshFilter)base.gameObject.GetComponent("MeshFilter");
+			// Half the mesh depth serves as the radius for the fill line geometry in SetLine.
+			devSize = meshFilter.mesh.bounds.size.z * 0.5f;
+			chargeDevice.SetLine();
+		}
+		// Time charging counts from Start, not from scene load.
+		oldTime = Time.time;
+	}
+
+	public void Update()
+	{
+		ChargeDevice chargeDevice = this;
+		if (timeCharge)
+		{
+			float time = Time.time;
+			if (count < maxCount)
+			{
+				// One point of charge per second of real time while below maxCount.
+				float num = time - oldTime;
+				// Reaching or passing maxCount goes through SetMax so the full effects and sound
+				// fire.
+				if (!(count + num < maxCount))
+				{
+					chargeDevice.SetMax();
+				}
+				else
+				{
+					chargeDevice.SetCountNoSound(count + num);
+				}
+			}
+			oldTime = time;
+		}
+		// Update reads devices without a null check, so it depends on Start having created the
+		// registry.
+		devicesCount = devices.Count;
+	}
+
+	private bool CheckMe(int _energyID)
+	{
+		if (_energyID == energyID)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	private void PlaySoundAdd()
+	{
+		if (!noSound)
+		{
+			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(null, "MDChargeSound");
+		}
+	}
+
+	private void PlaySoundMax()
+	{
+		if (!noSound)
+		{
+			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(null, "MDMaxSound");
+		}
+	}
+
+	private void SetOffs(float offset)
+	{
+		ChargeDevice chargeDevice = this;
+		texOffs = offset;
+		base.gameObject.renderer.material.mainTextureOffset = new Vector2(0f, texOffs);
+		chargeDevice.SetLine();
+	}
+
+	private void SetCountInProfile()
+	{
+		// Only the registered owner with a non-empty GameType saves its count to the player
+		// profile.
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(devices[energyID], this) && GlSingleton.I().Cont("GameType"))
+		{
+			string @string = GlSingleton.I().GetString("GameType");
+			if (@string != null && @string != string.Empty)
+			{
+				GlSingleton.I().Player().SetChargeTable(@string, energyID, count);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Clamps to maxCount but not below zero. Percent divides by maxCount, so maxCount must be
+	/// non-zero. The returned value is always 0.
+	/// </summary>
+	private float SetCountNoSound(float _count)
+	{
+		ChargeDevice chargeDevice = this;
+		count = _count;
+		if (count > maxCount)
+		{
+			count = maxCount;
+		}
+		percent = count / maxCount;
+		// Maps percent linearly onto the texture offset, e.g. min -0.35, max -0.67 and 50% give
+		// -0.51.
+		float offset = (maxOffs - minOffs) * percent + minOffs;
+		chargeDevice.SetCountInProfile();
+		if (!noVisual)
+		{
+			chargeDevice.SetOffs(offset);
+		}
+		float result = default(float);
+		return result;
+	}
+
+	private float SetCount(float _count)
+	{
+		ChargeDevice chargeDevice = this;
+		chargeDevice.SetCountNoSound(_count);
+		// Setting zero never plays the charge sound, so emptying a device is silent.
+		if (_count != 0f)
+		{
+			chargeDevice.PlaySoundAdd();
+		}
+		float result = default(float);
+		return result;
+	}
+
+	private void SetMax()
+	{
+		ChargeDevice chargeDevice = this;
+		// SetCount plays the add sound and SetMax then plays the max sound, so both sounds play.
+		chargeDevice.SetCount(maxCount);
+		if (!noVisual)
+		{
+			MagicParticles magicParticles = (MagicParticles)base.gameObject.GetComponent("MagicParticles");
+			if (!magicParticles)
+			{
+				magicParticles = (MagicParticles)base.gameObject.AddComponent("MagicParticles");
+			}
+		}
+		chargeDevice.PlaySoundMax();
+		if (!noVisual)
+		{
+			Msg.Call("SwingOn", energyID);
+		}
+	}
+
+	private void SetMin()
+	{
+		ChargeDevice chargeDevice = this;
+		chargeDevice.SetCount(0f);
+		if (!noVisual)
+		{
+			Msg.Call("SwingOff", energyID);
+		}
+	}
+
+	private void SetLine()
+	{
+		if ((bool)partLine)
+		{
+			bool flag = false;
+			// Offsets may run either way; the coin setup uses a falling range.
+			if (maxOffs < minOffs)
+			{
+				flag = true;
+			}
+			if (flag)
+			{
+				// The line is hidden at or beyond either end of the range, so it never shows when
+				// empty or full.
+				if (texOffs <= maxOffs || !(texOffs < minOffs))
+				{
+					partLine.particleEmitter.emit = false;
+					return;
+				}
+			}
+			else if (texOffs >= maxOffs || !(texOffs > minOffs))
+			{
+				partLine.particleEmitter.emit = false;
+				return;
+			}
+			partLine.particleEmitter.emit = true;
+			// Maps percent 0..1 onto -devSize..devSize, the fill height measured from the mesh
+			// centre.
+			float num = percent * 2 * devSize - devSize;
+			float num2 = base.gameObject.transform.position.y + base.gameObject.transform.lossyScale.y * num + lineOffs;
+			Vector3 vector = partLine.transform.position;
+			vector.y = num2;
+			partLine.transform.position = vector;
+			// Width of a circle chord at that height, e.g. devSize 1 and height 0.6 give 1.6
+			// before lineSizeOffs.
+			float num3 = 2 * Mathf.Sqrt(devSize * devSize - num * num) + lineSizeOffs;
+			Vector3 localScale = partLine.transform.localScale;
+			localScale.x = num3;
+			partLine.transform.localScale = localScale;
+		}
+	}
+
+	/// <summary>
+	/// Story mode uses coin id 200; every other game type uses 201.
+	/// </summary>
+	public static int GetCoinEnergyID(string gametype)
+	{
+		if (gametype == "Story")
+		{
+			return 200;
+		}
+		return 201;
+	}
+
+	public static bool GetChargeState(int energyID)
+	{
+		int @int = GlSingleton.I().GetInt("CurrentGamePlay");
+		// In gameplay 0 outside game mode every device reports not charged.
+		if (@int == 0 && !GlSingleton.I().GetGA().gameMode)
+		{
+			return false;
+		}
+		if (devices == null || !devices.Contains(energyID))
+		{
+			return false;
+		}
+		ChargeDevice chargeDevice = (ChargeDevice)Boo.Lang.Runtime.RuntimeServices.Coerce(devices[energyID], typeof(ChargeDevice));
+		if (chargeDevice.percent < 1f)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	public static float GetChargeCount(int energyID)
+	{
+		if (devices == null || !devices.Contains(energyID))
+		{
+			return 0f;
+		}
+		ChargeDevice chargeDevice = (ChargeDevice)Boo.Lang.Runtime.RuntimeServices.Coerce(devices[energyID], typeof(ChargeDevice));
+		return chargeDevice.count;
+	}
+
+	public IEnumerator SetCoinVisualCharge(string gametype)
+	{
+		energyID = GetCoinEnergyID(gametype);
+		maxCount = 20f;
+		minOffs = 0.35f * -1;
+		maxOffs = 0.67f * -1;
+		lineOffs = 0.01f;
+		lineSizeOffs = 0.02f * -1;
+		noSound = true;
+		// Waiting one frame lets other devices finish Start before the message is sent. The stored
+		// count is read from the profile, or 0 when absent.
+		yield return null;
+		float num = 0f;
+		System.Collections.Hashtable chargeTable = GlSingleton.I().Player().GetChargeTable(gametype);
+		string key = energyID.ToString();
+		if (chargeTable != null && chargeTable.Contains(key))
+		{
+			num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(chargeTable[key]);
+		}
+		Msg.Call("SetCountCharge", energyID, num);
+	}
+
+	public IEnumerator SetCoinNonVisualCharge(string gametype)
+	{
+		energyID = GetCoinEnergyID(gametype);
+		maxCount = 20f;
+		noVisual = true;
+		yield return null;
+		Msg.Call("SetMinCharge", energyID);
+	}
+
+	public IEnumerator SetHintNonVisualCharge()
+	{
+		// The hint device uses id 100, refills over time and hides its visuals.
+		energyID = 100;
+		maxCount = 30f;
+		noVisual = true;
+		timeCharge = true;
+		yield return null;
+		Msg.Call("SetMinCharge", energyID);
+	}
+
+	public void SetMaxCharge(object _energyID)
+	{
+		ChargeDevice chargeDevice = this;
+		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		{
+			chargeDevice.SetMax();
+		}
+	}
+
+	public void SetMinCharge(object _energyID)
+	{
+		ChargeDevice chargeDevice = this;
+		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		{
+			chargeDevice.SetMin();
+		}
+	}
+
+	public void SetCountCharge(object _energyID, object _setCount)
+	{
+		ChargeDevice chargeDevice = this;
+		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		{
+			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_setCount);
+			chargeDevice.SetCountNoSound(num);
+		}
+	}
+
+	public void AddCountCharge(object _energyID, object _addCount)
+	{
+		ChargeDevice chargeDevice = this;
+		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		{
+			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_addCount);
+			// Adding that reaches or passes the maximum triggers the full-charge path instead of a
+			// plain count.
+			if (!(count + num < maxCount))
+			{
+				chargeDevice.SetMax();
+			}
+			else
+			{
+				chargeDevice.SetCount(count + num);
+			}
+		}
+	}
+
+	public void Main()
+	{
+	}
+}

@@ -1,0 +1,186 @@
+using System;
+using Boo.Lang;
+using UnityScript.Lang;
+using UnityEngine;
+
+[Serializable]
+public class CoinClone : MonoBehaviour
+{
+	public ConsoleCoin picker;
+
+	public bool followCursor;
+
+	public CoinClone()
+	{
+		followCursor = true;
+	}
+
+	public void OnEnable()
+	{
+		// ForcedHide and DropMagicDevice both remove the coin.
+		Msg.AddListener("DropMagicDevice", new MsgDelegate(DropMagicDevice));
+		Msg.AddListener("ForcedHide", new MsgDelegate(DropMagicDevice));
+	}
+
+	public void OnDisable()
+	{
+		Msg.RemoveListener("ForcedHide", new MsgDelegate(DropMagicDevice));
+		Msg.RemoveListener("DropMagicDevice", new MsgDelegate(DropMagicDevice));
+	}
+
+	public void DropMagicDevice()
+	{
+		CoinClone coinClone = this;
+		coinClone.Destruct();
+	}
+
+	public void Update()
+	{
+		CoinClone coinClone = this;
+		if (followCursor)
+		{
+			base.gameObject.transform.position = coinClone.MousePos();
+			// A right click while following the cursor cancels the pick.
+			if (Input.GetMouseButton(1))
+			{
+				coinClone.Destruct();
+			}
+		}
+	}
+
+	public Vector3 MousePos()
+	{
+		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
+		Vector3 vector = camera.ScreenToWorldPoint(Input.mousePosition);
+		// A fixed z of 3 keeps the coin at one depth whatever the camera returns.
+		vector.z = 3;
+		return vector;
+	}
+
+	public void OnMouseDown()
+	{
+		CoinClone coinClone = this;
+		// A click made during a right button press is ignored, since Update already drops the coin
+		// then.
+		if (Input.GetMouseButton(1))
+		{
+			return;
+		}
+		int i = default(int);
+		RaycastHit[] array = null;
+		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
+		Ray ray = camera.ScreenPointToRay(Input.mousePosition);
+		// All hits are scanned, so a coin over several targets can act on more than one of them.
+		array = Physics.RaycastAll(ray);
+		int num = default(int);
+		bool flag = false;
+		for (i = 0; i < array.Length; i = checked(i + 1))
+		{
+			switch (((UnityEngine.Object)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject).name)
+			{
+			case "Button_Hint":
+				flag = coinClone.Action(100);
+				break;
+			case "Border_Hint":
+				flag = coinClone.Action(100);
+				break;
+			case "Coin":
+				flag = true;
+				coinClone.Destruct();
+				break;
+			case "Button_Menu":
+			{
+				flag = true;
+				Button_Abort button_Abort = (Button_Abort)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Abort");
+				button_Abort.ShowMenu();
+				coinClone.Destruct();
+				break;
+			}
+			case "Button_Quest":
+			{
+				flag = true;
+				Button_Help button_Help = (Button_Help)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Help");
+				button_Help.OnMouseDown();
+				coinClone.Destruct();
+				break;
+			}
+			case "Border_TimeBack":
+			{
+				flag = true;
+				string @string = GlSingleton.I().GetString("GameType");
+				// Time-back spends the coin charge and refills the timer unconditionally.
+				Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
+				Msg.Call("TimeSetMax");
+				coinClone.Destruct();
+				break;
+			}
+			case "Border_MDD01":
+				num = coinClone.GetMagicNum(0);
+				flag = coinClone.Action(num);
+				break;
+			case "Border_MDD02":
+				num = coinClone.GetMagicNum(1);
+				flag = coinClone.Action(num);
+				break;
+			case "Border_MDD03":
+				num = coinClone.GetMagicNum(2);
+				flag = coinClone.Action(num);
+				break;
+			}
+		}
+		if (!flag)
+		{
+			coinClone.NoAction();
+		}
+	}
+
+	public int GetMagicNum(int consnum)
+	{
+		// 8888 is returned when the slot has no ChargeDevice, so Action finds no device for it.
+		int result = 8888;
+		GameObject[] mds = (GlSingleton.I().Get("ConfigMatch3") as ConfigMatch3).mds;
+		GameObject gameObject = mds[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(mds, consnum)];
+		ChargeDevice chargeDevice = (ChargeDevice)gameObject.GetComponent(typeof(ChargeDevice));
+		if ((bool)chargeDevice)
+		{
+			result = chargeDevice.energyID;
+		}
+		return result;
+	}
+
+	public bool Action(int devnum)
+	{
+		CoinClone coinClone = this;
+		bool result = false;
+		// The coin is only spent on a device that is not already full; otherwise the click falls
+		// through to NoAction.
+		if (!ChargeDevice.GetChargeState(devnum))
+		{
+			string @string = GlSingleton.I().GetString("GameType");
+			Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
+			Msg.Call("SetMaxCharge", devnum);
+			result = true;
+			coinClone.Destruct();
+		}
+		return result;
+	}
+
+	public void NoAction()
+	{
+		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(base.gameObject, "NoSound");
+	}
+
+	public void Destruct()
+	{
+		// The static picker flag is cleared along with the instance flag before UnpickCoin is
+		// called.
+		ConsoleCoin.followCursor = false;
+		followCursor = false;
+		picker.UnpickCoin();
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	public void Main()
+	{
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+[SerializableAttribute]
+public class GrabRender : MonoBehaviour
+{
+	public void OnPostRender()
+	{
+		// Needs "ScreenRect" registered as a Rect, otherwise the cast throws.
+		Rect area = (Rect) GlSingleton.I().Get("ScreenRect");
+		// A new texture is created every frame; the previous one is replaced in the registry
+		// without being destroyed.
+		Texture2D grabTexture = new Texture2D((int) area.width, (int) area.height, TextureFormat.ARGB32, false);
+		grabTexture.ReadPixels(area, 0, 0, false);
+		grabTexture.Apply();
+		if (GlSingleton.I().Cont("GrabRender"))
+		{
+			GlSingleton.I().Set("GrabRender", grabTexture);
+		}
+		else
+		{
+			GlSingleton.I().Reg("GrabRender", grabTexture);
+		}
+	}
+
+	public void Main()
+	{
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Power-up that shrinks itself, pauses play, launches four bees from its cell, then resumes play
+/// and removes itself after two seconds.
+/// </summary>
+[Serializable]
+public class MagicHoney : MonoBehaviour
+{
+	public string enableSound = "MD9EnableSound";
+
+	public MagicAction magicAction;
+
+	public int fps = 30;
+
+	private LayerPieces layerPieces;
+
+	private float dTime;
+
+	private Vector2 startvCR;
+
+	public IEnumerator Start()
+	{
+		// Stop following the cursor so the cell read below stays fixed while the effect runs.
+		magicAction.followCursor = false;
+		layerPieces = (LayerPieces)GlSingleton.I().GetGA().GetLayer("Pieces");
+		GameObject gameObject = this.gameObject;
+		Hashtable hashtable;
+		iTween.scaleTo(gameObject, hashtable = new Hash
+		{
+			{
+				"time",
+				0.5f
+			},
+			{
+				"scale",
+				new Vector3(0.05f, 0.05f, 0.05f)
+			},
+			{
+				"transition",
+				"linear"
+			}
+		});
+		Vector3 vector;
+		startvCR = layerPieces.GetCRObject(vector = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
+		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(null, enableSound);
+		Vector3 vector2 = layerPieces.elAnchor.transform.TransformPoint(layerPieces.GetXYObject(Vector3.zero, startvCR));
+		GameObject gameObject2 = null;
+		FlyBee flyBee = null;
+		int num = 0;
+		// One bee per direction; each is turned 90 degrees further clockwise (0, -90, -180, -270)
+		// to match envdirect[i], so envdirect needs at least four entries.
+		for (int i = 0; i < 4; i++)
+		{
+			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("BeeParticle0"));
+			gameObject2.tag = "nomerge";
+			gameObject2.transform.parent = layerPieces.elAnchor.transform;
+			gameObject2.transform.localScale = gameObject2.transform.localScale * layerPieces.elSize;
+			gameObject2.transform.localPosition = layerPieces.GetXYObject(Vector3.zero, startvCR);
+			Vector3 localPosition = gameObject2.transform.localPosition;
+			// Pull the bee to z = -1.5, in front of the pieces layer.
+			localPosition.z = 1.5f * -1;
+			gameObject2.transform.localPosition = localPosition;
+			gameObject2.transform.Rotate(0f, 0f, num);
+			num -= 90;
+			flyBee = (FlyBee)gameObject2.AddComponent("FlyBee");
+			flyBee.currentlayer = layerPieces;
+			flyBee.directionLaunch = layerPieces.envdirect[i];
+			flyBee.Do();
+		}
+		// At the default 30 fps dTime is about 0.033 seconds.
+		dTime = 1f / (float)fps;
+		StartCoroutine(DoMagic());
+		yield return new WaitForSeconds(0.5f);
+		Vector3 position = this.gameObject.transform.position;
+		position.z = -1;
+		this.gameObject.transform.position = position;
+	}
+
+	/// <summary>
+	/// Play stays off for the two seconds the bees are flying.
+	/// </summary>
+	public IEnumerator DoMagic()
+	{
+		Msg.Call("GameModeOff");
+		yield return new WaitForSeconds(2f);
+		DestroyNow();
+	}
+
+	/// <summary>
+	/// GameModeOn must be sent before the device is destroyed, or play would stay paused.
+	/// </summary>
+	public void DestroyNow()
+	{
+		Msg.Call("GameModeOn");
+		magicAction.StartCoroutine(magicAction.DestroyDevice());
+	}
+
+	public void Main()
+	{
+	}
+}
