@@ -77,7 +77,7 @@ public class ArtifactLiberty : MonoBehaviour {
 		}
 		
 	    // A cast that is not LayerBlocks yields null and throws here.
-	    if((big.currentlayer as LayerBlocks).defElements.Keys.Contains(big.pos)) return false; // заперт на месте		
+	    if((big.currentlayer as LayerBlocks).defElements.ContainsKey(big.pos)) return false; // заперт на месте		
 
 
 	    return true;	

@@ -82,7 +82,7 @@ public class ExplodeWeightUpdater : MonoBehaviour
     //-------------------
     public void SetExplWeight(Vector2 pos) 
     {
-        LayerGA borderlayer = GlSingleton.I().GetGA().GetLayer("Borders");
+        LayerBody borderlayer = GlSingleton.I().GetGA().GetLayer("Borders");
 	    Element borderElement = borderlayer.GetElement(pos, string.Empty);
 	    // Cells under a border with nonzero weight keep their old explosion value.
 	    if (borderElement == null || borderElement.elweight == 0) {

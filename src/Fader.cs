@@ -108,7 +108,7 @@ public class Fader : MonoBehaviour
 		yield break;
 	}
 	
-	public void Main()
+	public virtual void Main()
 	{
 	}
 }

@@ -153,7 +153,7 @@ public class GameArea : MonoBehaviour {
 	public IEnumerator Done() {
 		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound( gameObject, "ButtonClickSound");
 		string gametype=GlSingleton.I().GetString("GameType");
-		int areaid=(GlSingleton.I().Player() as PlayerState).GetLastLevel(gametype);
+		int areaid=GlSingleton.I().Player().GetLastLevel(gametype);
 
 		if(gametype=="Arcade"){
 			GlSingleton.I().ReReg("LoadedBackground", "Background_ArcadeM");

@@ -92,6 +92,7 @@ public class LayerBody
         this.HashAdd(elements, key, val);
     }
     public void SetElement(Vector2 pos, Element val) { SetElement(pos, val, true); }
+    public Element GetElement(Vector2 pos) { return GetElement(pos, ""); }
     public Element GetElement(Vector2 pos, string addkey)
     {
         if (!ValidXY(pos)) return null;
@@ -111,6 +112,7 @@ public class LayerBody
         }
     }
 
+    public int GetElementWeight(Vector2 pos) { return GetElementWeight(pos, ""); }
     public int GetElementWeight(Vector2 pos, string addkey)
     {
         Element el = GetElement(pos, addkey);
@@ -787,4 +789,5 @@ public class LayerBody
         
     }
 
+    public virtual void Main() {}
 }

@@ -1,3 +1,4 @@
+using Runtime = Boo.Lang.Runtime;
 using Boo.Lang;
 using System;
 using System.Collections;
