@@ -21,6 +21,7 @@ public class ConfigNewPl : MonoBehaviour
     private GameObject mainName;
     private GameObject btnTxt;
     private bool okState = false;
+    private const int maxNameLength = 12;
 
 
     
@@ -82,7 +83,7 @@ public class ConfigNewPl : MonoBehaviour
         string name;
         // idxPlayer must be a valid index into namelist; slots are scanned as i - 1 for i from 1
         // to maxPlayers.
-        name = PlayerProp.namelist[PlayerProp.idxPlayer].Trim();
+        name = PlayerProp.namelist[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(PlayerProp.namelist, PlayerProp.idxPlayer)].Trim();
         if (name == "")
         {
             for (int i = 1; i <= PlayerProp.maxPlayers; i++)
@@ -116,6 +117,43 @@ public class ConfigNewPl : MonoBehaviour
                 if (mm) mm.StartCoroutine(mm.ShowWindow("MenuNewPl"));
             }
         }
+    }
+
+    /// <summary>
+    /// Name entry while the dialog is in front: typed characters are added up to maxNameLength,
+    /// backspace deletes, the name is shown with a blinking cursor, Ok is enabled only for a
+    /// non-blank name, and Ok or Return creates the player.
+    /// </summary>
+    public void Update()
+    {
+        if (ok && ok.done)
+        {
+            ok.done = false;
+            NewPlayer();
+        }
+        if (!mm || mm.menuActiveModal != "MenuNewPl") return;
+        foreach (char c in Input.inputString)
+        {
+            if (c == '\b')
+            {
+                if (ConfigNewPl.playerName.Length > 0) ConfigNewPl.playerName = ConfigNewPl.playerName.Substring(0, ConfigNewPl.playerName.Length - 1);
+            }
+            else if (c == '\n' || c == '\r')
+            {
+                if (okState) ok.OnMouseDown();
+            }
+            else if (ConfigNewPl.playerName.Length < maxNameLength && !char.IsControl(c)) ConfigNewPl.playerName += c;
+        }
+        if (Time.time >= nexttime)
+        {
+            cursor = !cursor;
+            nexttime = Time.time + deltatime;
+        }
+        string shown = ConfigNewPl.playerName + (cursor ? "_" : "");
+        if (nameMesh.text != shown) nameMesh.Text = shown;
+        bool enable = ConfigNewPl.playerName.Trim() != "";
+        if (enable != okState) OkState(enable);
+        ok.enable = okState;
     }
 
     /// <summary>

@@ -48,6 +48,8 @@ public class ConfigProfN : MonoBehaviour
 
 	private bool okState;
 
+	private const int maxNameLength = 12;
+
 	public void OnEnable()
 	{
 		Msg.AddListener(gameObject, "InterfaceState", InterfaceState);
@@ -86,6 +88,44 @@ public class ConfigProfN : MonoBehaviour
 		okState = true;
 		txt = GameObject.Find("MenuProfN/Text_Player");
 		nameMesh = txt.GetComponent("SpriteTextMesh") as SpriteTextMesh;
+	}
+
+	/// <summary>
+	/// Name entry while the dialog is in front: typed characters are added up to maxNameLength,
+	/// backspace deletes, the name is shown with a blinking cursor, Ok is enabled only for a name
+	/// that is neither blank nor taken, and Ok or Return creates the profile in slot idxNew.
+	/// </summary>
+	public void Update()
+	{
+		if (ok && ok.done)
+		{
+			ok.done = false;
+			NewPlayer();
+		}
+		if (!mm) mm = (MenuManager)GlSingleton.I().Get("MenuManager");
+		if (!mm || mm.menuActiveModal != "MenuProfN") return;
+		foreach (char c in Input.inputString)
+		{
+			if (c == '\b')
+			{
+				if (playerName.Length > 0) playerName = playerName.Substring(0, playerName.Length - 1);
+			}
+			else if (c == '\n' || c == '\r')
+			{
+				if (okState) ok.OnMouseDown();
+			}
+			else if (playerName.Length < maxNameLength && !char.IsControl(c)) playerName += c;
+		}
+		if (Time.time >= nexttime)
+		{
+			cursor = !cursor;
+			nexttime = Time.time + deltatime;
+		}
+		string shown = playerName + (cursor ? "_" : "");
+		if (nameMesh.text != shown) nameMesh.Text = shown;
+		bool enable = playerName.Trim() != string.Empty && !NameDup();
+		if (enable != okState) OkState(enable);
+		ok.enable = okState;
 	}
 
 	/// <summary>

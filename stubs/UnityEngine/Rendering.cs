@@ -153,7 +153,7 @@ namespace UnityEngine
 
 		public Font()
 		{
-			material = new Material(Shader.Find("GUI/Text Shader"));
+			material = SceneLoader.BlankMaterial();
 			material.name = "Font Material";
 		}
 	}

@@ -12,6 +12,8 @@ namespace UnityEngine
 	public static class Engine
 	{
 		internal static bool assetMode;
+		/// <summary>True while a scene list is built: its scripts wake after all fields are set.</summary>
+		internal static bool building;
 		private static readonly List<GameObject> objects = new List<GameObject>();
 		private static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();

@@ -83,7 +83,7 @@ namespace UnityEngine
 			c.go = this;
 			components.Add(c);
 			c.EngineAttached();
-			if (!isAsset) Engine.ComponentAdded(c);
+			if (!isAsset && !Engine.building) Engine.ComponentAdded(c);
 			return c;
 		}
 
@@ -209,7 +209,7 @@ namespace UnityEngine
 			MeshFilter mf = (MeshFilter)g.AddComponent(typeof(MeshFilter));
 			mf.sharedMesh = SceneLoader.PlaceholderMesh(type == PrimitiveType.Plane ? 10f : 1f, type == PrimitiveType.Plane);
 			g.AddComponent(typeof(MeshRenderer));
-			((Renderer)g.GetComponent(typeof(Renderer))).sharedMaterial = new Material(Shader.Find("Diffuse"));
+			((Renderer)g.GetComponent(typeof(Renderer))).sharedMaterial = SceneLoader.BlankMaterial();
 			g.AddComponent(type == PrimitiveType.Plane ? typeof(MeshCollider) : typeof(BoxCollider));
 			return g;
 		}

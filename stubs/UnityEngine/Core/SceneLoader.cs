@@ -52,7 +52,16 @@ namespace UnityEngine
 					if (g.transform.parent == null) Engine.DestroyNow(g);
 			loadedLevel = Array.IndexOf(Engine.scenes, scene);
 			loadedLevelName = scene;
-			List<GameObject> made = Build(File.ReadAllLines(file), null);
+			Engine.building = true;
+			List<GameObject> made;
+			try
+			{
+				made = Build(File.ReadAllLines(file), null);
+			}
+			finally
+			{
+				Engine.building = false;
+			}
 			Engine.AwakeAll(made);
 		}
 
@@ -112,8 +121,16 @@ namespace UnityEngine
 		{
 			GameObject g = new GameObject(name);
 			((MeshFilter)g.AddComponent(typeof(MeshFilter))).sharedMesh = PlaceholderMesh(1f, false);
-			((Renderer)g.AddComponent(typeof(MeshRenderer))).sharedMaterial = new Material(Shader.Find("Diffuse"));
+			((Renderer)g.AddComponent(typeof(MeshRenderer))).sharedMaterial = BlankMaterial();
 			return g;
+		}
+
+		/// <summary>Missing art: a white material with a blank 1x1 texture of its own.</summary>
+		internal static Material BlankMaterial()
+		{
+			Material m = new Material(Shader.Find("Diffuse"));
+			m.mainTexture = new Texture2D(1, 1);
+			return m;
 		}
 
 		/// <summary>A unit quad in the XY plane facing -Z (a Plane primitive lies in XZ).</summary>
@@ -288,7 +305,9 @@ namespace UnityEngine
 						Engine.assetMode = false;
 					}
 				case ".mat":
-					return new Material(Shader.Find("Diffuse")) { name = stem };
+					Material mat = SceneLoader.BlankMaterial();
+					mat.name = stem;
+					return mat;
 				case ".png":
 				case ".jpg":
 				case ".jpeg":

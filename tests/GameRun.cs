@@ -1,0 +1,79 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the built host as a player does: a separate process on a script, in a temporary copy of
+/// Load/, Scenes/ and Resources/, with HOME and XDG_CONFIG_HOME in a temporary folder.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+	public readonly string dir;
+	public string output = "";
+
+	public GameRun()
+	{
+		dir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+		string root = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(root, "Program.sln"))) root = Path.GetDirectoryName(root);
+		foreach (string part in new[] { "Load", "Scenes", "Resources" }) Copy(Path.Combine(root, part), Path.Combine(dir, part));
+		Directory.CreateDirectory(Path.Combine(dir, "home", ".config"));
+		Directory.CreateDirectory(Path.Combine(dir, "tmp"));
+	}
+
+	private static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	/// <summary>The game's user folder: the one folder two levels below the config home.</summary>
+	public string UserFolder
+	{
+		get
+		{
+			string company = Directory.GetDirectories(Path.Combine(dir, "home", ".config")).Single();
+			return Directory.GetDirectories(company).Single();
+		}
+	}
+
+	/// <summary>Plays the script lines and returns the output; fails on an exception line.</summary>
+	public string Play(params string[] script)
+	{
+		File.WriteAllLines(Path.Combine(dir, "script.txt"), script);
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\" script.txt");
+		psi.WorkingDirectory = dir;
+		psi.RedirectStandardOutput = true;
+		psi.RedirectStandardError = true;
+		psi.Environment["HOME"] = Path.Combine(dir, "home");
+		psi.Environment["XDG_CONFIG_HOME"] = Path.Combine(dir, "home", ".config");
+		psi.Environment["TMPDIR"] = Path.Combine(dir, "tmp");
+		using (Process p = Process.Start(psi))
+		{
+			var err = p.StandardError.ReadToEndAsync();
+			output = p.StandardOutput.ReadToEnd();
+			Assert.True(p.WaitForExit(300000), "the host did not end");
+			output += err.Result;
+		}
+		Assert.DoesNotContain("Exception:", output);
+		return output;
+	}
+
+	/// <summary>The output from the first line that contains the mark on.</summary>
+	public string After(string mark)
+	{
+		int i = output.IndexOf(mark, StringComparison.Ordinal);
+		Assert.True(i >= 0, "no line with " + mark);
+		return output.Substring(i);
+	}
+
+	public void Dispose()
+	{
+		try { Directory.Delete(dir, true); } catch (IOException) { }
+	}
+}
