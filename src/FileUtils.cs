@@ -28,8 +28,9 @@ public class FileUtils : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True when another copy already holds the lock. The first call of a copy takes the lock; later
-	/// calls of the same copy return false.
+	/// True when another copy already holds the lock; this copy then quits, since its caller only
+	/// stops booting. The first call of a copy takes the lock; later calls of the same copy return
+	/// false.
 	/// </summary>
 	public static bool CheckDouble()
 	{
@@ -41,6 +42,7 @@ public class FileUtils : MonoBehaviour
 		}
 		catch (IOException)
 		{
+			Application.Quit();
 			return true;
 		}
 		catch (Exception ex)
