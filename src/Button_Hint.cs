@@ -13,7 +13,7 @@ public class Button_Hint : MonoBehaviour {
 	        // click does nothing.
 	        chstate = ChargeDevice.GetChargeState(100);
 		    if( chstate ) {
-	            Msg.Call(gameObject, "SwingOff");
+	            Msg.Call("SwingOff", 100);
 			    curgp = GlSingleton.I().GetInt("CurrentGamePlay");
 			    // Game play 0 and unknown values give no hint, though SwingOff has already been
 			    // sent.

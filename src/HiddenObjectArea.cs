@@ -239,7 +239,7 @@ public class HiddenObjectArea : MonoBehaviour
             ho.transform.parent = anch.transform;  
             FillStruct();
             CofferClickable(false);
-            StartCoroutine_Auto(StartMove());
+            StartCoroutine_Auto(FinalMove());
         }
         else {
             if (Stat.isLog) Debug.Log("Hidden Object "+sName+" not found!");                       

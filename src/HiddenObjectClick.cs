@@ -98,10 +98,10 @@ public class HiddenObjectClick : MonoBehaviour {
 			}
 		}
 
-		// Runs after every find, paired or not, so the final move starts as soon as CheckDone
+		// Runs after every find, paired or not, so the closing move starts as soon as CheckDone
 		// reports true.
 		if (GlSingleton.I().GetHO().CheckDone())
-			GlSingleton.I().GetHO().StartCoroutine(GlSingleton.I().GetHO().FinalMove());
+			GlSingleton.I().GetHO().StartCoroutine(GlSingleton.I().GetHO().StartMove());
 	}
 
 	public void ShowWay(GameObject from, GameObject to) {
