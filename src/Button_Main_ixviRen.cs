@@ -6,12 +6,12 @@ using UnityEngine;
 public class Button_Main_ixviRen : MonoBehaviour {
 		
 		public void OnMouseDown(){
-        // The store URL opens only if both the Niwi flag and NiwiUrl are in settings; the game
+        // The store URL opens only if both the Zenrivo flag and ZenrivoUrl are in settings; the game
         // quits in every case.
-        if( GlSingleton.I().GetSettingsBoolean("Niwi") &&
-            GlSingleton.I().ContSettings("NiwiUrl") ){
+        if( GlSingleton.I().GetSettingsBoolean("Zenrivo") &&
+            GlSingleton.I().ContSettings("ZenrivoUrl") ){
 		    if(Stat.isLog) Debug.Log("Close game and go to ixviRen url");
-            GlSingleton.I().GoToURL(GlSingleton.I().GetSettingsString("NiwiUrl"));
+            GlSingleton.I().GoToURL(GlSingleton.I().GetSettingsString("ZenrivoUrl"));
         }
         Application.Quit();
 		}

@@ -166,7 +166,7 @@ public void Start()
 	
 	button = (GameObject)gls.Reg("B_Main_ixviRen", GameObject.Find("M_Main_ixviRen/Button_ixviRen"));
 	
-	if (GlSingleton.I().GetSettingsBoolean("Niwi"))
+	if (GlSingleton.I().GetSettingsBoolean("Zenrivo"))
 	{
 		button.active = true;
 		MenuElement.SetButton("B_Main_ixviRen", "Button_Main_ixviRen");

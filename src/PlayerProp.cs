@@ -221,6 +221,9 @@ public partial class PlayerProp
 		}
 	    }
 	}
+	// With no profile left none is active, so the next new profile is not renamed as the old one.
+	if (!ret)
+	    idxPlayer = -1;
 
 	return true;
     }
