@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.GUI, GUILayout, GUILayoutOption, GUIStyle, GUIStyleState and GUISkin:
 // immediate-mode calls that draw nothing. The host presses a button, toggle or grid cell by its
-// text (hostPress) or types into the first text field (hostText) during the next OnGUI pass.
+// text (hostPress) or types into the first text field (hostText) during the next OnGUI pass. A label
+// is the only text a player reads there, so it is printed when it comes into view.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +18,7 @@ namespace UnityEngine
 		internal static string hostPress;
 		internal static string hostText;
 		static bool inPass, consumed;
+		static HashSet<string> shown = new HashSet<string>(), showing = new HashSet<string>();
 
 		public static void Box(Rect position, string text, GUIStyle style) { }
 
@@ -33,6 +35,10 @@ namespace UnityEngine
 			inPass = false;
 			hostPress = null;
 			hostText = null;
+			HashSet<string> last = shown;
+			shown = showing;
+			showing = last;
+			showing.Clear();
 			return consumed;
 		}
 
@@ -47,6 +53,12 @@ namespace UnityEngine
 				consumed = true;
 			}
 			return i;
+		}
+
+		// Prints a label that was not drawn in the previous pass.
+		internal static void Show(string text)
+		{
+			if (!string.IsNullOrEmpty(text) && showing.Add(text) && !shown.Contains(text)) Console.WriteLine("GUI: " + text);
 		}
 
 		internal static string Typed(string text, int maxLength)
@@ -76,7 +88,7 @@ namespace UnityEngine
 			int i = GUI.Pressed(texts);
 			return i >= 0 ? i : selected;
 		}
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Show(text); }
 		public static void Box(string text, params GUILayoutOption[] options) { }
 		public static void Box(Texture image, params GUILayoutOption[] options) { }
 		public static void Space(float pixels) { }

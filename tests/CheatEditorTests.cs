@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J31 cheat mode and J32 level editor (survey/jobs.md §F), through the host; then the scenario
+// lookups and the empty-name checks they rest on, in-process.
+[Collection("game")]
+public class CheatEditorTests
+{
+	static readonly string[] profile = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
+	static readonly string[] story = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 4" };
+
+	static string[] Script(params string[][] parts)
+	{
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	static string Between(string log, string from, string to)
+	{
+		int i = log.IndexOf(from, StringComparison.Ordinal), j = log.IndexOf(to, i + 1, StringComparison.Ordinal);
+		Assert.True(i >= 0 && j > i, "no part from " + from + " to " + to);
+		return log.Substring(i, j - i);
+	}
+
+	[Fact]
+	public void CheatModeUnlocksArcadeAndStoryLevelsStepsLevelsAndTakesAScreenshot()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string log = run.Play(Script(profile, new[] { "key LeftControl+LeftAlt+Backspace", "wait 2" }, story, new[] {
+				"key PageDown", "wait 2", "key End", "wait 2", "key Home", "wait 2", "key PageDown", "wait 2",
+				"click M_Story/Button_Play", "wait 3", "key PageUp", "wait 3", "key F12", "wait 1",
+				"key LeftControl+LeftAlt+Backspace", "wait 2" }));
+			Assert.Contains("Cheats enabled", log);
+			// End goes to the next chapter's first level (12), Home back to level 1, PageDown to 2.
+			Assert.Contains("ShowBG Background_02_February", Between(log, "> key End", "> key Home"));
+			Assert.Contains("/Players/1/L002.plist", Between(log, "> click M_Story/Button_Play", "> key PageUp"));
+			Assert.Contains("/Players/1/L001.plist", Between(log, "> key PageUp", "> key F12"));
+			byte[] shot = File.ReadAllBytes(Directory.GetFiles(run.dir, "shot*.png").Single());
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, shot.Take(4));
+			Assert.Contains("Cheats disabled", run.After("> key F12"));
+		}
+		using (GameRun run = new GameRun())
+		{
+			// Arcade level 2 points at a Match3 level in this copy, so its play shows which level was taken.
+			string scenario = Path.Combine(run.dir, "Load", "Scenario.plist");
+			File.WriteAllText(scenario, File.ReadAllText(scenario).Replace("Puzzle/P001", "Match3/L002"));
+			string log = run.Play(Script(profile, new[] { "click M_Main/B_PlayArcade", "wait 2",
+				"key LeftControl+LeftAlt+Backspace", "wait 2", "click M_Main/B_PlayArcade", "wait 2", "click M_ArcadeM/Border_Next", "wait 2",
+				"click M_Arcade/Level_M1_L02", "wait 1", "click M_Arcade/Border_Play", "wait 3" }));
+			Assert.DoesNotContain("MenuArcade", Between(log, "> click M_Main/B_PlayArcade", "Cheats enabled"));
+			Assert.Contains("Show main window MenuArcadeM", run.After("Cheats enabled"));
+			Assert.Contains("/Players/1/L002.plist", run.After("> click M_Arcade/Border_Play"));
+		}
+	}
+
+	[Fact]
+	public void EditorPaintsSavesLoadsBackAndDeletesLevelsAndAsksBeforeLosingChanges()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string log = run.Play(Script(profile, story, new[] { "click M_Story/Button_Play", "wait 3",
+				"key LeftControl+LeftAlt+BackQuote", "wait 2", "gui Load...", "wait 1", "guitext L002", "gui OK", "wait 3",
+				"gui Pieces", "wait 2.5", "click GameScale/PiecesPanelAnchor/PiecesEl+2(Clone)", "wait 1",
+				"drag GameScale/BrushAnchor/PiecesEl+2(Clone) -300 0", "wait 1",
+				"gui Borders", "wait 2.5", "click GameScale/BordersPanelAnchor/BordersEl-7(Clone)", "wait 1",
+				"drag GameScale/BrushAnchor/BordersEl-7(Clone) -300 0", "wait 1",
+				"gui Blocks", "wait 2.5", "click GameScale/BlocksPanelAnchor/BlocksEl+392(Clone)", "wait 1",
+				"drag GameScale/BrushAnchor/BlocksEl+392(Clone) 0 0", "wait 1",
+				"gui Time", "guitext 321", "gui Magic", "guitext 3",
+				"gui File", "gui Save", "wait 2", "gui Save As...", "guitext Gone", "gui OK", "wait 2",
+				"gui Reset Level", "gui Reset Level", "wait 3",
+				"gui File", "gui Save As...", "guitext Copy", "gui OK", "wait 2", "gui Delete...", "guitext Gone", "gui OK", "wait 1",
+				"gui Save As...", "guitext", "gui OK", "wait 1", "gui OK",
+				"gui New", "gui Cancel", "gui Exit", "gui OK", "wait 2" }));
+			Assert.Contains("Edit mode enabled", log);
+			string dir = Path.Combine(run.dir, "Load", "Match3");
+			Assert.Contains("Save file ./Load/Match3/L002.plist", log);
+			Assert.Contains("Deleted file ./Load/Match3/Gone.plist", run.After("Save file ./Load/Match3/Gone.plist"));
+			Assert.False(File.Exists(Path.Combine(dir, "Gone.plist")));
+			// Reset Level loads the saved level back the game's way; Copy is saved from what came back.
+			Assert.Contains("Loaded level ", Between(log, "> gui Reset Level", "Save file ./Load/Match3/Copy.plist"));
+			Hashtable saved = new Hashtable(), copy = new Hashtable();
+			Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Path.Combine(dir, "L002.plist"), saved));
+			Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Path.Combine(dir, "Copy.plist"), copy));
+			foreach (string layer in new[] { "Pieces", "Blocks", "Borders" })
+				Assert.Equal(((Hashtable)saved[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key), ((Hashtable)copy[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key));
+			Assert.Equal(5, ((Hashtable)saved["Pieces"]).Values.Cast<int>().Count(w => w == 2));
+			Assert.Equal(5, ((Hashtable)saved["Borders"]).Values.Cast<int>().Count(w => w == -7));
+			Assert.Contains(392, ((Hashtable)saved["Blocks"]).Values.Cast<int>());
+			Assert.Equal(321, copy["LevelTime"]);
+			Assert.Equal(3, ((Hashtable)copy["MagicTable"])["Person0"]);
+			string refused = run.After("> guitext\n");
+			Assert.Contains("GUI: File NOT saved because filename is empty!", refused);
+			Assert.DoesNotContain("Save file ./Load/Match3/", refused);
+			Assert.Contains("GUI: Make new Level. All unsaved changes will be lost!", Between(log, "> gui New", "> gui Exit"));
+			Assert.Contains("GUI: All unsaved changes will be lost!", run.After("> gui Exit"));
+			Assert.Contains("Application closed", run.After("> gui Exit"));
+		}
+	}
+
+	[Fact]
+	public void EditorLevelsFollowTheScenarioAndEmptyNamesAreRefused()
+	{
+		GlSingleton g = GlSingleton.I();
+		g.ReReg("Scenario", new Hashtable { { "Story", new Hashtable { { "1", "Match3/L001" }, { "2", "Puzzle/P001" } } } });
+		g.ReReg("GameType", "Story");
+		g.ReReg("LevelNumber", 2);
+		EditMenu em = new GameObject().AddComponent<EditMenu>();
+		try
+		{
+			// PageUp/PageDown take a level only from the scenario: its type picks the mode, its name the file.
+			Assert.True(em.ButtonsLoad(2));
+			Assert.Equal(1, em.newcurrentGP);
+			Assert.Equal("P001", em.newfilename);
+			Assert.False(em.ButtonsLoad(3));
+			// Loading by name takes the level number of the first scenario entry with that name; another name keeps it.
+			em.GameParamFromName("L001");
+			Assert.Equal(1, g.GetInt("LevelNumber"));
+			em.GameParamFromName("Mine");
+			Assert.Equal(1, g.GetInt("LevelNumber"));
+			em.filename = em.newfilename = string.Empty;
+			Assert.False(em.SaveLevel().MoveNext());
+			Assert.True(em.notSaved);
+			Assert.False(em.DeleteLevel());
+		}
+		finally
+		{
+			g.Del("Scenario");
+			g.Del("GameType");
+			g.Del("LevelNumber");
+		}
+	}
+}
