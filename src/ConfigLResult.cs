@@ -333,9 +333,10 @@ public class ConfigLResult : MonoBehaviour
 		{
 			GlSingleton.I().SetText(textParams[1], "0");
 		}
-		foreach (object item in partsTimeBonus)
+		// Read by index, since ShowTimeBonus may still be adding digits while they fly.
+		for (int i = 0; i < partsTimeBonus.length; i++)
 		{
-			GameObject part = (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
+			GameObject part = (GameObject)RuntimeServices.Coerce(partsTimeBonus[i], typeof(GameObject));
 			// Each digit flies on its own coroutine. The stagger is 0.2 s, shortened to 0.01 s
 			// once endResult is set.
 			StartCoroutine_Auto(MovePartTimeBonus(part));
