@@ -333,9 +333,12 @@ public class ConfigLResult : MonoBehaviour
 		{
 			GlSingleton.I().SetText(textParams[1], "0");
 		}
-		foreach (object item in partsTimeBonus)
+		// Walked by index as UnityScript's for-in does, so digits that ShowTimeBonus adds meanwhile
+		// are collected too.
+		IEnumerator items = UnityRuntimeServices.GetEnumerator(partsTimeBonus);
+		while (items.MoveNext())
 		{
-			GameObject part = (GameObject)RuntimeServices.Coerce(item, typeof(GameObject));
+			GameObject part = (GameObject)RuntimeServices.Coerce(items.Current, typeof(GameObject));
 			// Each digit flies on its own coroutine. The stagger is 0.2 s, shortened to 0.01 s
 			// once endResult is set.
 			StartCoroutine_Auto(MovePartTimeBonus(part));

@@ -677,12 +677,12 @@ public class MenuManager : MonoBehaviour
 					rollplane.animation.Stop();
 					GlSingleton.I().ReReg("FlipPageEnable", true);
 				}
-				// Game screens wait until "BackOnLoad" is set, but only while that key exists;
-				// without the key the loop does not wait.
+				// Game screens wait until the level or story load has cleared "BackOnLoad", so the
+				// loaded background and music below are the new ones; without the key the loop
+				// does not wait.
 				if ((nname == "GamePlay" || nname == "MenuStory"))
 				{
-					// Only waits while the key exists and is false.
-					while(GlSingleton.I().Cont("BackOnLoad") && !GlSingleton.I().GetBoolean("BackOnLoad"))
+					while(GlSingleton.I().Cont("BackOnLoad") && GlSingleton.I().GetBoolean("BackOnLoad"))
 					{
 						yield return new WaitForSeconds(0.03f);
 					}
@@ -837,7 +837,7 @@ public class MenuManager : MonoBehaviour
 			}
 			if ((nname == "GamePlay" || nname == "MenuStory"))
 			{
-				while(GlSingleton.I().Cont("BackOnLoad") && !GlSingleton.I().GetBoolean("BackOnLoad"))
+				while(GlSingleton.I().Cont("BackOnLoad") && GlSingleton.I().GetBoolean("BackOnLoad"))
 				{
 					yield return new WaitForSeconds(0.03f);
 				}
