@@ -282,6 +282,7 @@ public class StoryTests
 		}
 		finally
 		{
+			utils.OnApplicationQuit();
 			UnityEngine.Object.DestroyImmediate(utils.gameObject);
 			PlayerProp._path = path;
 		}
