@@ -1,7 +1,8 @@
 // The start of the game on the engine stand-in: loads scene 0, runs frames and plays the input
 // commands of a script file (or standard input), then closes the game as a player closes its
-// window. Commands: wait <s> | click <path> | rclick <path> | drag <path> <dx> <dy> | move <path>
-// | key <KeyCode>[+<KeyCode>...] | type <text> | gui <label> | guitext <text> | quit
+// window. Commands: wait <s> | click <path> [<dx> <dy>] | rclick <path> [<dx> <dy>] | drag <path> <dx> <dy>
+// | move <path> [<dx> <dy>] | key <KeyCode>[+<KeyCode>...] | type <text> | gui <label> | guitext <text> | quit
+// (dx dy: widths and heights of the object from its place, e.g. to reach one cell of a board of like-named cells)
 using System;
 using System.Globalization;
 using System.IO;
@@ -60,12 +61,11 @@ public static class Host
 				break;
 			case "click":
 			case "rclick":
-				if (!Point(arg, 0, 0)) return;
-				Frames(1);
-				Press(cmd == "click" ? 0 : 1);
-				break;
 			case "move":
-				if (Point(arg, 0, 0)) Frames(1);
+				string[] a = arg.Split(' ');
+				if (!Point(a[0], a.Length > 2 ? float.Parse(a[1], CultureInfo.InvariantCulture) : 0f, a.Length > 2 ? float.Parse(a[2], CultureInfo.InvariantCulture) : 0f)) return;
+				Frames(1);
+				if (cmd != "move") Press(cmd == "click" ? 0 : 1);
 				break;
 			case "drag":
 				string[] p = arg.Split(' ');

@@ -192,7 +192,9 @@ public class iTween : MonoBehaviour
 				t.Remove();
 			}
 		}
-		local = Flag("isLocal", false);
+		// iTween 1.x moves and rotates in the parent's space unless "isLocal" is false: the game
+		// passes local targets without the key (falling pieces, FlyCoin's InverseTransformPoint).
+		local = Flag("isLocal", true);
 		Transform tr = transform;
 		switch (kind)
 		{

@@ -500,17 +500,20 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>Points the mouse at the object's place on the screen; false when it is absent.</summary>
+		/// <summary>Points the mouse at the object's place on the screen, moved by dx widths and dy
+		/// heights of the object (e.g. one cell of a board of like-named cells); false when it is absent.</summary>
 		public static bool PointAt(string path, float dx, float dy)
 		{
 			GameObject g = FindAny(path);
 			Camera cam = Camera.main;
 			if (!g || !cam) return false;
 			Collider col = g.collider;
-			Vector3 world = col && col.enabled ? col.bounds.center : g.transform.position;
+			bool hit = col && col.enabled;
+			Vector3 size = hit ? col.bounds.size : g.transform.lossyScale;
+			Vector3 world = (hit ? col.bounds.center : g.transform.position) + new Vector3(dx * size.x, dy * size.y, 0f);
 			Vector3 screen = cam.WorldToScreenPoint(world);
 			Input.hostTarget = g;
-			Input.HostMouse(new Vector3(screen.x + dx, screen.y + dy, 0f));
+			Input.HostMouse(new Vector3(screen.x, screen.y, 0f));
 			return true;
 		}
 
