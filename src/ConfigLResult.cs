@@ -231,8 +231,8 @@ public class ConfigLResult : MonoBehaviour
 		}
 		timeBonusVal = 0;
 		// Not awaited: the time-bonus digits pop in while the time-spent counter runs.
-		// CollectTimeBonus later reads the partsTimeBonus list this fills.
-		StartCoroutine_Auto(ShowTimeBonus());
+		// CollectTimeBonus later reads the partsTimeBonus list this fills, once it is full.
+		Coroutine showTimeBonus = StartCoroutine_Auto(ShowTimeBonus());
 		ShowNameParam(nameParams[0]);
 		// cnttype 1 shows the value as mm:ss.
 		yield return StartCoroutine_Auto(Counter(textParams[0], (GlSingleton.I().Get("TimeManager") as TimeManager).GetTimeInt(), 1));
@@ -241,6 +241,7 @@ public class ConfigLResult : MonoBehaviour
 			yield return new WaitForSeconds(paramDelay);
 		}
 		ShowNameParam(nameParams[1]);
+		yield return showTimeBonus;
 		yield return StartCoroutine_Auto(CollectTimeBonus());
 		if (!checkDone && !endResult)
 		{
