@@ -11,7 +11,7 @@ using Xunit;
 public class CheatEditorTests
 {
 	static readonly string[] profile = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
-	static readonly string[] story = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 4" };
+	static readonly string[] story = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 4", "click MenuStory/ClickPlane", "wait 2" };
 
 	static string[] Script(params string[][] parts)
 	{

@@ -20,7 +20,7 @@ public class Match3Tests
 
 	// New profile, story on, level 1 loaded, its three opening tips closed.
 	static readonly string[] Level1 = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter",
-		"wait 3", "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3", "click M_Story/Button_Play",
+		"wait 3", "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3", "click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play",
 		"wait 9", "key Return", "wait 2", "key Return", "wait 2", "key Return", "wait 2" };
 
 	static string[] Play(params string[] moves) { return Level1.Concat(moves).ToArray(); }

@@ -19,7 +19,7 @@ public class StoryTests
 	private static readonly string[] laterRun = { "wait 10", "key Escape", "wait 8" };
 	// First story play: difficulty dialog, story screen 1, its second page, Play.
 	private static readonly string[] storyOne = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3",
-		"click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play", "wait 5" };
+		"click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play", "wait 8" };
 	private static readonly string[] closeTips = { "click M_Tips/Group01/Border_Button_Ok", "wait 2", "click M_Tips/Group01/Border_Button_Ok", "wait 2",
 		"click M_Tips/Group01/Border_Button_Ok", "wait 2" };
 
@@ -134,8 +134,9 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			// The test's level 1: every open cell holds piece 1 and the goal is three of them, so
-			// one click on the board meets it.
+			// The test's level 1 (from the plain level 2): every open cell holds piece 1 and the goal
+			// is three of them, so one click on the board meets it.
+			File.Copy(Path.Combine(run.dir, "Load", "Match3", "L002.plist"), Path.Combine(run.dir, "Load", "Match3", "L001.plist"), true);
 			StringBuilder cells = new StringBuilder();
 			for (int x = 1; x <= 20; x++)
 				for (int y = 1; y <= 13; y++) cells.Append("<key>" + ((x << 8) + y) + "</key><integer>1</integer>");
