@@ -218,13 +218,18 @@ public class StoryTests
 		using (GameRun run = new GameRun())
 		{
 			string log = run.Play(Script(firstRun, storyOne, new[] { "click M_Tips/Group01/Border_Button_Ok", "wait 2", "key Space", "wait 2",
-				"key Escape", "wait 2", "click M_Cons_Match3/Button_Menu", "wait 2", "click M_Abort/Border_Button02", "wait 2",
+				"click M_Cons_Match3/Button_Quest", "wait 2", "click M_Cons_Match3/Button_Menu", "wait 2", "click M_Abort/Border_Button02", "wait 2",
 				"click M_Main/B_Options", "wait 2", "click M_Opt/Border_ST", "wait 1", "click M_Opt/Border_ButtonCenter", "wait 2",
 				"click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 3" }, storyOne.Skip(4).ToArray()));
 			string chain = Between(log, "Start showing tips 1", "> click M_Cons_Match3/Button_Menu");
 			Assert.True(chain.IndexOf("Start showing tips 2") > chain.IndexOf("> click M_Tips"));
 			Assert.True(chain.IndexOf("Start showing tips 3") > chain.IndexOf("> key Space"));
-			Assert.Contains("TimeManager time started", chain.Substring(chain.IndexOf("End hiding tips 3")));
+			// A click outside the last tip closes it, reaches nothing else (in-game help is refused)
+			// and restarts the clock.
+			string outside = chain.Substring(chain.IndexOf("> click M_Cons_Match3/Button_Quest"));
+			Assert.Contains("Start hiding tips 3", outside);
+			Assert.DoesNotContain("MenuHelp", outside);
+			Assert.Contains("TimeManager time started", outside);
 			string off = run.After("> click M_Opt/Border_ButtonCenter");
 			Assert.Contains("Start showing tips 1", off);
 			Assert.DoesNotContain("End showing tips", off);
