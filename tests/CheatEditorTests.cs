@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // J31 cheat mode and J32 level editor (survey/jobs.md §F), through the host; then the scenario
 // lookups and the empty-name checks they rest on, in-process.
@@ -13,17 +14,7 @@ public class CheatEditorTests
 	static readonly string[] profile = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
 	static readonly string[] story = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 4", "click MenuStory/ClickPlane", "wait 2" };
 
-	static string[] Script(params string[][] parts)
-	{
-		return parts.SelectMany(p => p).ToArray();
-	}
 
-	static string Between(string log, string from, string to)
-	{
-		int i = log.IndexOf(from, StringComparison.Ordinal), j = log.IndexOf(to, i + 1, StringComparison.Ordinal);
-		Assert.True(i >= 0 && j > i, "no part from " + from + " to " + to);
-		return log.Substring(i, j - i);
-	}
 
 	[Fact]
 	public void CheatModeUnlocksArcadeAndStoryLevelsStepsLevelsAndTakesAScreenshot()

@@ -72,6 +72,20 @@ public sealed class GameRun : IDisposable
 		return output.Substring(i);
 	}
 
+	/// <summary>A script made of several parts.</summary>
+	public static string[] Script(params string[][] parts)
+	{
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	/// <summary>The text from the first mark from up to the next mark to.</summary>
+	public static string Between(string text, string from, string to)
+	{
+		int a = text.IndexOf(from, StringComparison.Ordinal), b = text.IndexOf(to, a + 1, StringComparison.Ordinal);
+		Assert.True(a >= 0 && b > a, "no part from " + from + " to " + to);
+		return text.Substring(a, b - a);
+	}
+
 	public void Dispose()
 	{
 		try { Directory.Delete(dir, true); } catch (IOException) { }

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 using Assert = Xunit.Assert;
 
 // J14, J15, J18, J26-J30 (survey/jobs.md §C, §E): story mode from the main menu to the end of a
@@ -23,10 +24,6 @@ public class StoryTests
 	private static readonly string[] closeTips = { "click M_Tips/Group01/Border_Button_Ok", "wait 2", "click M_Tips/Group01/Border_Button_Ok", "wait 2",
 		"click M_Tips/Group01/Border_Button_Ok", "wait 2" };
 
-	private static string[] Script(params string[][] parts)
-	{
-		return parts.SelectMany(p => p).ToArray();
-	}
 
 	private static string Profile(GameRun run)
 	{
@@ -58,12 +55,6 @@ public class StoryTests
 		Edit(run, "Config.plist", s => s.Replace("<dict/>", "<dict><key>ShowTips</key><false/></dict>"));
 	}
 
-	private static string Between(string text, string from, string to)
-	{
-		int a = text.IndexOf(from, StringComparison.Ordinal), b = text.IndexOf(to, a + 1, StringComparison.Ordinal);
-		Assert.True(a >= 0 && b > a, "no part from " + from + " to " + to);
-		return text.Substring(a, b - a);
-	}
 
 	[Fact]
 	public void FirstPlayAsksTheDifficultyLaterPlayContinuesAndNewGameResets()

@@ -38,10 +38,7 @@ public class iTween : MonoBehaviour
 	/// <summary>Removes every tween on the target without applying end values.</summary>
 	public static void stop(GameObject target)
 	{
-		foreach (iTween t in Tweens(target, null))
-		{
-			t.Remove();
-		}
+		stopType(target, null);
 	}
 
 	/// <summary>Removes the tweens of one type ("fade", "move", "rotate"/"rotation", "scale", "color").</summary>
@@ -56,10 +53,7 @@ public class iTween : MonoBehaviour
 	/// <summary>Jumps every tween on the target to its end values, sends its onComplete, removes it.</summary>
 	public static void finish(GameObject target)
 	{
-		foreach (iTween t in Tweens(target, null))
-		{
-			t.Complete();
-		}
+		finishType(target, null);
 	}
 
 	public static void finishType(GameObject target, string type)
