@@ -81,8 +81,8 @@ public class ConfigNewPl : MonoBehaviour
         GlSingleton gl = GlSingleton.I();// registry !!
         bool flag = false;
         string name;
-        // idxPlayer must be a valid index into namelist; slots are scanned as i - 1 for i from 1
-        // to maxPlayers.
+        // idxPlayer is read through NormalizeArrayIndex: -1 (no active player, a first run) reads
+        // the last slot; slots are scanned as i - 1 for i from 1 to maxPlayers.
         name = PlayerProp.namelist[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(PlayerProp.namelist, PlayerProp.idxPlayer)].Trim();
         if (name == "")
         {

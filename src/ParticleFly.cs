@@ -13,8 +13,8 @@ public class ParticleFly : MonoBehaviour
 	/// <summary>
 	/// Defaults as in Exploder; Fly takes the values of the registered Exploder.
 	/// </summary>
-	public float radius = 5f;
-	public float power = 110f;
+	private float radius = 5f;
+	private float power = 110f;
 
 	private Vector3 direction;
 	private float speed;

@@ -13,8 +13,8 @@ using UnityEngine;
 [Serializable]
 public class SpriteTextMesh : MonoBehaviour
 {
-	public float characterSize = 1f;
-	public Font font;
+	[SerializeField] private float characterSize = 1f;
+	[SerializeField] private Font font;
 	public float letterSpacing;
 	public TextAnchor anchor;
 	public TextAlignment alignment;
@@ -22,13 +22,13 @@ public class SpriteTextMesh : MonoBehaviour
 	/// A box for the text when above zero: words wrap at the width, and the drawn size is taken
 	/// down from CharacterSize (never up) until the lines fit the box.
 	/// </summary>
-	public float textBoundsWidth;
-	public float textBoundsHeight;
+	[SerializeField] private float textBoundsWidth;
+	[SerializeField] private float textBoundsHeight;
 	/// <summary>
 	/// Set by SpriteText: objects with the same name share one mesh.
 	/// </summary>
 	public bool shareMesh;
-	public Mesh me;
+	private Mesh me;
 
 	private string txt = string.Empty;
 

@@ -71,12 +71,6 @@ namespace UnityEngine
 			states.Add(new AnimationState(clip, newName));
 		}
 
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
-		}
-
 		/// <summary>For the scene loader: adds a named clip of the given length; the first is the default.</summary>
 		internal void EngineAddClip(string name, float length)
 		{

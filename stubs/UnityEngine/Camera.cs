@@ -99,11 +99,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 cameraToWorldMatrix
-		{
-			get { return worldToCameraMatrix.inverse; }
-		}
-
 		// Screen point (pixels, origin bottom-left) to the world point p.z units in front of the camera.
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{

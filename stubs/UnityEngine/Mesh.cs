@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public Mesh mesh;
 		public Matrix4x4 transform;
-		public int subMeshIndex;
 	}
 
 	public sealed class Mesh : Object

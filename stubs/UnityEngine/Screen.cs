@@ -30,11 +30,6 @@ namespace UnityEngine
 			get { return new Resolution(1920, 1080); }
 		}
 
-		public static Resolution[] resolutions
-		{
-			get { return new Resolution[] { new Resolution(1024, 768), new Resolution(1280, 800), new Resolution(1280, 1024), new Resolution(1920, 1080) }; }
-		}
-
 		public static void SetResolution(int w, int h, bool full)
 		{
 			width = w;

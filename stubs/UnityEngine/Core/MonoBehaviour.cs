@@ -85,11 +85,6 @@ namespace UnityEngine
 			Engine.StopCoroutines(this, methodName);
 		}
 
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			Engine.Invoke(this, methodName, time);

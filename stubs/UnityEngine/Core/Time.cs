@@ -13,10 +13,8 @@ namespace UnityEngine
 
 		public static float time { get { return gameTime; } }
 		public static float deltaTime { get { return frameStep * scale; } }
-		public static float fixedDeltaTime { get { return frameStep; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
 		public static int frameCount { get { return frames; } }
-		public static float realtimeSinceStartup { get { return frames * frameStep; } }
 	}
 
 	public static class Debug
