@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // J17 arcade and J16 outro (survey/jobs.md §C-D), through the host. Later runs of a test start
-// from a profile the test writes, and play a test level whose one goal (one piece) falls to the
-// first click on the board.
+// from a profile the test writes; the arcade plays a test level whose one goal (one piece) falls
+// to the first click on the board.
 public class ArcadeOutroTests
 {
 	private static readonly string[] menu = { "wait 10", "key Escape", "wait 8" };
@@ -31,15 +31,14 @@ public class ArcadeOutroTests
 		return "<key>LevelTimes</key><dict>" + string.Concat(levels.Split(' ').Select(l => l.Split('=')).Select(p => "<key>" + p[0] + "</key><real>" + p[1] + "</real>")) + "</dict>";
 	}
 
-	private static void OneClickLevel(GameRun run, string story, string arcade)
+	private static void OneClickLevel(GameRun run, string arcade)
 	{
 		string load = Path.Combine(run.dir, "Load");
 		File.WriteAllText(Path.Combine(load, "Match3", "T001.plist"), "<plist version=\"1.0\"><dict><key>Background</key><string>Background_01_January</string>"
 			+ "<key>LevelTime</key><integer>600</integer><key>Borders</key><dict>" + string.Concat(Enumerable.Range(1, 20).Select(x => "<key>" + (x * 256 + 14) + "</key><integer>-3</integer>"))
 			+ "</dict><key>Blocks</key><dict><key>2562</key><integer>301</integer></dict><key>PiecesOn</key><dict>" + string.Concat(Enumerable.Range(1, 9).Select(p => "<key>" + p + "</key><" + (p == 1).ToString().ToLower() + "/>"))
 			+ "</dict><key>PiecesCollapseRequired</key><dict><key>1</key><integer>1</integer></dict><key>BlocksRequired</key><false/></dict></plist>");
-		File.WriteAllText(Path.Combine(load, "Scenario.plist"), "<plist version=\"1.0\"><dict><key>Story</key><dict><key>" + story + "</key><string>Match3/T001</string></dict>"
-			+ "<key>Arcade</key><dict><key>" + arcade + "</key><string>Match3/T001</string></dict></dict></plist>");
+		File.WriteAllText(Path.Combine(load, "Scenario.plist"), "<plist version=\"1.0\"><dict><key>Arcade</key><dict><key>" + arcade + "</key><string>Match3/T001</string></dict></dict></plist>");
 	}
 
 	[Fact]
@@ -52,13 +51,14 @@ public class ArcadeOutroTests
 			Assert.DoesNotContain("Show main window MenuArcadeM", log.Substring(0, log.IndexOf("Cheats enabled")));
 			Assert.Contains("Show main window MenuArcadeM", run.After("Cheats enabled"));
 
+			// The shipped story level 11, the hidden-object card: tip 15, the card, tip 121, then tip 118.
 			string file = Profile(run, "<key>LastLevel</key><integer>11</integer><key>Difficulty</key><string>Action</string>", "");
-			OneClickLevel(run, "11", "23");
-			File.Copy(Path.Combine(run.dir, "Load", "Story", "001.plist"), Path.Combine(run.dir, "Load", "Story", "011.plist"));
 			log = run.Play(menu.Concat(new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 8", "key Return",
-				"wait 7", "click BordersAnchor/BordersEl+0(Clone)", "wait 10" }).ToArray());
+				"wait 14", "key Return", "wait 2", "move All_Right/CardRight", "wait 1", "click All_Right/CardRight", "wait 20", "key Return", "wait 8" }).ToArray());
 			Assert.Contains("Start showing tips 118", log);
 			Assert.Equal(false, Saved(file, "Arcade")["GameLock"]);
+
+			OneClickLevel(run, "23");
 
 			Profile(run, "", "<key>LastLevel</key><integer>3</integer><key>GameLock</key><false/><key>Castles</key><dict><key>1</key><true/></dict>" + Times("22=30 23=70 24=30 25=30 26=30 27=30 28=30"));
 			log = run.Play(menu.Concat(new[] { "click M_Main/B_PlayArcade", "wait 2", "click M_ArcadeM/Border_Next", "wait 2", "click M_Arcade/Border_Back",
