@@ -1,7 +1,7 @@
 // The start of the game on the engine stand-in: loads scene 0, runs frames and plays the input
 // commands of a script file (or standard input), then closes the game as a player closes its
 // window. Commands: wait <s> | click <path> [<dx> <dy>] | rclick <path> [<dx> <dy>] | drag <path> <dx> <dy>
-// | move <path> [<dx> <dy>] | key <KeyCode>[+<KeyCode>...] | type <text> | gui <label> | guitext <text> | quit
+// | move <path> [<dx> <dy>] | scroll <amount> | key <KeyCode>[+<KeyCode>...] | type <text> | gui <label> | guitext <text> | quit
 // (dx dy: widths and heights of the object from its place, e.g. to reach one cell of a board of like-named cells)
 using System;
 using System.Globalization;
@@ -80,6 +80,10 @@ public static class Host
 					Frames(1);
 				}
 				Engine.Button(0, false);
+				Frames(1);
+				break;
+			case "scroll":
+				Engine.Scroll(float.Parse(arg, CultureInfo.InvariantCulture) * 0.1f);
 				Frames(1);
 				break;
 			case "key":

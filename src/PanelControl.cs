@@ -5,9 +5,10 @@ using Boo.Lang.Runtime;
 /// <summary>
 /// Scrolls the editor's Blocks palette anchor (GameArea) up and down with the mouse. ElementInPanel
 /// sends PanelDrag with the Mouse Y delta; one unit moves the palette by one of its cells, up
-/// when the mouse goes up, and the layer's label anchor moves with it. The first and the last
-/// entry report whether they are in view (CheckerUpPanel, CheckerDownPanel): while the top end
-/// is visible the palette does not move down, while the bottom end is visible it does not move up.
+/// when the mouse goes up, and the layer's label anchor moves with it. The rows are laid out
+/// upwards from the anchor, so the first entry is the lower end and the last the upper end; both
+/// report whether they are in view (CheckerUpPanel, CheckerDownPanel): while the lower end is
+/// visible the palette does not move up, while the upper end is visible it does not move down.
 /// </summary>
 [Serializable]
 public class PanelControl : MonoBehaviour
@@ -32,14 +33,20 @@ public class PanelControl : MonoBehaviour
 	public void PanelDrag(object delta)
 	{
 		float d = RuntimeServices.UnboxSingle(delta);
-		if ((d < 0 && upStop) || (d > 0 && downStop)) return;
+		if ((d > 0 && upStop) || (d < 0 && downStop)) return;
 		LayerBody layer = GlSingleton.I().Get("BlocksPanel") as LayerBody;
 		if (layer == null) return;
 		// Cells sit elSize apart in the anchor's own space.
 		Vector3 move = Vector3.up * (d * layer.elSize * Mathf.Abs(transform.lossyScale.y));
 		transform.position = transform.position + move;
+		// The editor's Blocks window activates the layer on every GUI pass, which puts the anchors
+		// back to the layer's saved places, so the scrolled places are saved there.
+		layer.elAnchorPos = transform.localPosition;
 		if (layer.textAnchor)
+		{
 			layer.textAnchor.transform.position = layer.textAnchor.transform.position + move;
+			layer.textAnchorPos = layer.textAnchor.transform.localPosition;
+		}
 	}
 
 	public void PanelUpStop(object stop)

@@ -16,18 +16,21 @@ public class BootTests
 			Assert.Contains("Loaded scenario: ./Load/Scenario.plist", log);
 			Assert.Contains("Loaded tips: ./Load/Tips.plist", log);
 			Assert.Contains("Copy ./Load/Config.plist to ", log);
+			Assert.DoesNotContain("Error:", log);
 			Assert.True(File.Exists(Path.Combine(run.UserFolder, "Config.plist")));
 			Assert.Contains("Application closed", log);
 		}
 	}
 
 	[Fact]
-	public void IntroIsSkippedByEscapeAndAdvancedByClicksAndSpace()
+	public void IntroIsSkippedByItsButtonOnceAndAdvancedByClicksAndSpace()
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play("wait 10", "key Escape", "wait 8");
+			string log = run.Play("wait 8", "click IntroAnchor/Button_Skip", "key Escape", "wait 8");
 			Assert.DoesNotContain("End intro program animation", log);
+			Assert.Contains("ButtonsBusy set True", GameRun.Between(log, "> click IntroAnchor/Button_Skip", "> key Escape"));
+			Assert.Single(log.Split('\n'), l => l.Contains("'MenuMusic' started"));
 			Assert.Contains("Show modal window MenuNewPl", run.After("> key Escape"));
 		}
 		using (GameRun run = new GameRun())

@@ -55,12 +55,14 @@ public class CheatEditorTests
 		{
 			string log = run.Play(Script(profile, story, new[] { "click M_Story/Button_Play", "wait 3",
 				"key LeftControl+LeftAlt+BackQuote", "wait 2", "gui Load...", "wait 1", "guitext L002", "gui OK", "wait 3",
-				"gui Pieces", "wait 2.5", "click GameScale/PiecesPanelAnchor/PiecesEl+2(Clone)", "wait 1",
-				"drag GameScale/BrushAnchor/PiecesEl+2(Clone) -300 0", "wait 1",
+				"gui Pieces", "wait 2.5", "click GameScale/PiecesPanelAnchor/PiecesEl+2(Clone)", "wait 1", "scroll 1", "wait 1",
+				"drag GameScale/BrushAnchor/PiecesEl+1(Clone) -300 0", "wait 1",
 				"gui Borders", "wait 2.5", "click GameScale/BordersPanelAnchor/BordersEl-7(Clone)", "wait 1",
 				"drag GameScale/BrushAnchor/BordersEl-7(Clone) -300 0", "wait 1",
 				"gui Blocks", "wait 2.5", "click GameScale/BlocksPanelAnchor/BlocksEl+392(Clone)", "wait 1",
 				"drag GameScale/BrushAnchor/BlocksEl+392(Clone) 0 0", "wait 1",
+				"drag GameScale/BlocksPanelAnchor/BlocksEl+392(Clone) 0 -1500", "click GameScale/BlocksPanelAnchor/BlocksEl+1(Clone)", "wait 1",
+				"drag GameScale/BrushAnchor/BlocksEl+1(Clone) 0 -300", "wait 1",
 				"gui Time", "guitext 321", "gui Magic", "guitext 3",
 				"gui File", "gui Save", "wait 2", "gui Save As...", "guitext Gone", "gui OK", "wait 2",
 				"gui Reset Level", "gui Reset Level", "wait 3",
@@ -79,9 +81,12 @@ public class CheatEditorTests
 			Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Path.Combine(dir, "Copy.plist"), copy));
 			foreach (string layer in new[] { "Pieces", "Blocks", "Borders" })
 				Assert.Equal(((Hashtable)saved[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key), ((Hashtable)copy[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key));
-			Assert.Equal(5, ((Hashtable)saved["Pieces"]).Values.Cast<int>().Count(w => w == 2));
+			// The wheel stepped the brush taken as 2 to the next weight of the palette's order, 1.
+			Assert.Equal(5, ((Hashtable)saved["Pieces"]).Values.Cast<int>().Count(w => w == 1));
 			Assert.Equal(5, ((Hashtable)saved["Borders"]).Values.Cast<int>().Count(w => w == -7));
 			Assert.Contains(392, ((Hashtable)saved["Blocks"]).Values.Cast<int>());
+			// Dragged far down, the Blocks palette stops with its upper end, the plain blocks, in view.
+			Assert.Contains(1, ((Hashtable)saved["Blocks"]).Values.Cast<int>());
 			Assert.Equal(321, copy["LevelTime"]);
 			Assert.Equal(3, ((Hashtable)copy["MagicTable"])["Person0"]);
 			string refused = run.After("> guitext\n");

@@ -52,7 +52,7 @@ public class StoryTests
 
 	private static void TipsOff(GameRun run)
 	{
-		Edit(run, "Config.plist", s => s.Replace("<dict/>", "<dict><key>ShowTips</key><false/></dict>"));
+		Edit(run, "Config.plist", s => s.Replace("<dict>", "<dict><key>ShowTips</key><false/>"));
 	}
 
 

@@ -408,6 +408,47 @@ namespace UnityEngine
 			objects.RemoveAll(o => o.destroyed);
 		}
 
+		// ---- visibility -----------------------------------------------------------------------
+
+		private static readonly HashSet<Renderer> seen = new HashSet<Renderer>();
+
+		/// <summary>OnBecameVisible/OnBecameInvisible as Unity's culling sends them, for the main
+		/// camera: each active renderer whose object has a script with one of them is in view while
+		/// its mesh box overlaps the camera's view; a change goes to the scripts that have the
+		/// message. A renderer starts unseen, so one out of view gets nothing until it comes in.</summary>
+		private static void RunVisibility()
+		{
+			Camera cam = Camera.main;
+			if (!cam) return;
+			foreach (Renderer r in All<Renderer>())
+			{
+				if (!r.enabled || !r.go.components.Any(c => c is MonoBehaviour && (HasMethod(c, "OnBecameVisible") || HasMethod(c, "OnBecameInvisible")))) continue;
+				bool visible = InView(r, cam);
+				if (visible == seen.Contains(r)) continue;
+				if (visible) seen.Add(r);
+				else seen.Remove(r);
+				Send(r.go, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+			}
+		}
+
+		// The object's mesh box, in world space and then on the screen, overlaps the camera's pixel
+		// rectangle between its near and far planes.
+		private static bool InView(Renderer r, Camera cam)
+		{
+			MeshFilter f = r.GetComponent(typeof(MeshFilter)) as MeshFilter;
+			if (!f || !f.sharedMesh) return false;
+			Bounds b = f.sharedMesh.bounds, box = new Bounds();
+			Matrix4x4 m = r.transform.localToWorldMatrix;
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 p = cam.WorldToScreenPoint(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z)));
+				if (i == 0) box = new Bounds(p, Vector3.zero);
+				else box.Encapsulate(p);
+			}
+			Rect px = cam.pixelRect;
+			return box.max.x > px.xMin && box.min.x < px.xMax && box.max.y > px.yMin && box.min.y < px.yMax && box.max.z > cam.nearClipPlane && box.min.z < cam.farClipPlane;
+		}
+
 		// ---- the frame ------------------------------------------------------------------------
 
 		private static IEnumerable<MonoBehaviour> LiveScripts()
@@ -428,7 +469,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Runs one frame: starts, fixed update, mouse, update, coroutines, engine parts,
-		/// GUI, end of frame, destroys, level loads. Returns true when a GUI press was consumed.</summary>
+		/// visibility, GUI, end of frame, destroys, level loads. Returns true when a GUI press was consumed.</summary>
 		public static bool Frame()
 		{
 			Time.frames++;
@@ -450,6 +491,7 @@ namespace UnityEngine
 				try { c.EngineUpdate(); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
+			RunVisibility();
 			GUI.EngineBeginPass();
 			foreach (MonoBehaviour mb in LiveScripts()) if (mb.guiCall != null && mb.EngineLive) Call(mb, mb.guiCall);
 			bool pressed = GUI.EngineEndPass();
@@ -525,6 +567,7 @@ namespace UnityEngine
 
 		public static void Button(int button, bool down) { Input.HostButton(button, down); }
 		public static void Key(KeyCode key, bool down) { Input.HostKey(key, down); }
+		public static void Scroll(float delta) { Input.HostScroll(delta); }
 		public static void Type(string text) { Input.HostType(text); }
 		public static void GuiPress(string label) { GUI.hostPress = label; }
 		public static void GuiText(string text) { GUI.hostText = text; }
