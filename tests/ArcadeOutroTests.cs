@@ -3,14 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
-// J17 arcade and J16 outro (survey/jobs.md §C-D), through the host. Later runs of a test start
+// J17 arcade and J16 outro, through the host. Later runs of a test start
 // from a profile the test writes; the arcade plays a test level whose one goal (one piece) falls
 // to the first click on the board.
 public class ArcadeOutroTests
 {
 	private static readonly string[] menu = { "wait 10", "key Escape", "wait 8" };
-	private static readonly string[] newPlayer = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
 
 	private static string Profile(GameRun run, string story, string arcade)
 	{
@@ -21,9 +21,7 @@ public class ArcadeOutroTests
 
 	private static Hashtable Saved(string file, string mode)
 	{
-		Hashtable h = new Hashtable();
-		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(file, h));
-		return (Hashtable)h[mode];
+		return (Hashtable)Plist(file)[mode];
 	}
 
 	private static string Times(string levels)
@@ -46,7 +44,7 @@ public class ArcadeOutroTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(newPlayer.Concat(new[] { "move M_Main/B_PlayArcade", "wait 1", "click M_Main/B_PlayArcade", "wait 2", "move M_Main/B_Options",
+			string log = run.Play(FirstRun.Concat(new[] { "move M_Main/B_PlayArcade", "wait 1", "click M_Main/B_PlayArcade", "wait 2", "move M_Main/B_Options",
 				"key LeftControl+LeftAlt+Backspace", "wait 2", "click M_Main/B_PlayArcade", "wait 2" }).ToArray());
 			Assert.DoesNotContain("Show main window MenuArcadeM", log.Substring(0, log.IndexOf("Cheats enabled")));
 			Assert.Contains("Show main window MenuArcadeM", run.After("Cheats enabled"));
@@ -86,7 +84,7 @@ public class ArcadeOutroTests
 		{
 			string settings = Path.Combine(run.dir, "Load", "Settings.plist");
 			File.WriteAllText(settings, Regex.Replace(File.ReadAllText(settings), "(<key>Build</key>\\s*<string>[^<]*)", "${1}o"));
-			string log = run.Play(newPlayer.Concat(new[] { "click MenuMain/Text_Version", "wait 25", "click M_Tips/Group01/Border_Button_Ok", "wait 3" }).ToArray());
+			string log = run.Play(FirstRun.Concat(new[] { "click MenuMain/Text_Version", "wait 25", "click M_Tips/Group01/Border_Button_Ok", "wait 3" }).ToArray());
 			Assert.Contains("Show main window StateOutro2", run.After("> click MenuMain/Text_Version"));
 			Assert.Contains("Start showing tips 123", log);
 			Assert.Contains("Show main window MenuMain", run.After("Start hiding tips 123"));

@@ -6,12 +6,11 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// J31 cheat mode and J32 level editor (survey/jobs.md §F), through the host; then the scenario
+// J31 cheat mode and J32 level editor, through the host; then the scenario
 // lookups and the empty-name checks they rest on, in-process.
 [Collection("game")]
 public class CheatEditorTests
 {
-	static readonly string[] profile = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
 	static readonly string[] story = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 4", "click MenuStory/ClickPlane", "wait 2" };
 
 
@@ -21,7 +20,7 @@ public class CheatEditorTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(profile, new[] { "key LeftControl+LeftAlt+Backspace", "wait 2" }, story, new[] {
+			string log = run.Play(Script(FirstRun, new[] { "key LeftControl+LeftAlt+Backspace", "wait 2" }, story, new[] {
 				"key PageDown", "wait 2", "key End", "wait 2", "key Home", "wait 2", "key PageDown", "wait 2",
 				"click M_Story/Button_Play", "wait 3", "key PageUp", "wait 3", "key F12", "wait 1",
 				"key LeftControl+LeftAlt+Backspace", "wait 2" }));
@@ -36,10 +35,8 @@ public class CheatEditorTests
 		}
 		using (GameRun run = new GameRun())
 		{
-			// Arcade level 2 points at a Match3 level in this copy, so its play shows which level was taken.
-			string scenario = Path.Combine(run.dir, "Load", "Scenario.plist");
-			File.WriteAllText(scenario, File.ReadAllText(scenario).Replace("Puzzle/P001", "Match3/L002"));
-			string log = run.Play(Script(profile, new[] { "click M_Main/B_PlayArcade", "wait 2",
+			// Arcade level 2 is Match3/L002, so its play shows which level was taken.
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_PlayArcade", "wait 2",
 				"key LeftControl+LeftAlt+Backspace", "wait 2", "click M_Main/B_PlayArcade", "wait 2", "click M_ArcadeM/Border_Next", "wait 2",
 				"click M_Arcade/Level_M1_L02", "wait 1", "click M_Arcade/Border_Play", "wait 3" }));
 			Assert.DoesNotContain("MenuArcade", Between(log, "> click M_Main/B_PlayArcade", "Cheats enabled"));
@@ -53,7 +50,7 @@ public class CheatEditorTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(profile, story, new[] { "click M_Story/Button_Play", "wait 3",
+			string log = run.Play(Script(FirstRun, story, new[] { "click M_Story/Button_Play", "wait 3",
 				"key LeftControl+LeftAlt+BackQuote", "wait 2", "gui Load...", "wait 1", "guitext L002", "gui OK", "wait 3",
 				"gui Pieces", "wait 2.5", "click GameScale/PiecesPanelAnchor/PiecesEl+2(Clone)", "wait 1", "scroll 1", "wait 1",
 				"drag GameScale/BrushAnchor/PiecesEl+1(Clone) -300 0", "wait 1",
@@ -76,9 +73,7 @@ public class CheatEditorTests
 			Assert.False(File.Exists(Path.Combine(dir, "Gone.plist")));
 			// Reset Level loads the saved level back the game's way; Copy is saved from what came back.
 			Assert.Contains("Loaded level ", Between(log, "> gui Reset Level", "Save file ./Load/Match3/Copy.plist"));
-			Hashtable saved = new Hashtable(), copy = new Hashtable();
-			Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Path.Combine(dir, "L002.plist"), saved));
-			Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Path.Combine(dir, "Copy.plist"), copy));
+			Hashtable saved = Plist(Path.Combine(dir, "L002.plist")), copy = Plist(Path.Combine(dir, "Copy.plist"));
 			foreach (string layer in new[] { "Pieces", "Blocks", "Borders" })
 				Assert.Equal(((Hashtable)saved[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key), ((Hashtable)copy[layer]).Cast<DictionaryEntry>().OrderBy(e => e.Key));
 			// The wheel stepped the brush taken as 2 to the next weight of the palette's order, 1.

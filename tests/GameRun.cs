@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,9 @@ using Xunit;
 /// </summary>
 public sealed class GameRun : IDisposable
 {
+	/// <summary>A first run: skip the intro, name the profile "PlayerX"; the main menu is then in front.</summary>
+	public static readonly string[] FirstRun = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
+
 	public readonly string dir;
 	public string output = "";
 
@@ -84,6 +88,14 @@ public sealed class GameRun : IDisposable
 		int a = text.IndexOf(from, StringComparison.Ordinal), b = text.IndexOf(to, a + 1, StringComparison.Ordinal);
 		Assert.True(a >= 0 && b > a, "no part from " + from + " to " + to);
 		return text.Substring(a, b - a);
+	}
+
+	/// <summary>A plist file as the game loads it; fails when it does not load.</summary>
+	public static Hashtable Plist(string file)
+	{
+		Hashtable h = new Hashtable();
+		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(file, h));
+		return h;
 	}
 
 	public void Dispose()

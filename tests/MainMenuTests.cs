@@ -4,37 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
-// J4–J13, the main-menu jobs (survey/jobs.md §B), through the host.
+// J4–J13, the main-menu jobs, through the host.
 public class MainMenuTests
 {
-	// Skip the intro and make profile "PlayerX" in the first-run name dialog: the main menu is in front.
-	private static readonly string[] menu = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
 	// From the main menu: a second profile "Bob" in slot 2 through the profiles screen; it becomes active.
 	private static readonly string[] bob = { "click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player02", "wait 1", "type Bob", "wait 1", "click M_ProfN/Border_ButtonCenter01", "wait 2" };
-
-	private static string Play(GameRun run, params string[][] parts)
-	{
-		return run.Play(parts.SelectMany(p => p).ToArray());
-	}
 
 	private static int Count(string log, string text)
 	{
 		return Regex.Matches(log, Regex.Escape(text)).Count;
-	}
-
-	/// <summary>The output from the first line with the mark from up to the next line with the mark to.</summary>
-	private static string Between(GameRun run, string from, string to)
-	{
-		string part = run.After(from);
-		return part.Substring(0, part.IndexOf(to, from.Length));
-	}
-
-	private static Hashtable Load(string file)
-	{
-		Hashtable h = new Hashtable();
-		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(file, h));
-		return h;
 	}
 
 	private static string Players(GameRun run)
@@ -62,17 +42,17 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = Play(run, menu, new[] { "click M_Main/B_Options", "wait 1",
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_Options", "wait 1",
 				"click M_Opt/Border_ArrowSV", "drag M_Opt/Border_SV -100 0", "click M_Opt/Border_ArrowMV", "drag M_Opt/Border_MV 1000 0",
 				"click M_Opt/Border_FS", "wait 1", "click M_Opt/Border_CC", "click M_Opt/Border_ST", "click M_Opt/Border_ButtonCenter", "wait 1",
-				"click M_Main/B_Options", "wait 1", "key Return", "wait 1", "click M_Main/B_Options", "wait 1", "key Escape", "wait 1" });
+				"click M_Main/B_Options", "wait 1", "key Return", "wait 1", "click M_Main/B_Options", "wait 1", "key Escape", "wait 1" }));
 			Assert.Contains("SndEffect set to 0.5", log);
 			Assert.Contains("SndEffect set to 0\n", log);
 			Assert.Contains("SndMusic set to 0.5", log);
 			Assert.Contains("SndMusic set to 1\n", log);
 			Assert.Contains("Save config: ", run.After("> click M_Opt/Border_ButtonCenter"));
 			Assert.Equal(4, Count(log, "Save config: "));
-			Hashtable cfg = Load(Path.Combine(run.UserFolder, "Config.plist"));
+			Hashtable cfg = Plist(Path.Combine(run.UserFolder, "Config.plist"));
 			Assert.Equal(0f, cfg["SndEffect"]);
 			Assert.Equal(1f, cfg["SndMusic"]);
 			Assert.Equal(false, cfg["FullScreen"]);
@@ -86,9 +66,9 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = Play(run, menu, new[] { "click M_Main/B_Help", "wait 1", "click M_Help/Border_ArrowNext", "click M_Help/Border_ArrowPrev",
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_Help", "wait 1", "click M_Help/Border_ArrowNext", "click M_Help/Border_ArrowPrev",
 				"click M_Help/Border_ArrowPrev", "key RightArrow", "key LeftArrow", "click M_Help/Border_Close", "wait 1",
-				"click M_Main/B_Help", "wait 1", "key Escape", "wait 1", "click M_Main/B_Options", "wait 1" });
+				"click M_Main/B_Help", "wait 1", "key Escape", "wait 1", "click M_Main/B_Options", "wait 1" }));
 			Assert.Equal(2, Count(log, "Show modal window MenuHelp"));
 			Assert.Contains("Show modal window MenuOpt", log);
 		}
@@ -102,7 +82,7 @@ public class MainMenuTests
 			ScoredProfile(run);
 			string log = run.Play("wait 10", "key Escape", "wait 8", "click M_Main/B_Score", "wait 1", "click M_Scor/Border_ButtonCenter", "wait 1");
 			Assert.Contains("Show modal window MenuScor", log);
-			Hashtable hall = (Hashtable)Load(Path.Combine(run.UserFolder, "Config.plist"))["HallOfFame"];
+			Hashtable hall = (Hashtable)Plist(Path.Combine(run.UserFolder, "Config.plist"))["HallOfFame"];
 			Assert.Equal(2, hall.Count);
 			Assert.Equal(new object[] { "Anna", "1", 1500 }, new[] { "Name", "Type", "Score" }.Select(k => ((Hashtable)hall["1"])[k]));
 			Assert.Equal(new object[] { "Anna", "2", 700 }, new[] { "Name", "Type", "Score" }.Select(k => ((Hashtable)hall["2"])[k]));
@@ -114,8 +94,8 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			Play(run, menu, bob, new[] { "click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player01", "wait 1", "click M_Prof/Border_Player01", "wait 1",
-				"key DownArrow", "key DownArrow", "key UpArrow", "key Return", "wait 1" });
+			run.Play(Script(FirstRun, bob, new[] { "click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player01", "wait 1", "click M_Prof/Border_Player01", "wait 1",
+				"key DownArrow", "key DownArrow", "key UpArrow", "key Return", "wait 1" }));
 			string sw = run.After("> click M_Prof/Border_Player01");
 			Assert.Matches("^> click M_Prof/Border_Player01\nPlayer Bob saved\nActive player PlayerX profile loaded\n> wait 1\n> click M_Prof/Border_Player01\n> wait 1\n"
 				+ "> key DownArrow\nPlayer PlayerX saved\nActive player Bob profile loaded\n> key DownArrow\n> key UpArrow\nPlayer Bob saved\nActive player PlayerX profile loaded\n", sw);
@@ -129,11 +109,11 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = Play(run, menu, new[] { "click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player02", "wait 1",
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player02", "wait 1",
 				"type PlayerX", "click M_ProfN/Border_ButtonCenter01", "wait 1" }, Enumerable.Repeat("key Backspace", 7).ToArray(),
 				new[] { "click M_ProfN/Border_ButtonCenter01", "wait 1", "type Bob", "click M_ProfN/Border_ButtonCenter01", "wait 2",
-				"click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player03", "wait 1", "type Zed", "click M_ProfN/Border_Cancel", "wait 1" });
-			Assert.DoesNotMatch("Show|created", Between(run, "> type PlayerX", "> type Bob"));
+				"click M_Main/B_Profiles", "wait 1", "click M_Prof/Border_Player03", "wait 1", "type Zed", "click M_ProfN/Border_Cancel", "wait 1" }));
+			Assert.DoesNotMatch("Show|created", Between(run.output, "> type PlayerX", "> type Bob"));
 			Assert.Contains("Player: Bob created", log);
 			Assert.Contains("Active player Bob profile loaded", log);
 			Assert.Contains("Show modal window MenuProf\n", run.After("> click M_ProfN/Border_Cancel"));
@@ -146,12 +126,12 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = Play(run, menu, bob, new[] { "click M_Main/B_Profiles", "wait 1",
+			string log = run.Play(Script(FirstRun, bob, new[] { "click M_Main/B_Profiles", "wait 1",
 				"click M_Prof/Border_ButtonCenter01", "wait 1", "click M_ProfD/Border_ButtonCenter", "wait 1",
 				"click M_Prof/Border_ButtonCenter01", "wait 1", "key Escape", "wait 1",
 				"click M_Prof/Border_ButtonCenter01", "wait 1", "click M_ProfD/Border_ButtonCenter01", "wait 2",
-				"click M_Prof/Border_ButtonCenter01", "wait 1", "key Delete", "wait 3", "type Y", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" });
-			Assert.DoesNotContain("destroyed", Between(run, "> click M_Prof/Border_ButtonCenter01", "> click M_ProfD/Border_ButtonCenter01"));
+				"click M_Prof/Border_ButtonCenter01", "wait 1", "key Delete", "wait 3", "type Y", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" }));
+			Assert.DoesNotContain("destroyed", Between(run.output, "> click M_Prof/Border_ButtonCenter01", "> click M_ProfD/Border_ButtonCenter01"));
 			Assert.Contains("Player Bob destroyed\nActive player PlayerX profile loaded", log);
 			Assert.Contains("Show modal window MenuNewPl", run.After("Player PlayerX destroyed"));
 			Assert.Contains("Player: PlayerY created", log);
@@ -164,8 +144,8 @@ public class MainMenuTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = Play(run, menu, new[] { "click M_Main/B_Quit", "wait 1", "click M_Quit/Border_ButtonCenter", "wait 1",
-				"key Escape", "wait 1", "key Escape", "wait 1", "key Escape", "wait 1", "click M_Quit/Border_ButtonCenter01", "wait 3", "click M_Main/B_Options" });
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_Quit", "wait 1", "click M_Quit/Border_ButtonCenter", "wait 1",
+				"key Escape", "wait 1", "key Escape", "wait 1", "key Escape", "wait 1", "click M_Quit/Border_ButtonCenter01", "wait 3", "click M_Main/B_Options" }));
 			Assert.Equal(3, Count(log, "Show modal window MenuQuit"));
 			Assert.Matches("Save config: .*\nPlayer PlayerX saved\nApplication closed\n$", run.After("> click M_Quit/Border_ButtonCenter01"));
 			Assert.True(File.Exists(Path.Combine(Players(run), "_1_" + Profile("PlayerX"))));
@@ -194,9 +174,9 @@ public class MainMenuTests
 		{
 			PListSerializer.SavePlistToFile(Path.Combine(run.dir, "Load", "Settings.plist"), new Hashtable { { "Debug", true }, { "MoreGames", true },
 				{ "MoreGamesUrl01", "http://example.com/one" }, { "Zenrivo", true }, { "ZenrivoUrl", "http://example.com/partner" } });
-			string log = Play(run, menu, new[] { "click M_MainAdd/Button_MoreGames", "wait 1", "click M_MainAddTable/Button_SM1", "click M_MainAddTable/Button_SM2",
+			string log = run.Play(Script(FirstRun, new[] { "click M_MainAdd/Button_MoreGames", "wait 1", "click M_MainAddTable/Button_SM1", "click M_MainAddTable/Button_SM2",
 				"click M_MainAddTable/Border_Close", "wait 1", "click M_MainAdd/Button_MoreGames", "wait 1", "key Escape", "wait 1",
-				"click M_Main_ixviRen/Button_ixviRen", "wait 3", "click M_Main/B_Options" });
+				"click M_Main_ixviRen/Button_ixviRen", "wait 3", "click M_Main/B_Options" }));
 			Assert.Equal(2, Count(log, "Show modal window MenuMainAddTable"));
 			Assert.StartsWith("> click M_MainAddTable/Button_SM1\nApplication.OpenURL(http://example.com/one)\n", run.After("> click M_MainAddTable/Button_SM1"));
 			Assert.Equal(1, Count(log, "Application.OpenURL(http://example.com/one)"));
@@ -210,13 +190,13 @@ public class MainMenuTests
 		string[] click = { "click MenuMain/Text_Version", "wait 2" };
 		using (GameRun run = new GameRun())
 		{
-			Play(run, menu, click);
+			run.Play(Script(FirstRun, click));
 			Assert.DoesNotContain("Show", run.After("> click MenuMain/Text_Version"));
 		}
 		using (GameRun run = new GameRun())
 		{
 			PListSerializer.SavePlistToFile(Path.Combine(run.dir, "Load", "Settings.plist"), new Hashtable { { "Debug", true }, { "Build", "v 1.99o" } });
-			Play(run, menu, click);
+			run.Play(Script(FirstRun, click));
 			Assert.Contains("Show main window StateOutro2", run.After("> click MenuMain/Text_Version"));
 		}
 	}

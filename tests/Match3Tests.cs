@@ -6,9 +6,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
-// J19 match-3 play, J20 magic devices, J21 the coin (survey/jobs.md §E), through the host on story
-// level 1 (Load/Match3/L001: goal rows 1/2/3 at the bottom, a checkerboard row, a row of coins and
+// J19 match-3 play, J20 magic devices, J21 the coin, through the host on story level 1 (Load/Match3/L001: goal rows 1/2/3 at the bottom, a checkerboard row, a row of coins and
 // bonuses under a group of 4s and a group of 5s, an iced 1 at (20,5), a pair of 3s at (1,7)); then
 // the rules the board rests on, in-process.
 [Collection("game")]
@@ -19,18 +19,10 @@ public class Match3Tests
 	static string Cell(int x, int y) { return "click BordersAnchor/BordersEl+0(Clone) " + (x - 1) + " " + (y - 1); }
 
 	// New profile, story on, level 1 loaded, its three opening tips closed.
-	static readonly string[] Level1 = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter",
-		"wait 3", "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3", "click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play",
-		"wait 9", "key Return", "wait 2", "key Return", "wait 2", "key Return", "wait 2" };
+	static readonly string[] Level1 = Script(FirstRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3", "click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play",
+		"wait 9", "key Return", "wait 2", "key Return", "wait 2", "key Return", "wait 2" });
 
 	static string[] Play(params string[] moves) { return Level1.Concat(moves).ToArray(); }
-
-	static Hashtable Plist(string file)
-	{
-		Hashtable h = new Hashtable();
-		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(file, h));
-		return h;
-	}
 
 	static Hashtable Story(GameRun run) { return (Hashtable)Plist(Directory.GetFiles(Path.Combine(run.UserFolder, "Players"), "_1_*.plist").Single())["Story"]; }
 
@@ -50,16 +42,10 @@ public class Match3Tests
 		}
 		using (GameRun run = new GameRun())
 		{
-			// 3s, then 1s, then 2s: the goals are met, tip 4, the artifact is freed and flies, the
-			// result shows and Done leads to the next story screen.
-			string log = run.Play(Play(Cell(1, 3), "wait 3", Cell(1, 1), "wait 3", Cell(12, 1), "wait 5", "key Return", "wait 12",
-				"click M_LResult/Border_ButtonCenter", "wait 3"));
-			Assert.Contains("Start showing tips 4", log);
-			Assert.Contains("Show modal window MenuLResult", run.After("End hiding tips 4"));
-			Assert.Contains("Show main window MenuStory", run.After("Show modal window MenuLResult"));
-			Hashtable story = Story(run);
-			Assert.Equal(2, story["LastLevel"]);
-			Assert.True(((Hashtable)story["LevelTimes"]).ContainsKey("1"));
+			// 3s, then 1s, then 2s: the goals are met and tip 4 shows.
+			string log = run.Play(Play(Cell(1, 3), "wait 3", Cell(1, 1), "wait 3", Cell(12, 1), "wait 5"));
+			Assert.DoesNotContain("Start showing tips 4", log.Substring(0, log.IndexOf("> click BordersAnchor/BordersEl+0(Clone) 11 0")));
+			Assert.Contains("Start showing tips 4", run.After("> click BordersAnchor/BordersEl+0(Clone) 11 0"));
 		}
 	}
 

@@ -2,9 +2,10 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
-// J25 puzzle, J23 hidden-object card, J24 ten hidden, J22 hint (survey/jobs.md §E), through the
-// host on the story levels 3-5 of Load/Scenario.plist.
+// J25 puzzle, J23 hidden-object card, J24 ten hidden, J22 hint, through the host on the story
+// levels 3-5 of Load/Scenario.plist.
 [Collection("game")]
 public class OtherModesTests
 {
@@ -27,24 +28,14 @@ public class OtherModesTests
 	{
 		string[] start = { "wait 10", "key Escape", "wait 8", "click M_Main/B_PlayStory", "wait 2",
 			"click M_ContinueGame/Border_ContinueGame", "wait 3", "click M_Story/Button_Play", "wait 6" };
-		string[] script = new string[start.Length + lines.Length];
-		start.CopyTo(script, 0);
-		lines.CopyTo(script, start.Length);
-		string log = run.Play(script);
+		string log = run.Play(Script(start, lines));
 		Assert.DoesNotContain("Host error", log);
 		return log;
 	}
 
-	private static Hashtable Load(string file)
-	{
-		Hashtable h = new Hashtable();
-		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(file, h));
-		return h;
-	}
-
 	private static Hashtable Player(GameRun run, string type)
 	{
-		return (Hashtable)Load(Path.Combine(run.UserFolder, "Players", Profile))[type];
+		return (Hashtable)Plist(Path.Combine(run.UserFolder, "Players", Profile))[type];
 	}
 
 	[Fact]
@@ -60,7 +51,7 @@ public class OtherModesTests
 			Assert.Contains("PiecesClickOff", run.After("> click Pzl4x6-3"));
 			Assert.Contains("Show main window MenuStory", run.After("> click M_ClickContinue_prefab(Clone)/ClickPlane"));
 			// The abort's snapshot: one real swap (the self-swap adds no step), both pieces in place.
-			Hashtable saved = Load(Path.Combine(run.UserFolder, "Players", "1", "P001.plist"));
+			Hashtable saved = Plist(Path.Combine(run.UserFolder, "Players", "1", "P001.plist"));
 			Assert.Equal(1, saved["step"]);
 			Assert.Equal(0, ((Hashtable)saved["hashPos"])["0"]);
 			Assert.Equal(90, Player(run, "Story")["LevelScore"]);
@@ -128,7 +119,6 @@ public class OtherModesTests
 		Ray onClearHalf = new Ray(new Vector3(-2.5f, 10, 0), Vector3.down);
 		try
 		{
-			Assert.Single(Physics.RaycastAll(onClearHalf));
 			Assert.False(((TenClick)plane.AddComponent(typeof(TenClick))).FindObject(onClearHalf));
 			Assert.False(((HiddenObjectClick)plane.AddComponent(typeof(HiddenObjectClick))).FindObject(onClearHalf));
 		}

@@ -9,13 +9,11 @@ using Xunit;
 using static GameRun;
 using Assert = Xunit.Assert;
 
-// J14, J15, J18, J26-J30 (survey/jobs.md §C, §E): story mode from the main menu to the end of a
+// J14, J15, J18, J26-J30: story mode from the main menu to the end of a
 // level, through the host; then the rules they rest on, in-process.
 [Collection("game")]
 public class StoryTests
 {
-	// First run: skip the intro, name the profile "PlayerX"; the main menu is then in front.
-	private static readonly string[] firstRun = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
 	// A later run with the profile: skip the intro to the main menu.
 	private static readonly string[] laterRun = { "wait 10", "key Escape", "wait 8" };
 	// First story play: difficulty dialog, story screen 1, its second page, Play.
@@ -32,9 +30,7 @@ public class StoryTests
 
 	private static Hashtable Story(GameRun run)
 	{
-		Hashtable profile = new Hashtable();
-		Assert.Equal(string.Empty, PListSerializer.LoadPlistFromFile(Profile(run), profile));
-		return (Hashtable)profile["Story"];
+		return (Hashtable)Plist(Profile(run))["Story"];
 	}
 
 	/// <summary>Rewrites the active profile with the story progress given (the rest from defaults).</summary>
@@ -61,7 +57,7 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(firstRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Relax", "wait 1",
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Relax", "wait 1",
 				"click M_SelectDifficulty/Border_Play", "wait 3" }));
 			Assert.Contains("Show modal window MenuSelectDifficulty", run.After("> click M_Main/B_PlayStory"));
 			Assert.Contains("Show main window MenuStory", run.After("> click M_SelectDifficulty/Border_Play"));
@@ -88,7 +84,7 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(firstRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3",
+			string log = run.Play(Script(FirstRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3",
 				"click M_Story/Button_Play", "wait 1", "click MenuStory/ClickPlane", "wait 2", "key Return", "wait 2" }));
 			Assert.DoesNotContain("GamePlay", Between(log, "> click M_Story/Button_Play", "> key Return"));
 			Assert.Contains("StoryNext click occured", run.After("> click MenuStory/ClickPlane"));
@@ -110,7 +106,7 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Script(firstRun, storyOne, closeTips));
+			run.Play(Script(FirstRun, storyOne, closeTips));
 			string level = Path.Combine(run.UserFolder, "Players", "1", "L001.plist");
 			string load = run.After("Show main window GamePlay");
 			Assert.Contains("ShowBG Background_01_January", Between(load, "Show main window GamePlay", "Loaded level " + level));
@@ -137,7 +133,7 @@ public class StoryTests
 				int first = s.IndexOf("<integer>10</integer>");
 				return s.Substring(0, first) + "<integer>3</integer>" + s.Substring(first + 21).Replace("<integer>10</integer>", "<integer>0</integer>");
 			});
-			string log = run.Play(Script(firstRun, storyOne, closeTips, new[] { "click BordersAnchor/BordersEl+0(Clone)", "wait 5",
+			string log = run.Play(Script(FirstRun, storyOne, closeTips, new[] { "click BordersAnchor/BordersEl+0(Clone)", "wait 5",
 				"click M_Tips/Group01/Border_Button_Ok", "wait 6", "click M_LResult/Border_ButtonCenter", "wait 2",
 				"click M_LResult/Border_ButtonCenter", "wait 3" }));
 			Assert.Contains("Start showing tips 4", run.After("> click BordersAnchor/BordersEl+0(Clone)"));
@@ -158,7 +154,7 @@ public class StoryTests
 		{
 			TipsOff(run);
 			Edit(run, "Match3/L001.plist", s => s.Replace("<integer>600</integer>", "<integer>5</integer>"));
-			string log = run.Play(Script(firstRun, storyOne, new[] { "wait 5", "click M_GameOver/Border_Button01", "wait 12",
+			string log = run.Play(Script(FirstRun, storyOne, new[] { "wait 5", "click M_GameOver/Border_Button01", "wait 12",
 				"click M_GameOver/Border_Button02", "wait 2" }));
 			Assert.Contains("Show modal window MenuGameOver", Between(log, "Loaded level", "> click M_GameOver/Border_Button01"));
 			string retry = Between(log, "> click M_GameOver/Border_Button01", "> click M_GameOver/Border_Button02");
@@ -173,7 +169,7 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(firstRun, storyOne.Take(7).ToArray(), new[] { "key Escape", "wait 5", "click M_Cons_Match3/Button_Menu", "wait 1" },
+			string log = run.Play(Script(FirstRun, storyOne.Take(7).ToArray(), new[] { "key Escape", "wait 5", "click M_Cons_Match3/Button_Menu", "wait 1" },
 				closeTips, new[] { "click M_Cons_Match3/Button_Menu", "wait 2", "click M_Abort/Border_Button01", "wait 2",
 				"key Escape", "wait 2", "click M_Abort/Border_Button02", "wait 2" }));
 			string level = Path.Combine(run.UserFolder, "Players", "1", "L001.plist");
@@ -195,7 +191,7 @@ public class StoryTests
 		using (GameRun run = new GameRun())
 		{
 			TipsOff(run);
-			string log = run.Play(Script(firstRun, storyOne, new[] { "click M_Cons_Match3/Button_Quest", "wait 2", "click M_Help/Border_Close", "wait 2" }));
+			string log = run.Play(Script(FirstRun, storyOne, new[] { "click M_Cons_Match3/Button_Quest", "wait 2", "click M_Help/Border_Close", "wait 2" }));
 			string help = Between(log, "> click M_Cons_Match3/Button_Quest", "> click M_Help/Border_Close");
 			Assert.Contains("TimeManager time stoped", help);
 			Assert.Contains("Show modal window MenuHelp", help);
@@ -208,7 +204,7 @@ public class StoryTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string log = run.Play(Script(firstRun, storyOne, new[] { "click M_Tips/Group01/Border_Button_Ok", "wait 2", "key Space", "wait 2",
+			string log = run.Play(Script(FirstRun, storyOne, new[] { "click M_Tips/Group01/Border_Button_Ok", "wait 2", "key Space", "wait 2",
 				"click M_Cons_Match3/Button_Quest", "wait 2", "click M_Cons_Match3/Button_Menu", "wait 2", "click M_Abort/Border_Button02", "wait 2",
 				"click M_Main/B_Options", "wait 2", "click M_Opt/Border_ST", "wait 1", "click M_Opt/Border_ButtonCenter", "wait 2",
 				"click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 3" }, storyOne.Skip(4).ToArray()));
