@@ -10,8 +10,6 @@ using static GameRun;
 // to the first click on the board.
 public class ArcadeOutroTests
 {
-	private static readonly string[] menu = { "wait 10", "key Escape", "wait 8" };
-
 	private static string Profile(GameRun run, string story, string arcade)
 	{
 		string file = Path.Combine(run.UserFolder, "Players", "_1_0050006C00610079006500720058.plist");
@@ -51,7 +49,7 @@ public class ArcadeOutroTests
 
 			// The shipped story level 11, the hidden-object card: tip 15, the card, tip 121, then tip 118.
 			string file = Profile(run, "<key>LastLevel</key><integer>11</integer><key>Difficulty</key><string>Action</string>", "");
-			log = run.Play(menu.Concat(new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 8", "key Return",
+			log = run.Play(LaterRun.Concat(new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 8", "key Return",
 				"wait 14", "key Return", "wait 2", "move All_Right/CardRight", "wait 1", "click All_Right/CardRight", "wait 20", "key Return", "wait 8" }).ToArray());
 			Assert.Contains("Start showing tips 118", log);
 			Assert.Equal(false, Saved(file, "Arcade")["GameLock"]);
@@ -59,7 +57,7 @@ public class ArcadeOutroTests
 			OneClickLevel(run, "23");
 
 			Profile(run, "", "<key>LastLevel</key><integer>3</integer><key>GameLock</key><false/><key>Castles</key><dict><key>1</key><true/></dict>" + Times("22=30 23=70 24=30 25=30 26=30 27=30 28=30"));
-			log = run.Play(menu.Concat(new[] { "click M_Main/B_PlayArcade", "wait 2", "click M_ArcadeM/Border_Next", "wait 2", "click M_Arcade/Border_Back",
+			log = run.Play(LaterRun.Concat(new[] { "click M_Main/B_PlayArcade", "wait 2", "click M_ArcadeM/Border_Next", "wait 2", "click M_Arcade/Border_Back",
 				"wait 2", "click M_ArcadeM/Border_Next", "wait 2", "click M_Arcade/Level_M1_L02", "click M_Arcade/Button_Spring", "click M_Arcade/Level_M1_L02",
 				"click M_Arcade/Button_Winter", "click M_Arcade/Level_M1_L05", "click M_Arcade/Border_Play", "wait 7", "click BordersAnchor/BordersEl+0(Clone)",
 				"wait 8", "click M_LResult/Border_ButtonCenter", "wait 2", "click M_LResult/Border_ButtonCenter", "wait 3", "click M_ArcadeM/Border_Back", "wait 3" }).ToArray());
@@ -90,7 +88,7 @@ public class ArcadeOutroTests
 			Assert.Contains("Show main window MenuMain", run.After("Start hiding tips 123"));
 
 			string file = Profile(run, "<key>LastLevel</key><integer>182</integer><key>Difficulty</key><string>Action</string><key>TotalScore</key><integer>500</integer>", "");
-			log = run.Play(menu.Concat(new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 10",
+			log = run.Play(LaterRun.Concat(new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 10",
 				"key Return", "wait 12" }).Concat(Enumerable.Repeat(new[] { "key Return", "wait 3" }, 5).SelectMany(x => x))
 				.Concat(new[] { "wait 22", "click M_Tips/Group01/Border_Button_Ok", "wait 3" }).ToArray());
 			for (int i = 1; i <= 17; i++) Assert.Contains("OutroGo " + i + "\n", log);

@@ -13,8 +13,10 @@ using Xunit;
 /// </summary>
 public sealed class GameRun : IDisposable
 {
+	/// <summary>A later run with a profile: skip the intro to the main menu.</summary>
+	public static readonly string[] LaterRun = { "wait 10", "key Escape", "wait 8" };
 	/// <summary>A first run: skip the intro, name the profile "PlayerX"; the main menu is then in front.</summary>
-	public static readonly string[] FirstRun = { "wait 10", "key Escape", "wait 8", "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" };
+	public static readonly string[] FirstRun = Script(LaterRun, new[] { "type X", "wait 1", "click M_NewPl/Border_ButtonCenter", "wait 3" });
 
 	public readonly string dir;
 	public string output = "";

@@ -80,7 +80,7 @@ public class MainMenuTests
 		using (GameRun run = new GameRun())
 		{
 			ScoredProfile(run);
-			string log = run.Play("wait 10", "key Escape", "wait 8", "click M_Main/B_Score", "wait 1", "click M_Scor/Border_ButtonCenter", "wait 1");
+			string log = run.Play(Script(LaterRun, new[] { "click M_Main/B_Score", "wait 1", "click M_Scor/Border_ButtonCenter", "wait 1" }));
 			Assert.Contains("Show modal window MenuScor", log);
 			Hashtable hall = (Hashtable)Plist(Path.Combine(run.UserFolder, "Config.plist"))["HallOfFame"];
 			Assert.Equal(2, hall.Count);
@@ -158,8 +158,8 @@ public class MainMenuTests
 		using (GameRun run = new GameRun())
 		{
 			ScoredProfile(run);
-			string log = run.Play("wait 10", "key Escape", "wait 8", "click M_Main/B_Stump", "wait 4", "click Background_14_Stump/Border_Close", "wait 3",
-				"click M_Main/B_Stump", "wait 4", "key Escape", "wait 3", "click M_Main/B_Options", "wait 1");
+			string log = run.Play(Script(LaterRun, new[] { "click M_Main/B_Stump", "wait 4", "click Background_14_Stump/Border_Close", "wait 3",
+				"click M_Main/B_Stump", "wait 4", "key Escape", "wait 3", "click M_Main/B_Options", "wait 1" }));
 			Assert.Equal(2, Count(log, "ShowBG Background_14_Stump"));
 			Assert.Equal(2, Count(log, "HideBG Background_14_Stump"));
 			Assert.DoesNotContain("MenuQuit", log);

@@ -8,9 +8,10 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// J19 match-3 play, J20 magic devices, J21 the coin, through the host on story level 1 (Load/Match3/L001: goal rows 1/2/3 at the bottom, a checkerboard row, a row of coins and
-// bonuses under a group of 4s and a group of 5s, an iced 1 at (20,5), a pair of 3s at (1,7)); then
-// the rules the board rests on, in-process.
+// J19 match-3 play, J20 magic devices, J21 the coin, through the host on story level 1
+// (Load/Match3/L001: goal rows 1/2/3 at the bottom, a checkerboard row, a row of coins and bonuses
+// under a group of 4s and a group of 5s, an iced 1 at (20,5), a pair of 3s at (1,7)); then the
+// rules the board rests on, in-process.
 [Collection("game")]
 public class Match3Tests
 {

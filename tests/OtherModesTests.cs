@@ -26,9 +26,8 @@ public class OtherModesTests
 	// Boot, skip the intro, continue the story and play its current level; then the given lines.
 	private static string Play(GameRun run, params string[] lines)
 	{
-		string[] start = { "wait 10", "key Escape", "wait 8", "click M_Main/B_PlayStory", "wait 2",
-			"click M_ContinueGame/Border_ContinueGame", "wait 3", "click M_Story/Button_Play", "wait 6" };
-		string log = run.Play(Script(start, lines));
+		string[] start = { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 3", "click M_Story/Button_Play", "wait 6" };
+		string log = run.Play(Script(LaterRun, start, lines));
 		Assert.DoesNotContain("Host error", log);
 		return log;
 	}

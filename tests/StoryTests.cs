@@ -14,8 +14,6 @@ using Assert = Xunit.Assert;
 [Collection("game")]
 public class StoryTests
 {
-	// A later run with the profile: skip the intro to the main menu.
-	private static readonly string[] laterRun = { "wait 10", "key Escape", "wait 8" };
 	// First story play: difficulty dialog, story screen 1, its second page, Play.
 	private static readonly string[] storyOne = { "click M_Main/B_PlayStory", "wait 2", "click M_SelectDifficulty/Border_Play", "wait 3",
 		"click MenuStory/ClickPlane", "wait 2", "click M_Story/Button_Play", "wait 8" };
@@ -64,7 +62,7 @@ public class StoryTests
 			Assert.Equal("Relax", Story(run)["Difficulty"]);
 
 			SetStory(run, 2, 500, "Relax");
-			log = run.Play(Script(laterRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_NewGame", "wait 2",
+			log = run.Play(Script(LaterRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_NewGame", "wait 2",
 				"click M_ConfirmNewGame/Border_ButtonCenter", "wait 2", "click M_ContinueGame/Border_NewGame", "wait 2",
 				"click M_ConfirmNewGame/Border_ButtonCenter01", "wait 2" }));
 			Assert.Contains("Show modal window MenuContinueGame", Between(log, "> click M_Main/B_PlayStory", "> click M_ContinueGame/Border_NewGame"));
@@ -92,7 +90,7 @@ public class StoryTests
 			Assert.DoesNotContain("not found!", log);
 
 			SetStory(run, 2, 0, "Action");
-			log = run.Play(Script(laterRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 3",
+			log = run.Play(Script(LaterRun, new[] { "click M_Main/B_PlayStory", "wait 2", "click M_ContinueGame/Border_ContinueGame", "wait 3",
 				"click M_Story/Coffer/Down", "wait 3", "click M_Story/Button_Play", "wait 1", "key Escape", "wait 3", "click M_Story/Button_Play", "wait 2" }));
 			Assert.Contains("Show main window MenuStory", run.After("> click M_ContinueGame/Border_ContinueGame"));
 			Assert.DoesNotContain("GamePlay", Between(log, "> click M_Story/Coffer/Down", "> key Escape"));
