@@ -87,9 +87,9 @@ public class AnimatedTexturePingPong : MonoBehaviour
 		if (ind != oldindex) 
 		{
 			oldindex = ind;
-			// ind already includes cell, so cell is added a second time here.
-			int indexX = (ind + cell) % col;
-			int indexY = (ind + cell) / col;
+			// ind already includes cell.
+			int indexX = ind % col;
+			int indexY = ind / col;
 			offset = new Vector2(indexX * cellsize.x, 1f - cellsize.y - indexY * cellsize.y);
 			renderer.material.SetTextureOffset("_MainTex", offset);
 			renderer.material.SetTextureScale("_MainTex", cellsize);
