@@ -77,18 +77,22 @@ using UnityScript.Lang;
 			GlSingleton glob = GlSingleton.I();
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 			
-			// A click undoes the hover without clearing mouseenter, so a later exit undoes it a
+			// A click undoes the hover and clears mouseenter, so a later exit does not undo it a
 			// second time.
-			foreach(GameObject load in deltaScale.Keys){
-				ds = (Vector3)deltaScale[load];
-				load.transform.localScale-=ds;
-			}
-			
-			foreach(GameObject load in deltaMove.Keys){
-				ds = (Vector3)deltaMove[load];
-				Vector3 pos = load.transform.position;
-				pos.y -= ds.y;
-				load.transform.position = pos;
+			if(mouseenter){
+				foreach(GameObject load in deltaScale.Keys){
+					ds = (Vector3)deltaScale[load];
+					load.transform.localScale-=ds;
+				}
+				
+				foreach(GameObject load in deltaMove.Keys){
+					ds = (Vector3)deltaMove[load];
+					Vector3 pos = load.transform.position;
+					pos.y -= ds.y;
+					load.transform.position = pos;
+				}
+				
+				mouseenter = false;
 			}
 			
 			(GlSingleton.I().Get("ConfigArcade") as ConfigArcade).ShowTab(tab, GlSingleton.I().GetInt("SelectedLevel"));
