@@ -24,9 +24,9 @@ public class Button_PlayStoryGame : MonoBehaviour
 		if (gameObject.renderer.enabled && Interface.CheckActive (gameObject)) {
 			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
-			// Returns with "ButtonsBusy" still set when gameplay is not loaded; nothing clears it
-			// here.
+			// Clears "ButtonsBusy" and returns when gameplay is not loaded.
 			if (!((GlSingleton)GlSingleton.I()).GetBoolean ("GamePlayLoaded")) {
+				((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", false);
 				return;
 			}
 			((ConfigStory)GlSingleton.I().Get ("ConfigStory")).StartCoroutine_Auto (((ConfigStory)GlSingleton.I().Get ("ConfigStory")).PlayGame ());
