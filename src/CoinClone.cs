@@ -70,11 +70,11 @@ public class CoinClone : MonoBehaviour
 		RaycastHit[] array = null;
 		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
 		Ray ray = camera.ScreenPointToRay(Input.mousePosition);
-		// All hits are scanned, so a coin over several targets can act on more than one of them.
+		// Hits are scanned until one of them acts, so a coin over several targets acts only once.
 		array = Physics.RaycastAll(ray);
 		int num = default(int);
 		bool flag = false;
-		for (i = 0; i < array.Length; i = checked(i + 1))
+		for (i = 0; i < array.Length && !flag; i = checked(i + 1))
 		{
 			switch (((UnityEngine.Object)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject).name)
 			{
