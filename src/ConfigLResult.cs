@@ -555,6 +555,7 @@ public class ConfigLResult : MonoBehaviour
 	/// </summary>
 	public IEnumerator ShowArtifactResult()
 	{
+		onShowArtefact = true;
 		Msg.Call("ArtifactJump");
 		while (onShowArtefact)
 		{
