@@ -269,14 +269,14 @@ public class ConfigOutro2 : MonoBehaviour
 
 		yield return new WaitForSeconds(0.3f);
 
-		if (iForcedHide) yield break;
+		if (iForcedHide) { Destroy(particlesCircle); yield break; }
 
 		go.active = true;
 		InitAlpha(go, 0);
 		iTween.fadeTo(go, new Hashtable { { "alpha", 1f }, { "time", 1.5f } });
 		yield return new WaitForSeconds(1f);
 
-		if (iForcedHide) yield break;
+		if (iForcedHide) { Destroy(particlesCircle); yield break; }
 
 		ParticlesEnable(particlesCircle, false);
 		Destroy(particlesCircle, 1.5f);
@@ -294,6 +294,8 @@ public class ConfigOutro2 : MonoBehaviour
 		StartCoroutine(CreatePrtHide(i, pers));
 
 		yield return new WaitForSeconds(1.5f);
+
+		if (iForcedHide) yield break;
 
 		// Subtracting (0, -1.6, 0.5) gives +1.6 in y and -0.5 in z, which is 3.2 units higher than
 		// the hide effect's point in CreatePrtHide.
