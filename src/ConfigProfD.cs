@@ -106,11 +106,11 @@ public class ConfigProfD : MonoBehaviour
 	{
 		GlSingleton glSingleton = GlSingleton.I();
 		bool flag = false;
-		// The click flag is cleared only when the deletion succeeds, so a failed delete is tried
-		// again on the next frame.
+		// The click flag is cleared before the deletion is attempted, so a failed delete waits for
+		// another click.
+		Button_ProfDDel.done = false;
 		if (PlayerProp.DeletePlayer())
 		{
-			Button_ProfDDel.done = false;
 			needupdate = true;
 			flag = false;
 			if ((bool)(UnityEngine.Object)mm)
