@@ -303,15 +303,23 @@ public class ConfigStump : MonoBehaviour
 	 // Delay after stopping tweens, then fade in to blinkalpha, out to 0, and deactivate; one
 	 // cycle takes 0.3 + 2 × (blinktime + 0.1) s, 3.5 s by default.
 	 yield return new WaitForSeconds(myfloat);
+	 if(IsPersActive(person)){persblinkhash.Remove(person); yield break;}
 	 
      person.active=true;
 	 iTween.fadeTo(person, new Hashtable(){{"time",blinktime},{"alpha",blinkalpha}});
 	 yield return new WaitForSeconds(blinktime+0.1f);
+	 if(IsPersActive(person)){persblinkhash.Remove(person); yield break;}
      iTween.fadeTo(person, new Hashtable(){{"time",blinktime},{"alpha",0.0f}});
 	 yield return new WaitForSeconds(blinktime+0.1f);
-	 person.active=false;
+	 if(!IsPersActive(person)) person.active=false;
 	 persblinkhash.Remove(person);
 	 }
+	}
+	
+	private bool IsPersActive(GameObject go)
+	{
+	  int i=System.Array.IndexOf(persons,go);
+	  return i>=0 && persactive[i];
 	}
 	
 	public void PersBlink()
