@@ -306,6 +306,7 @@ public class ConfigTips : MonoBehaviour
 		if (num >= 900)
 		{
 			artifact.active = false;
+			imageHint.active = false;
 			
 			num -= 900;
 			
