@@ -30,7 +30,7 @@ public class DisperseIdol : MonoBehaviour
 		disperseParticle.transform.position = gameObject.transform.position + correction;
 		// Particles dying below this y, 0.1 under the mesh bottom, drives the loop in
 		// EmitParticles.
-		bottomLimit = disperseParticle.transform.position.y - meshfltr.mesh.bounds.extents.y - 0.1f;
+		bottomLimit = disperseParticle.transform.position.y - gameObject.transform.lossyScale.y * meshfltr.mesh.bounds.extents.y - 0.1f;
 		
 		var calcsz = gameObject.transform.lossyScale.y * meshsz.y;
 		var df = disperseParticle.transform.localScale;
