@@ -608,6 +608,7 @@ public class EditMenu : MonoBehaviour {
 				else 
 				if (ms==1) {
 					checkLoad = false;
+					inBackup = false;
 					(GlSingleton.I().Get("LevelUtils") as LevelUtils).StartCoroutine_Auto((GlSingleton.I().Get("LevelUtils") as LevelUtils).LevelFromEditor(GlSingleton.I().GetString("GameType"), GlSingleton.I().GetInt("LevelNumber")));
 					
 					Msg.Call("FlipPage");					
@@ -621,6 +622,7 @@ public class EditMenu : MonoBehaviour {
 				else 
 				if (ms==2){
 					checkLoad = false;
+					inBackup = false;
 					(GlSingleton.I().Get("LevelUtils") as LevelUtils).StartCoroutine_Auto((GlSingleton.I().Get("LevelUtils") as LevelUtils).LevelFromEditor(GlSingleton.I().GetString("GameType"), GlSingleton.I().GetInt("LevelNumber")));
 
 					Msg.Call("FlipPage");					
@@ -699,6 +701,7 @@ public class EditMenu : MonoBehaviour {
 				}
 				else if (ms==1) {
 					checkDelete = false;
+					inBackup = false;
 					DeleteLevel();
 					needRefresh = true;
 				}

@@ -91,6 +91,16 @@ public class CheatEditorTests
 			Assert.Contains("GUI: All unsaved changes will be lost!", run.After("> gui Exit"));
 			Assert.Contains("Application closed", run.After("> gui Exit"));
 		}
+		using (GameRun run = new GameRun())
+		{
+			// Cancel on a second Load puts back L002 (artifact 302), the level the first Load took,
+			// not story level 1 (301) from before it; the level is saved on quit.
+			run.Play(Script(FirstRun, story, new[] { "click M_Story/Button_Play", "wait 3", "key LeftControl+LeftAlt+BackQuote", "wait 2",
+				"gui Load...", "wait 1", "guitext L002", "gui OK", "wait 3", "gui Load...", "wait 1", "gui Cancel", "wait 3" }));
+			int[] blocks = ((Hashtable)Plist(Path.Combine(run.UserFolder, "Players", "1", "L002.plist"))["Blocks"]).Values.Cast<int>().ToArray();
+			Assert.Contains(302, blocks);
+			Assert.DoesNotContain(301, blocks);
+		}
 	}
 
 	[Fact]
