@@ -104,6 +104,7 @@ public class ElementBrush : MonoBehaviour
 				else 
 				{
 					glsingleton.GetGA().CreateElement(targetlayer, vcr, "add", 0);
+					lastvCR = vcr;
 					yield return new WaitForSeconds(0.5f);
 					deladd = true;
 				}
