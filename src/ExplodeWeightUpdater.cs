@@ -140,9 +140,9 @@ public class ExplodeWeightUpdater : MonoBehaviour
     	Hashtable els = currentlayer.elements.Clone() as Hashtable;
 	    
 	    foreach (string key in els.Keys) {
-		    // Reads from the live table, so a key removed since the copy yields null here.
+		    // Reads from the live table, so a key removed since the copy yields null and is skipped.
 		    el = (Element)currentlayer.elements[key];
-		    if (el.elexpl > maxExplWeight)
+		    if (el != null && el.elexpl > maxExplWeight)
 			    maxExplWeight = el.elexpl;
             yield return null;
 	    }
