@@ -124,7 +124,7 @@ public class ExplodeWeightUpdater_reserv : MonoBehaviour
 	    
 	    foreach (string key in els.Keys) {
 		    el = (Element)currentlayer.elements[key];
-		    if (el.elexpl > maxExplWeight)
+		    if (el != null && el.elexpl > maxExplWeight)
 			    maxExplWeight = el.elexpl;
             yield return null;
 	    }
