@@ -257,7 +257,7 @@ public class LayerBlocks : LayerBody
 		UnityScript.Lang.Array n = new UnityScript.Lang.Array();
 		// Board positions are 1-based. The list n holds cells already claimed by a drawn artifact,
 		// so an artifact is drawn once and not again from the cells it covers.
-		for (int p = 0; p < bodysize.y; p++)
+		for (int p = Mathf.CeilToInt(bodysize.y) - 1; p >= 0; p--)
 		{
 			for (int s = 0; s < bodysize.x; s++)
 			{
