@@ -57,7 +57,7 @@ public class LayerBody
         elMeshMergerUpd.Init(elMaterial);
         InitTextLabel();
         elAnchorPos = elAnchor.transform.localPosition;
-        textAnchorPos = elAnchor.transform.localPosition;
+        textAnchorPos = textAnchor.transform.localPosition;
     }
     
     /// <summary>
@@ -139,13 +139,13 @@ public class LayerBody
     }
     
     /// <summary>
-    /// Only the cell range is checked; an empty cell inside the board makes GetElement return null
-    /// and the field access throws.
+    /// A cell outside the board or an empty cell inside it gives 0.
     /// </summary>
     public int GetExplWeight(Vector2 pos, string addkey)
     {
         if (!ValidXY(pos)) return 0;
-        return GetElement(pos, addkey).elexpl;
+        Element el = GetElement(pos, addkey);
+        return el != null ? el.elexpl : 0;
     }
     
     /// <summary>
