@@ -9,6 +9,7 @@ public class LevelUtils : MonoBehaviour
     /// the main loop rather than inside the message call.
     /// </summary>
     private bool doFlipPage = false;
+    private Texture2D lastRollTex = null;
     public void OnEnable() => Msg.AddListener("FlipPage", FlipPage);
     public void OnDisable() => Msg.RemoveListener("FlipPage", FlipPage);
     public void FlipPage() => doFlipPage = true;
@@ -54,6 +55,8 @@ public class LevelUtils : MonoBehaviour
 			// The grabbed screen becomes the page texture, so the page shows the old view while it
 			// turns.
 			mngRenderer.renderer.material.mainTexture = mngRollTex;
+			if (lastRollTex) Destroy(lastRollTex);
+			lastRollTex = mngRollTex;
 			pos = rollPage.transform.position;
 			pos.x = GlSingleton.I().GetGO("Center").transform.position.x;
 			pos.y = GlSingleton.I().GetGO("Center").transform.position.y;
