@@ -24,9 +24,9 @@ public void  Start (){
 
 public void  Update (){
     if (FadeIn) {
-        // The step grows with Time.time, so a light enabled later brightens faster, and the last
-        // step can overshoot EndingIntensity.
-        light.intensity += Time.time * FadeSpeed;
+        // The step scales with frame time, and the last step can overshoot EndingIntensity
+        // slightly.
+        light.intensity += Time.deltaTime * FadeSpeed;
         if (!(light.intensity < EndingIntensity)) {
             FadeIn = false;
         }
