@@ -49,14 +49,16 @@ public class MeshCombiner
 		// Get all of the MeshFilter components in the children
 		Component[] meshFilters = parentObject.GetComponentsInChildren(typeof(MeshFilter));
 		CombineInstance[] combine = new CombineInstance[meshFilters.Length];
+		int count = 0;
 		for (int i = 0; i < meshFilters.Length; i++) {
 			MeshFilter aMeshFilter = (MeshFilter)meshFilters[i];
-			if ( aMeshFilter.tag != "nomerge" )
+			if ( aMeshFilter != thisMeshFilter && aMeshFilter.tag != "nomerge" )
 			{
-				combine[i].mesh = aMeshFilter.sharedMesh;
+				combine[count].mesh = aMeshFilter.sharedMesh;
             	// Maps child local space to world, then world to parent local space. The combined
             	// mesh then lines up when drawn under the parent's own transform.
-            	combine[i].transform = worldToLocal * aMeshFilter.transform.localToWorldMatrix;
+            	combine[count].transform = worldToLocal * aMeshFilter.transform.localToWorldMatrix;
+				count++;
 				
 				//Disable the rendering
 				MeshRenderer aRenderer = (MeshRenderer)aMeshFilter.gameObject.GetComponent(typeof(MeshRenderer));
@@ -70,6 +72,7 @@ public class MeshCombiner
 			}
 		}
 		
+		Array.Resize(ref combine, count);
 		Mesh tempMesh = new Mesh();
 		tempMesh.name = parentObject.name;
 		tempMesh.CombineMeshes(combine);
