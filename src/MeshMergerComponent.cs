@@ -55,7 +55,7 @@ public class MeshMergerComponent : MonoBehaviour {
 			if ( iStop )
 				yield break;
 			
-			if ( aMesh != null && aMesh.tag != "nomerge" )
+			if ( aMesh != null && aMesh.tag != "nomerge" && ((MeshFilter)aMesh).sharedMesh != null )
 				meshList.Add((MeshFilter)aMesh);
 		}
 		
@@ -76,7 +76,7 @@ public class MeshMergerComponent : MonoBehaviour {
 				
 				aMeshFilter = meshList[i];
 				
-				// There is no null check here, so every collected filter must have a sharedMesh.
+				// Only filters with a sharedMesh were collected above.
 				vCount += aMeshFilter.sharedMesh.vertices.Length;
 				nCount += aMeshFilter.sharedMesh.normals.Length;
 				tCount += aMeshFilter.sharedMesh.triangles.Length;
