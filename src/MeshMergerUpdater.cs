@@ -30,6 +30,11 @@ public class MeshMergerUpdater : MonoBehaviour {
 	{
 		// Stopped by name, because only coroutines started by name can be stopped this way.
 		StopCoroutine("DoMerge");
+		if ( iDo )
+		{
+			iDo = false;
+			merge = true;
+		}
 	}
 
 	public void OnEnable()
