@@ -14,6 +14,8 @@ public class RandomParticles : MonoBehaviour
 	/// </summary>
 	public static bool isShowing;
 
+	private bool ownsShow;
+
 	public RandomParticles()
 	{
 	}
@@ -29,9 +31,20 @@ public class RandomParticles : MonoBehaviour
 			if (!RandomParticles.isShowing)
 			{
 				RandomParticles.isShowing = true;
+				this.ownsShow = true;
 				yield return this.StartCoroutine_Auto(this.DoShow());
 				RandomParticles.isShowing = false;
+				this.ownsShow = false;
 			}
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (this.ownsShow)
+		{
+			RandomParticles.isShowing = false;
+			this.ownsShow = false;
 		}
 	}
 
