@@ -56,7 +56,7 @@ public class RoundFreeze : MonoBehaviour
       {
         vOCR = vCR + directionDestruct[i]; 
       }
-      Destroy(explodePrefab);
+      Destroy(explodePrefab, 1.5f);
       Invoke("DestroyNow", 1.5f);
     }
     
