@@ -82,12 +82,13 @@ public class SoundUtils : MonoBehaviour
 			obj.audio.Play();
 		}else
 			Debug.LogError("No AudioClip in GlSingleton");
+		float sndLength = (se != null && se.snd) ? se.snd.length : 0f;
 
 	    // Destroy the temporary player object after playback
 	        if (destroyObject)
 	        {
     	        // Waits for the clip length before destroying the temporary player.
-    	        yield return new WaitForSeconds(se.snd.length);
+    	        yield return new WaitForSeconds(sndLength);
 				Destroy(obj);
 
 	    	    yield break;
@@ -97,7 +98,7 @@ public class SoundUtils : MonoBehaviour
 	        if (addAudioSource)
 	        {
     	        // Removes only the AudioSource added here, after the clip has had time to finish.
-    	        yield return new WaitForSeconds(se.snd.length);
+    	        yield return new WaitForSeconds(sndLength);
 
         	    // Destroy only added audio source
 				Destroy(audioSource);
