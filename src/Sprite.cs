@@ -169,7 +169,7 @@ public class Sprite : UnityEngine.GameObject
 		// with a zero pixsize the rect spans the whole sub-cell.
 		float ux2 = ux1 + sprite1_size.x - _pixsize.x*2.0f;
 		float uy2 = 1.0f - sprite0Y * sprite_size.y - sprite1Y * sprite1_size.y - _pixsize.y*2.0f;
-		float uy1 = uy2 - sprite1_size.y;
+		float uy1 = uy2 - sprite1_size.y + _pixsize.y*2.0f;
 
 		UnityEngine.Vector2[] texuv = {new UnityEngine.Vector2(ux1, uy1),//0
 										new UnityEngine.Vector2(ux1, uy2),//1
