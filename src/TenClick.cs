@@ -28,11 +28,12 @@ public class TenClick : UnityEngine.MonoBehaviour
 		UnityEngine.Texture2D texture2D = (UnityEngine.Texture2D)null;
 		UnityEngine.Color color;
 		arr = UnityEngine.Physics.RaycastAll(ray);
+		System.Array.Sort(arr, (a, b) => a.distance.CompareTo(b.distance));
 		for (i = 0; i < arr.Length; i++)
 		{
-			// RaycastAll gives no order, so the first enabled hit with a non-transparent pixel
-			// wins, not necessarily the nearest.
-			if (arr[i].transform.gameObject.renderer.enabled)
+			// Hits are sorted by distance, so the nearest enabled hit with a non-transparent pixel
+			// wins.
+			if (arr[i].transform.gameObject.renderer != null && arr[i].transform.gameObject.renderer.enabled)
 			{
 				vector = arr[i].textureCoord;
 				render = arr[i].collider.renderer;
