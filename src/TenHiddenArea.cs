@@ -934,9 +934,9 @@ public IEnumerator ObjectFound(GameObject go) {
 					parent = go2.transform.parent;
 					go2.renderer.enabled = true;
 					go2.transform.parent = goAnim.transform;
-					// Throws if the doubler exists but no Particles effect was created, since
-					// goPart is then null.
-					goPart.transform.parent = go2.transform;
+					// Particles, when created, follow the doubler.
+					if(goPart)
+						goPart.transform.parent = go2.transform;
 					if(flag)
 						go2.transform.Rotate(Vector3.up, 180, Space.Self);
 					go.renderer.enabled = false;
