@@ -28,12 +28,13 @@ public class HiddenObjectClick : MonoBehaviour {
 	public bool FindObject(Ray ray) {
 		RaycastHit[] hit = null;
 		hit = Physics.RaycastAll (ray);
+		System.Array.Sort(hit, (a, b) => a.distance.CompareTo(b.distance));
 
 		for (var i = 0; i < hit.Length; i++) {
 			
-			// Hidden and already found pieces are skipped, so one click never scores the same
-			// piece twice.
-			if ((hit[i].transform.gameObject.renderer.enabled) && (hit[i].transform.gameObject.tag != "found"))	{
+			// Hits are sorted by distance, so the nearest piece wins. Hidden and already found
+			// pieces are skipped, so one click never scores the same piece twice.
+			if (hit[i].transform.gameObject.renderer != null && (hit[i].transform.gameObject.renderer.enabled) && (hit[i].transform.gameObject.tag != "found"))	{
 				
 				Vector2 pixelUV  = hit[i].textureCoord;
 				
