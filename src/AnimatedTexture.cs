@@ -18,10 +18,9 @@ public class AnimatedTexture : MonoBehaviour
 	
 	public void Update ()
 	{
-		AnimatedTexture self = this;
 		if (iAnimate) 
 		{
-			self.SetTextureAnimation(col, row, cell, totalcells, fps);
+			SetTextureAnimation(col, row, cell, totalcells, fps);
 		}
 		
 	}

@@ -113,8 +113,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void ShowRelax()
     {
-        BackgroundManager self_ = this;
-        StartCoroutine(self_.DoShowRelax());
+        StartCoroutine(DoShowRelax());
     }
 
     public IEnumerator DoShowRelax()
@@ -216,8 +215,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void HideRelax()
     {
-        BackgroundManager self_ = this;
-        StartCoroutine(self_.DoHideRelax());
+        StartCoroutine(DoHideRelax());
     }
 
     public IEnumerator DoHideRelax()
@@ -247,8 +245,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void DisableRelax()
     {
-        BackgroundManager self_ = this;
-        self_.DoDisableRelax();
+        DoDisableRelax();
     }
 
     public void DoDisableRelax()
@@ -273,8 +270,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void EnableRelax()
     {
-        BackgroundManager self_ = this;
-        self_.DoEnableRelax();
+        DoEnableRelax();
     }
 
     public void DoEnableRelax()
@@ -297,24 +293,22 @@ public class BackgroundManager : MonoBehaviour
 
     public void ShowBG(object bgname)
     {
-        var self_ = this;
-        self_.DoShowBG((string) (bgname));
+        DoShowBG((string) (bgname));
     }
 
     public void DoShowBG(string bgname)
     {
-        BackgroundManager self_ = this;
         // Re-showing the current background, or passing null, does not hide and re-show it.
         if ((bgname != activeBG) && (bgname != null))
         {
             // The current background is hidden even when the new name turns out to be unknown,
             // which leaves activeBG empty.
-            self_.HideBG();
+            HideBG();
             if (bgList.Contains(bgname))
             {
                 GameObject go = (GameObject) (bgList[bgname]);
                 go.transform.localPosition = Vector3.zero;
-                self_.StartEmit(go);
+                StartEmit(go);
                 activeBG = bgname;
                 if (Stat.isLog)
                 {
@@ -343,8 +337,7 @@ public class BackgroundManager : MonoBehaviour
 
     public void ShowFadeBG(object bgname)
     {
-        BackgroundManager self_ = this;
-        StartCoroutine(self_.DoShowFadeBG((string) (bgname)));
+        StartCoroutine(DoShowFadeBG((string) (bgname)));
     }
 
     public IEnumerator DoShowFadeBG(string bgname)
@@ -408,13 +401,11 @@ public class BackgroundManager : MonoBehaviour
 
     public void HideBG()
     {
-        BackgroundManager self_ = this;
-        self_.DoHideBG();
+        DoHideBG();
     }
 
     public void DoHideBG()
     {
-        BackgroundManager self_ = this;
         if (activeBG == string.Empty)
         {
             return;
@@ -427,7 +418,7 @@ public class BackgroundManager : MonoBehaviour
 
         GameObject go = ((GameObject) (bgList[activeBG]));
         go.transform.localPosition = ((Vector3) (new Vector3((float) (50), (float) (0), (float) (0))));
-        self_.StopEmit(go);
+        StopEmit(go);
         activeBG = string.Empty;
     }
 

@@ -21,23 +21,21 @@ public class BackgroundMusicPlayer : MonoBehaviour
 	
 	public void Start ()
 	{
-		BackgroundMusicPlayer self = this;
 		asr  = ((AudioSource) gameObject.GetComponent("AudioSource"));
 		if (!(asr)) 
 		{
-			self.CreateAsr();
+			CreateAsr();
 		}
 		
 	}
 	
 	public void Update ()
 	{
-		BackgroundMusicPlayer self = this;
 		if (iCanGo) 
 		{
 			// A new PlayMusic runs on the first frame after Go, and it clears iCanGo at once so it
 			// starts only once.
-			self.StartCoroutine_Auto(self.PlayMusic());
+			StartCoroutine_Auto(PlayMusic());
 		}
 		
 	}

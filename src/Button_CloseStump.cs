@@ -16,17 +16,15 @@ public class Button_CloseStump : MonoBehaviour
 
     public void Update()
     {
-        Button_CloseStump self_ = this;
         // Escape triggers the same action as a click.
         if (Input.GetKeyDown(KeyCode.Escape))
-            self_.ShowMenu();
+            ShowMenu();
     }
 
     public void OnMouseDown()
     {
-        Button_CloseStump self_ = this;
 
-        self_.ShowMenu();
+        ShowMenu();
     }
 
     public void ShowMenu()

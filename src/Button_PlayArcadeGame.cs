@@ -20,23 +20,20 @@ public class Button_PlayArcadeGame : MonoBehaviour
 	
 	public void Update ()
 	{
-		Button_PlayArcadeGame thisV = this;
 		// Return and keypad Enter act like a click; Action still checks that this button is
 		// active.
 		if (Input.GetKeyDown (KeyCode.Return) || Input.GetKeyDown (KeyCode.KeypadEnter)) {
-			thisV.Action ();
+			Action ();
 		}
 	}
 	
 	public void OnMouseDown ()
 	{
-		Button_PlayArcadeGame thisV = this;
-		thisV.Action ();
+		Action ();
 	}
 	
 	public void Action ()
 	{
-		Button_PlayArcadeGame thisV = this;
 		if (Interface.CheckActive (gameObject)) {
 			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
@@ -46,15 +43,14 @@ public class Button_PlayArcadeGame : MonoBehaviour
 			if (!GlSingleton.I().GetBoolean ("GamePlayLoaded")) {
 				GlSingleton.I().Set ("ButtonsBusy", false);
 			} else {
-				thisV.ArcadePlay ();
+				ArcadePlay ();
 			}
 		}
 	}
 	
 	public void ArcadePlay ()
 	{
-		Button_PlayArcadeGame thisV = this;
-		StartCoroutine_Auto (thisV.DoArcadePlay ());
+		StartCoroutine_Auto (DoArcadePlay ());
 	}
 	
 	public IEnumerator DoArcadePlay ()

@@ -14,16 +14,14 @@ public class Button_PlayStory : MonoBehaviour
 	
 	public void Update ()
 	{
-		Button_PlayStory thisV = this;
 		if (Input.GetKeyDown (KeyCode.Return) || Input.GetKeyDown (KeyCode.KeypadEnter)) {
-			thisV.Action ();
+			Action ();
 		}
 	}
 
 	public void OnMouseDown ()
 	{
-		Button_PlayStory thisV = this;
-		thisV.Action ();
+		Action ();
 	}
 	
 	public void Action ()

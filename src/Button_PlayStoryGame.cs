@@ -6,16 +6,14 @@ public class Button_PlayStoryGame : MonoBehaviour
 {
 	public void Update ()
 	{
-		Button_PlayStoryGame thisV = this;
 		if (Input.GetKeyDown (KeyCode.Return) || Input.GetKeyDown (KeyCode.KeypadEnter)) {
-			thisV.Action ();
+			Action ();
 		}
 	}
 	
 	public void OnMouseDown ()
 	{
-		Button_PlayStoryGame thisV = this;
-		thisV.Action ();
+		Action ();
 	}
 	
 	public void Action ()

@@ -13,18 +13,16 @@ public class Button_Quit : MonoBehaviour
 	
 	public void Update ()
 	{
-		Button_Quit thisV = this;
 		// Escape opens the quit dialog only on the main menu with no modal open and when "EscBusy"
 		// is clear.
 		if ((bool) mmanager.CheckActiveMain ("MenuMain") && (bool) mmanager.CheckActiveModal (string.Empty) && Input.GetKeyDown (KeyCode.Escape) && !((GlSingleton)GlSingleton.I()).GetBoolean ("EscBusy")) {
-			thisV.ShowMenu ();
+			ShowMenu ();
 		}
 	}
 	
 	public void OnMouseDown ()
 	{
-		Button_Quit thisV = this;
-		thisV.ShowMenu ();
+		ShowMenu ();
 	}
 	
 	public void ShowMenu ()

@@ -6,8 +6,7 @@ public class Button_SelectDifficulty : MonoBehaviour
 {
 	public void OnMouseDown ()
 	{
-		Button_SelectDifficulty thisV = this;
-		thisV.Action ();
+		Action ();
 	}
 	
 	public void Action ()

@@ -94,7 +94,6 @@ public class ChargeDevice : MonoBehaviour
 
 	public void Start()
 	{
-		ChargeDevice chargeDevice = this;
 		if (devices == null)
 		{
 			devices = new Hashtable();
@@ -119,7 +118,7 @@ public class ChargeDevice : MonoBehaviour
 			MeshFilter meshFilter = (MeshFilter)base.gameObject.GetComponent("MeshFilter");
 			// Half the mesh depth serves as the radius for the fill line geometry in SetLine.
 			devSize = meshFilter.mesh.bounds.size.z * 0.5f;
-			chargeDevice.SetLine();
+			SetLine();
 		}
 		// Time charging counts from Start, not from scene load.
 		oldTime = Time.time;
@@ -127,7 +126,6 @@ public class ChargeDevice : MonoBehaviour
 
 	public void Update()
 	{
-		ChargeDevice chargeDevice = this;
 		if (timeCharge)
 		{
 			float time = Time.time;
@@ -139,11 +137,11 @@ public class ChargeDevice : MonoBehaviour
 				// fire.
 				if (!(count + num < maxCount))
 				{
-					chargeDevice.SetMax();
+					SetMax();
 				}
 				else
 				{
-					chargeDevice.SetCountNoSound(count + num);
+					SetCountNoSound(count + num);
 				}
 			}
 			oldTime = time;
@@ -180,10 +178,9 @@ public class ChargeDevice : MonoBehaviour
 
 	private void SetOffs(float offset)
 	{
-		ChargeDevice chargeDevice = this;
 		texOffs = offset;
 		base.gameObject.renderer.material.mainTextureOffset = new Vector2(0f, texOffs);
-		chargeDevice.SetLine();
+		SetLine();
 	}
 
 	private void SetCountInProfile()
@@ -206,7 +203,6 @@ public class ChargeDevice : MonoBehaviour
 	/// </summary>
 	private float SetCountNoSound(float _count)
 	{
-		ChargeDevice chargeDevice = this;
 		count = _count;
 		if (count > maxCount)
 		{
@@ -216,10 +212,10 @@ public class ChargeDevice : MonoBehaviour
 		// Maps percent linearly onto the texture offset, e.g. min -0.35, max -0.67 and 50% give
 		// -0.51.
 		float offset = (maxOffs - minOffs) * percent + minOffs;
-		chargeDevice.SetCountInProfile();
+		SetCountInProfile();
 		if (!noVisual)
 		{
-			chargeDevice.SetOffs(offset);
+			SetOffs(offset);
 		}
 		float result = default(float);
 		return result;
@@ -227,12 +223,11 @@ public class ChargeDevice : MonoBehaviour
 
 	private float SetCount(float _count)
 	{
-		ChargeDevice chargeDevice = this;
-		chargeDevice.SetCountNoSound(_count);
+		SetCountNoSound(_count);
 		// Setting zero never plays the charge sound, so emptying a device is silent.
 		if (_count != 0f)
 		{
-			chargeDevice.PlaySoundAdd();
+			PlaySoundAdd();
 		}
 		float result = default(float);
 		return result;
@@ -240,9 +235,8 @@ public class ChargeDevice : MonoBehaviour
 
 	private void SetMax()
 	{
-		ChargeDevice chargeDevice = this;
 		// SetCount plays the add sound and SetMax then plays the max sound, so both sounds play.
-		chargeDevice.SetCount(maxCount);
+		SetCount(maxCount);
 		if (!noVisual)
 		{
 			MagicParticles magicParticles = (MagicParticles)base.gameObject.GetComponent("MagicParticles");
@@ -251,7 +245,7 @@ public class ChargeDevice : MonoBehaviour
 				magicParticles = (MagicParticles)base.gameObject.AddComponent("MagicParticles");
 			}
 		}
-		chargeDevice.PlaySoundMax();
+		PlaySoundMax();
 		if (!noVisual)
 		{
 			Msg.Call("SwingOn", energyID);
@@ -260,8 +254,7 @@ public class ChargeDevice : MonoBehaviour
 
 	private void SetMin()
 	{
-		ChargeDevice chargeDevice = this;
-		chargeDevice.SetCount(0f);
+		SetCount(0f);
 		if (!noVisual)
 		{
 			Msg.Call("SwingOff", energyID);
@@ -396,47 +389,43 @@ public class ChargeDevice : MonoBehaviour
 
 	public void SetMaxCharge(object _energyID)
 	{
-		ChargeDevice chargeDevice = this;
-		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
-			chargeDevice.SetMax();
+			SetMax();
 		}
 	}
 
 	public void SetMinCharge(object _energyID)
 	{
-		ChargeDevice chargeDevice = this;
-		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
-			chargeDevice.SetMin();
+			SetMin();
 		}
 	}
 
 	public void SetCountCharge(object _energyID, object _setCount)
 	{
-		ChargeDevice chargeDevice = this;
-		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
 			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_setCount);
-			chargeDevice.SetCountNoSound(num);
+			SetCountNoSound(num);
 		}
 	}
 
 	public void AddCountCharge(object _energyID, object _addCount)
 	{
-		ChargeDevice chargeDevice = this;
-		if (chargeDevice.CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
+		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
 			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_addCount);
 			// Adding that reaches or passes the maximum triggers the full-charge path instead of a
 			// plain count.
 			if (!(count + num < maxCount))
 			{
-				chargeDevice.SetMax();
+				SetMax();
 			}
 			else
 			{
-				chargeDevice.SetCount(count + num);
+				SetCount(count + num);
 			}
 		}
 	}

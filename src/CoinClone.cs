@@ -30,20 +30,18 @@ public class CoinClone : MonoBehaviour
 
 	public void DropMagicDevice()
 	{
-		CoinClone coinClone = this;
-		coinClone.Destruct();
+		Destruct();
 	}
 
 	public void Update()
 	{
-		CoinClone coinClone = this;
 		if (followCursor)
 		{
-			base.gameObject.transform.position = coinClone.MousePos();
+			base.gameObject.transform.position = MousePos();
 			// A right click while following the cursor cancels the pick.
 			if (Input.GetMouseButton(1))
 			{
-				coinClone.Destruct();
+				Destruct();
 			}
 		}
 	}
@@ -59,7 +57,6 @@ public class CoinClone : MonoBehaviour
 
 	public void OnMouseDown()
 	{
-		CoinClone coinClone = this;
 		// A click made during a right button press is ignored, since Update already drops the coin
 		// then.
 		if (Input.GetMouseButton(1))
@@ -79,21 +76,21 @@ public class CoinClone : MonoBehaviour
 			switch (((UnityEngine.Object)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject).name)
 			{
 			case "Button_Hint":
-				flag = coinClone.Action(100);
+				flag = Action(100);
 				break;
 			case "Border_Hint":
-				flag = coinClone.Action(100);
+				flag = Action(100);
 				break;
 			case "Coin":
 				flag = true;
-				coinClone.Destruct();
+				Destruct();
 				break;
 			case "Button_Menu":
 			{
 				flag = true;
 				Button_Abort button_Abort = (Button_Abort)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Abort");
 				button_Abort.ShowMenu();
-				coinClone.Destruct();
+				Destruct();
 				break;
 			}
 			case "Button_Quest":
@@ -101,7 +98,7 @@ public class CoinClone : MonoBehaviour
 				flag = true;
 				Button_Help button_Help = (Button_Help)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Help");
 				button_Help.OnMouseDown();
-				coinClone.Destruct();
+				Destruct();
 				break;
 			}
 			case "Border_TimeBack":
@@ -111,26 +108,26 @@ public class CoinClone : MonoBehaviour
 				// Time-back spends the coin charge and refills the timer unconditionally.
 				Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
 				Msg.Call("TimeSetMax");
-				coinClone.Destruct();
+				Destruct();
 				break;
 			}
 			case "Border_MDD01":
-				num = coinClone.GetMagicNum(0);
-				flag = coinClone.Action(num);
+				num = GetMagicNum(0);
+				flag = Action(num);
 				break;
 			case "Border_MDD02":
-				num = coinClone.GetMagicNum(1);
-				flag = coinClone.Action(num);
+				num = GetMagicNum(1);
+				flag = Action(num);
 				break;
 			case "Border_MDD03":
-				num = coinClone.GetMagicNum(2);
-				flag = coinClone.Action(num);
+				num = GetMagicNum(2);
+				flag = Action(num);
 				break;
 			}
 		}
 		if (!flag)
 		{
-			coinClone.NoAction();
+			NoAction();
 		}
 	}
 
@@ -150,7 +147,6 @@ public class CoinClone : MonoBehaviour
 
 	public bool Action(int devnum)
 	{
-		CoinClone coinClone = this;
 		bool result = false;
 		// The coin is only spent on a device that is not already full; otherwise the click falls
 		// through to NoAction.
@@ -160,7 +156,7 @@ public class CoinClone : MonoBehaviour
 			Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
 			Msg.Call("SetMaxCharge", devnum);
 			result = true;
-			coinClone.Destruct();
+			Destruct();
 		}
 		return result;
 	}

@@ -88,7 +88,6 @@ public class ConfigLResult : MonoBehaviour
 
 	public void Start()
 	{
-		ConfigLResult configLResult = (ConfigLResult)this;
 		mmanager = (MenuManager)((MenuManager)RuntimeServices.Coerce(GlSingleton.I().Get("MenuManager"), typeof(MenuManager)));
 		btn_done = GameObject.Find("M_LResult/Border_ButtonCenter");
 		Button_MouseOverEx button_MouseOverEx = (Button_MouseOverEx)((Button_MouseOverEx)btn_done.AddComponent("Button_MouseOverEx"));
@@ -135,7 +134,7 @@ public class ConfigLResult : MonoBehaviour
 		localPosition.z = num;
 		snowstar.transform.localPosition = localPosition;
 		// Particles start off; DoShowResult turns them on.
-		configLResult.ArtifactParticlesDisable();
+		ArtifactParticlesDisable();
 	}
 
 	public void ArtifactParticlesDisable()
@@ -175,10 +174,9 @@ public class ConfigLResult : MonoBehaviour
 
 	public void ShowResult()
 	{
-		ConfigLResult configLResult = (ConfigLResult)this;
 		if (!onShowResult)
 		{
-			StartCoroutine_Auto(configLResult.DoShowResult());
+			StartCoroutine_Auto(DoShowResult());
 		}
 	}
 
@@ -459,7 +457,6 @@ public class ConfigLResult : MonoBehaviour
 	/// </summary>
 	public void SetText(GameObject obj, int val, int cnttype)
 	{
-		ConfigLResult configLResult = (ConfigLResult)this;
 		string text = string.Empty;
 		int num;
 		switch (num = cnttype)
@@ -468,7 +465,7 @@ public class ConfigLResult : MonoBehaviour
 			text = val.ToString();
 			break;
 		case 1:
-			text = configLResult.GetTimeStr(val);
+			text = GetTimeStr(val);
 			break;
 		}
 		GlSingleton.I().SetText(obj, text);
@@ -541,8 +538,7 @@ public class ConfigLResult : MonoBehaviour
 
 	public void StopArtifact()
 	{
-		ConfigLResult configLResult = (ConfigLResult)this;
-		configLResult.DoStopArtifact();
+		DoStopArtifact();
 	}
 
 	public void DoStopArtifact()
@@ -569,8 +565,7 @@ public class ConfigLResult : MonoBehaviour
 
 	public void ArtifactLanding()
 	{
-		ConfigLResult configLResult = (ConfigLResult)this;
-		StartCoroutine_Auto(configLResult.DoArtifactLanding());
+		StartCoroutine_Auto(DoArtifactLanding());
 	}
 
 	/// <summary>

@@ -45,7 +45,6 @@ public class ConfigScor : MonoBehaviour
 	}
 	public void FillHallOfFame()
 	{
-		ConfigScor configScor = this;
 		Hashtable configHash = GlSingleton.I().GetConfigHash("HallOfFame");
 		Hashtable hall;
 		if (configHash != null)
@@ -200,8 +199,8 @@ public class ConfigScor : MonoBehaviour
 					names += " ";
 				}
 				names = names + rankKey + " ";
-				names = names + configScor.GetPlayerName(entry["Name"] as string) + ((string)null + '\n');
-				types = types + configScor.GetGameType(entry["Type"] as string) + ((string)null + '\n');
+				names = names + GetPlayerName(entry["Name"] as string) + ((string)null + '\n');
+				types = types + GetGameType(entry["Type"] as string) + ((string)null + '\n');
 				scores = scores + entry["Score"] + ((string)null + '\n');
 			}
 		}

@@ -13,8 +13,7 @@ public class CubeAtlasTexture : MonoBehaviour
 	
 	public void Start ()
 	{
-		CubeAtlasTexture self = this;
-		self.SetAtlasTexture();
+		SetAtlasTexture();
 	}
 	
 	public void SetAtlasTexture ()

@@ -47,7 +47,6 @@ public class GlSingleton
 
 	public object Reg(string objname, object obj)
 	{
-		GlSingleton self = this;
 		// Reg refuses duplicates and returns null; use Set to overwrite or ReReg to destroy and
 		// replace.
 		if (Dict.Dict.Contains(objname))
@@ -56,7 +55,7 @@ public class GlSingleton
 			return null;
 		}
 		Dict.Set(objname, obj);
-		self.CustomParamLogging(objname, obj);
+		CustomParamLogging(objname, obj);
 		return obj;
 	}
 
@@ -67,15 +66,13 @@ public class GlSingleton
 
 	public object Set(string objname, object obj)
 	{
-		GlSingleton self = this;
 		Dict.Set(objname, obj);
-		self.CustomParamLogging(objname, obj);
+		CustomParamLogging(objname, obj);
 		return obj;
 	}
 
 	public void CustomParamLogging(string objname, object obj)
 	{
-		GlSingleton self = this;
 		if (!Stat.isLog)
 		{
 			return;
@@ -87,7 +84,7 @@ public class GlSingleton
 			return;
 		}
 		bool hob = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(obj);
-		self.LogWithGameTime("~                                     ButtonsBusy set " + hob + "~");
+		LogWithGameTime("~                                     ButtonsBusy set " + hob + "~");
 	}
 
 	public void Del(string objname)
@@ -119,15 +116,14 @@ public class GlSingleton
 
 	public object ReReg(string objname, object obj)
 	{
-		GlSingleton self = this;
-		if (self.Cont(objname))
+		if (Cont(objname))
 		{
-			self.Del(objname);
+			Del(objname);
 		}
 		// Reg already calls CustomParamLogging, so a ButtonsBusy change through ReReg is logged
 		// twice.
-		self.Reg(objname, obj);
-		self.CustomParamLogging(objname, obj);
+		Reg(objname, obj);
+		CustomParamLogging(objname, obj);
 		return obj;
 	}
 
@@ -150,67 +146,57 @@ public class GlSingleton
 
 	public GameObject GetGO(string objname)
 	{
-		GlSingleton self = this;
-		return (GameObject)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get(objname), typeof(GameObject));
+		return (GameObject)Boo.Lang.Runtime.RuntimeServices.Coerce(Get(objname), typeof(GameObject));
 	}
 
 	public GameArea GetGA()
 	{
-		GlSingleton self = this;
-		return (GameArea)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("GameArea"), typeof(GameArea));
+		return (GameArea)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("GameArea"), typeof(GameArea));
 	}
 
 	public PuzzleArea GetPA()
 	{
-		GlSingleton self = this;
-		return (PuzzleArea)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("PuzzleArea"), typeof(PuzzleArea));
+		return (PuzzleArea)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("PuzzleArea"), typeof(PuzzleArea));
 	}
 
 	public HiddenObjectArea GetHO()
 	{
-		GlSingleton self = this;
-		return (HiddenObjectArea)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("HiddenObjectArea"), typeof(HiddenObjectArea));
+		return (HiddenObjectArea)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("HiddenObjectArea"), typeof(HiddenObjectArea));
 	}
 
 	public TenHiddenArea GetTen()
 	{
-		GlSingleton self = this;
-		return (TenHiddenArea)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("TenHiddenArea"), typeof(TenHiddenArea));
+		return (TenHiddenArea)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("TenHiddenArea"), typeof(TenHiddenArea));
 	}
 
 	public Font GetGF()
 	{
-		GlSingleton self = this;
-		return (Font)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("GameFont"), typeof(Font));
+		return (Font)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("GameFont"), typeof(Font));
 	}
 
 	public SoundElement GetSE(string seName)
 	{
-		GlSingleton self = this;
 		// A null name returns null without logging; any other unknown name logs through Get.
 		if (seName != null)
 		{
-			return (SoundElement)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get(seName), typeof(SoundElement));
+			return (SoundElement)Boo.Lang.Runtime.RuntimeServices.Coerce(Get(seName), typeof(SoundElement));
 		}
 		return null;
 	}
 
 	public Hashtable GetConfig()
 	{
-		GlSingleton self = this;
-		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("Config"), typeof(Hashtable));
+		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("Config"), typeof(Hashtable));
 	}
 
 	public Hashtable GetSettings()
 	{
-		GlSingleton self = this;
-		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("Settings"), typeof(Hashtable));
+		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("Settings"), typeof(Hashtable));
 	}
 
 	public bool ContConfig(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash != null && hash.Contains(parName))
 		{
 			return true;
@@ -220,8 +206,7 @@ public class GlSingleton
 
 	public bool ContSettings(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetSettings();
+		Hashtable hash = GetSettings();
 		if (hash != null && hash.Contains(parName))
 		{
 			return true;
@@ -235,8 +220,7 @@ public class GlSingleton
 	/// </summary>
 	public float GetConfigFloat(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			return 0f;
@@ -250,8 +234,7 @@ public class GlSingleton
 
 	public string GetConfigString(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			return string.Empty;
@@ -265,8 +248,7 @@ public class GlSingleton
 
 	public string GetSettingsString(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetSettings();
+		Hashtable hash = GetSettings();
 		if (hash == null)
 		{
 			return string.Empty;
@@ -280,8 +262,7 @@ public class GlSingleton
 
 	public bool GetConfigBoolean(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			return false;
@@ -295,8 +276,7 @@ public class GlSingleton
 
 	public bool GetSettingsBoolean(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetSettings();
+		Hashtable hash = GetSettings();
 		if (hash == null)
 		{
 			return false;
@@ -310,8 +290,7 @@ public class GlSingleton
 
 	public int GetConfigInt(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			return 0;
@@ -330,8 +309,7 @@ public class GlSingleton
 
 	public Hashtable GetConfigHash(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			Debug.LogError("-------- Config hash " + parName + " is null");
@@ -347,8 +325,7 @@ public class GlSingleton
 
 	public Hashtable GetSettingsHash(string parName)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetSettings();
+		Hashtable hash = GetSettings();
 		if (hash == null)
 		{
 			Debug.LogError("-------- Settings hash " + parName + " is null");
@@ -368,8 +345,7 @@ public class GlSingleton
 	/// </summary>
 	public void SetConfig(string parName, object par)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetConfig();
+		Hashtable hash = GetConfig();
 		if (hash == null)
 		{
 			return;
@@ -379,7 +355,7 @@ public class GlSingleton
 			object tempObj = hash[parName];
 			try
 			{
-				self.ClearHash((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(tempObj, typeof(Hashtable)));
+				ClearHash((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(tempObj, typeof(Hashtable)));
 			}
 			catch (Exception)
 			{
@@ -408,8 +384,7 @@ public class GlSingleton
 
 	public void SetSettings(string parName, object par)
 	{
-		GlSingleton self = this;
-		Hashtable hash = self.GetSettings();
+		Hashtable hash = GetSettings();
 		if (hash == null)
 		{
 			return;
@@ -419,7 +394,7 @@ public class GlSingleton
 			object tempObj = hash[parName];
 			try
 			{
-				self.ClearHash((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(tempObj, typeof(Hashtable)));
+				ClearHash((Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(tempObj, typeof(Hashtable)));
 			}
 			catch (Exception)
 			{
@@ -446,8 +421,7 @@ public class GlSingleton
 
 	public string Company()
 	{
-		GlSingleton self = this;
-		object company = self.Get("Company");
+		object company = Get("Company");
 		string result;
 		// ToBool treats null and other false-like values as absent and yields an empty string.
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(company))
@@ -463,8 +437,7 @@ public class GlSingleton
 
 	public string Game()
 	{
-		GlSingleton self = this;
-		object game = self.Get("Game");
+		object game = Get("Game");
 		string result;
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(game))
 		{
@@ -479,14 +452,12 @@ public class GlSingleton
 
 	public PlayerProp Player()
 	{
-		GlSingleton self = this;
-		return (PlayerProp)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get("PlayerProp"), typeof(PlayerProp));
+		return (PlayerProp)Boo.Lang.Runtime.RuntimeServices.Coerce(Get("PlayerProp"), typeof(PlayerProp));
 	}
 
 	public int GetInt(string objname)
 	{
-		GlSingleton self = this;
-		object val = self.Get(objname);
+		object val = Get(objname);
 		int result;
 		// Goes through Get, so an absent key logs an error and then returns 0.
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(val))
@@ -502,8 +473,7 @@ public class GlSingleton
 
 	public float GetFloat(string objname)
 	{
-		GlSingleton self = this;
-		object val = self.Get(objname);
+		object val = Get(objname);
 		float result;
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(val))
 		{
@@ -518,8 +488,7 @@ public class GlSingleton
 
 	public bool GetBoolean(string objname)
 	{
-		GlSingleton self = this;
-		object val = self.Get(objname);
+		object val = Get(objname);
 		bool result;
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(val))
 		{
@@ -534,8 +503,7 @@ public class GlSingleton
 
 	public string GetString(string objname)
 	{
-		GlSingleton self = this;
-		object val = self.Get(objname);
+		object val = Get(objname);
 		string result;
 		if (Boo.Lang.Runtime.RuntimeServices.ToBool(val))
 		{
@@ -550,35 +518,31 @@ public class GlSingleton
 
 	public UnityScript.Lang.Array GetArray(string objname)
 	{
-		GlSingleton self = this;
-		return (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get(objname), typeof(UnityScript.Lang.Array));
+		return (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(Get(objname), typeof(UnityScript.Lang.Array));
 	}
 
 	public Hashtable GetHashtable(string objname)
 	{
-		GlSingleton self = this;
-		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get(objname), typeof(Hashtable));
+		return (Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Get(objname), typeof(Hashtable));
 	}
 
 	public FpsCounter GetFC(string objname)
 	{
-		GlSingleton self = this;
-		return (FpsCounter)Boo.Lang.Runtime.RuntimeServices.Coerce(self.Get(objname), typeof(FpsCounter));
+		return (FpsCounter)Boo.Lang.Runtime.RuntimeServices.Coerce(Get(objname), typeof(FpsCounter));
 	}
 
 	public void SetMusicVolume(float vol)
 	{
-		GlSingleton self = this;
 		// MusicObjects maps each music GameObject to the name of its SoundElement; the final
 		// volume is vol times that element's ratio, e.g. 0.8 * 0.5 = 0.4.
-		Hashtable h = self.GetHashtable("MusicObjects");
+		Hashtable h = GetHashtable("MusicObjects");
 		// Throws if MusicObjects is not registered, and also if a listed sound name is null or has
 		// no SoundElement.
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(h.Keys);
 		while (enumerator.MoveNext())
 		{
 			GameObject go = (GameObject)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
-			SoundElement SE = self.GetSE((string)Boo.Lang.Runtime.RuntimeServices.Coerce(h[go], typeof(string)));
+			SoundElement SE = GetSE((string)Boo.Lang.Runtime.RuntimeServices.Coerce(h[go], typeof(string)));
 			UnityRuntimeServices.Update(enumerator, go);
 			go.audio.volume = vol * SE.ratio;
 			UnityRuntimeServices.Update(enumerator, go);
@@ -587,7 +551,6 @@ public class GlSingleton
 
 	public void ClearHash(Hashtable hash)
 	{
-		GlSingleton self = this;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(hash.Keys);
 		while (enumerator.MoveNext())
 		{
@@ -600,7 +563,7 @@ public class GlSingleton
 			{
 				if (UnityRuntimeServices.GetTypeOf(tempObj) == typeof(Hashtable))
 				{
-					self.ClearHash(tempObj as Hashtable);
+					ClearHash(tempObj as Hashtable);
 				}
 				try
 				{
@@ -630,8 +593,7 @@ public class GlSingleton
 
 	public float Accelerate(float _current, float _destination, float _speedup)
 	{
-		GlSingleton self = this;
-		return self.Accelerate(_current, _destination, _speedup, 1);
+		return Accelerate(_current, _destination, _speedup, 1);
 	}
 
 	public float AccelerateOffset(float _current, float _destination, float _speedup)
@@ -661,8 +623,7 @@ public class GlSingleton
 
 	public float Decelerate(float _current, float _destination, float _speedup)
 	{
-		GlSingleton self = this;
-		return self.Decelerate(_current, _destination, _speedup, 1);
+		return Decelerate(_current, _destination, _speedup, 1);
 	}
 
 	/// <summary>
@@ -694,9 +655,8 @@ public class GlSingleton
 
 	public void SetText(string _name, string _text)
 	{
-		GlSingleton self = this;
 		GameObject tx = GameObject.Find(_name);
-		self.SetText(tx, _text);
+		SetText(tx, _text);
 	}
 
 	public void SetText(GameObject _tx, string _text)
@@ -811,7 +771,6 @@ public class GlSingleton
 
 	public void DebugHashRecursive(Hashtable hash, int hashlevel)
 	{
-		GlSingleton self = this;
 		string spaceStr = string.Empty;
 		int j = 0;
 		// One ">" per nesting level marks depth in the log output.
@@ -831,7 +790,7 @@ public class GlSingleton
 					Debug.Log(spaceStr + key + " - Subhash:");
 					UnityRuntimeServices.Update(enumerator, key);
 				}
-				self.DebugHashRecursive((Hashtable) hash[key], checked(hashlevel + 1));
+				DebugHashRecursive((Hashtable) hash[key], checked(hashlevel + 1));
 				UnityRuntimeServices.Update(enumerator, key);
 			}
 			else if (Stat.isLog)
@@ -844,12 +803,11 @@ public class GlSingleton
 
 	public void DebugHash(Hashtable hash)
 	{
-		GlSingleton self = this;
 		if (Stat.isLog)
 		{
 			Debug.Log("=== Debugging hashtable: ===");
 		}
-		self.DebugHashRecursive(hash, 0);
+		DebugHashRecursive(hash, 0);
 	}
 
 	public void SetAlpha(GameObject obj, float alpha)

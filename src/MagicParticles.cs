@@ -20,7 +20,6 @@ public class MagicParticles : MonoBehaviour
 
 	public void Start()
 	{
-		MagicParticles self = this;
 		// Loads the glow prefab and scales it to the card mesh, then emits for one second and
 		// removes it and this component one second later.
 		this.effect = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("Effect/MagicAppear15_prefab") as GameObject);
@@ -39,7 +38,7 @@ public class MagicParticles : MonoBehaviour
 		this.effect.transform.localScale = scale;
 		// Sits 0.1 units below the card's origin along local y.
 		this.effect.transform.localPosition = new Vector3(0f, 0.1f * -1f, 0f);
-		this.StartCoroutine_Auto(self.ParticlesEmit());
+		this.StartCoroutine_Auto(ParticlesEmit());
 	}
 
 	public void Destruct()

@@ -41,14 +41,13 @@ public class SnowParticlesEmiter : MonoBehaviour
     //------------------------------------------------
 	public void Update ()
     {
-		SnowParticlesEmiter emiter = this;
 		
 		if (Time.time >= endtime) 
         {
 			// One flake every emissiontime seconds at most, counted from the frame of emission,
 			// not on a fixed grid.
 			endtime = Time.time + emissiontime;
-			emiter.PartEmit ();
+			PartEmit ();
 		}
 	}
 	

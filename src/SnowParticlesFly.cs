@@ -47,13 +47,12 @@ public class SnowParticlesFly : MonoBehaviour
     //------------------------------------------------
 	public void Update ()
     {
-		var script = this;
 		
 		// iFly is cleared first so Die starts only once; the flake keeps falling while it fades.
 		if (iFly && Time.time >= endtime) 
         {
 			iFly = false;
-			script.StartCoroutine (script.Die ());
+			StartCoroutine (Die ());
 		}
 		
 		Vector3 pos = transform.localPosition;

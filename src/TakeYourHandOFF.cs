@@ -14,15 +14,14 @@ public class TakeYourHandOFF : MonoBehaviour
 
 	public void Start()
 	{
-		TakeYourHandOFF self = this;
 
 		if (!Application.isPlaying)
 		{
-			self.Reset();
+			Reset();
 		}
 		else
 		{
-			self.RestoreEditing();
+			RestoreEditing();
 		}
 	}
 

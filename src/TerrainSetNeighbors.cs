@@ -12,20 +12,18 @@ public class TerrainSetNeighbors : MonoBehaviour
 
 	public void Start()
 	{
-		TerrainSetNeighbors self = this;
 		// The Terrain is looked up once here; SetNeoNeighbors depends on this having run first.
 		terr = (Terrain) GetComponent(typeof(Terrain));
-		self.SetNeoNeighbors();
+		SetNeoNeighbors();
 	}
 
 	public void FixedUpdate()
 	{
-		TerrainSetNeighbors self = this;
 		// With dinamic on, the neighbours are reapplied on every physics step, so edits to the
 		// four fields take effect during play.
 		if (dinamic)
 		{
-			self.SetNeoNeighbors();
+			SetNeoNeighbors();
 		}
 	}
 
