@@ -8,15 +8,15 @@ public class Button_PlayArcade : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			// Arcade opens only when unlocked for this player or when "CheatMode" is non-zero.
-			if (!GlSingleton.I().Player().GetGameLock ("Arcade") || ((GlSingleton)GlSingleton.I()).GetInt ("CheatMode") != 0) {
-				((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			if (!GlSingleton.I().Player().GetGameLock ("Arcade") || GlSingleton.I().GetInt ("CheatMode") != 0) {
+				GlSingleton.I().Set ("ButtonsBusy", true);
 				GlSingleton glSingleton = GlSingleton.I();
 				((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 				Msg.Call ("SetCastlesView");
 				((BackgroundManager)GlSingleton.I().Get ("BackgroundManager")).ShowBG ("Background_ArcadeM");
 				MenuManager menuManager = ((MenuManager)GlSingleton.I().Get ("MenuManager"));
 				menuManager.StartCoroutine_Auto (menuManager.ShowWindow ("MenuArcadeM"));
-				((GlSingleton)GlSingleton.I()).ReReg ("GameType", "Arcade");
+				GlSingleton.I().ReReg ("GameType", "Arcade");
 			}
 		}
 	}

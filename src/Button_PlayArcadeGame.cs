@@ -35,7 +35,7 @@ public class Button_PlayArcadeGame : MonoBehaviour
 	public void Action ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// If gameplay is not loaded yet, clears the busy flag at once so the menu does not

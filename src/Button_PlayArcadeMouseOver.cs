@@ -21,7 +21,7 @@ public class Button_PlayArcadeMouseOver : MonoBehaviour
 		if (!glSingleton.Cont ("ButtonsBusy") || !glSingleton.GetBoolean ("ButtonsBusy")) {
 			iEnter = true;
 			// A locked arcade does not scale on hover and shows the lock hint instead.
-			if (!GlSingleton.I().Player().GetGameLock ("Arcade") || ((GlSingleton)GlSingleton.I()).GetInt ("CheatMode") != 0) {
+			if (!GlSingleton.I().Player().GetGameLock ("Arcade") || GlSingleton.I().GetInt ("CheatMode") != 0) {
 				iScale = true;
 				transform.localScale = transform.localScale + deltaScale;
 				((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonOverSound");

@@ -20,11 +20,11 @@ public class Button_PlayStoryGame : MonoBehaviour
 	{
 		// Also requires the renderer to be visible, so a hidden button ignores Enter.
 		if (gameObject.renderer.enabled && Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Clears "ButtonsBusy" and returns when gameplay is not loaded.
-			if (!((GlSingleton)GlSingleton.I()).GetBoolean ("GamePlayLoaded")) {
-				((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", false);
+			if (!GlSingleton.I().GetBoolean ("GamePlayLoaded")) {
+				GlSingleton.I().Set ("ButtonsBusy", false);
 				return;
 			}
 			((ConfigStory)GlSingleton.I().Get ("ConfigStory")).StartCoroutine_Auto (((ConfigStory)GlSingleton.I().Get ("ConfigStory")).PlayGame ());

@@ -16,7 +16,7 @@ public class Button_ProfCNP : MonoBehaviour
 		// Runs only while the button is active; the busy flag is set before the "MenuProfN" window
 		// opens.
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Without a MenuManager no window opens, and the busy flag stays set.

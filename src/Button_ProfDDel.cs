@@ -18,7 +18,7 @@ public class Button_ProfDDel : MonoBehaviour
 	public void OnMouseDown ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Raises the static flag; the actual deletion happens in whatever code reads it.

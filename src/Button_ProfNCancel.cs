@@ -14,7 +14,7 @@ public class Button_ProfNCancel : MonoBehaviour
 	public void OnMouseDown ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			if ((bool) mm) {

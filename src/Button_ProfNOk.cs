@@ -16,7 +16,7 @@ public class Button_ProfNOk : MonoBehaviour
 	public void OnMouseDown ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			// While disabled, the click plays "NoSound" and frees the buttons instead of
 			// submitting.

@@ -15,7 +15,7 @@ public class Button_Quit : MonoBehaviour
 	{
 		// Escape opens the quit dialog only on the main menu with no modal open and when "EscBusy"
 		// is clear.
-		if ((bool) mmanager.CheckActiveMain ("MenuMain") && (bool) mmanager.CheckActiveModal (string.Empty) && Input.GetKeyDown (KeyCode.Escape) && !((GlSingleton)GlSingleton.I()).GetBoolean ("EscBusy")) {
+		if ((bool) mmanager.CheckActiveMain ("MenuMain") && (bool) mmanager.CheckActiveModal (string.Empty) && Input.GetKeyDown (KeyCode.Escape) && !GlSingleton.I().GetBoolean ("EscBusy")) {
 			ShowMenu ();
 		}
 	}
@@ -30,7 +30,7 @@ public class Button_Quit : MonoBehaviour
 		// The Escape path also passes this active check, so Escape does nothing while the button
 		// is inactive.
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			mmanager.StartCoroutine_Auto (mmanager.ShowWindow ("MenuQuit"));

@@ -11,7 +11,7 @@ public class Button_QuitYes : MonoBehaviour
 	public void OnMouseDown ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Application.Quit is ignored in the editor, so the busy flag then stays set.

@@ -12,7 +12,7 @@ public class Button_SelectDifficulty : MonoBehaviour
 	public void Action ()
 	{
 		if (Interface.CheckActive (gameObject)) {
-			((GlSingleton)GlSingleton.I()).Set ("ButtonsBusy", true);
+			GlSingleton.I().Set ("ButtonsBusy", true);
 			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			MenuManager menuManager = ((MenuManager)GlSingleton.I().Get ("MenuManager"));
