@@ -25,7 +25,6 @@ using UnityEngine;
 				GlSingleton.I().Set("ButtonsBusy", true);
 				Msg.Call("TimeStop");
 				Msg.Call("StopReadyGo");
-				GlSingleton glob = GlSingleton.I();
 				(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 				mmanager.ShowAbort();
 				// The level file is saved only after the player has completed at least one level

@@ -41,7 +41,6 @@ using UnityEngine;
 		public void  HideMenu (){
 			if(Interface.CheckActive(gameObject)){
 				GlSingleton.I().Set("ButtonsBusy", true);
-				GlSingleton glob = GlSingleton.I();
 				(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 				(GlSingleton.I().Get("LevelUtils")as LevelUtils).StartCoroutine((GlSingleton.I().Get("LevelUtils")as LevelUtils).SaveCfg());
 				mmanager.StartCoroutine(mmanager.HideWindow(menuName));

@@ -18,7 +18,6 @@ using UnityEngine;
 		public void  Action (){
 			if(Interface.CheckActive(gameObject)){
 				GlSingleton.I().Set("ButtonsBusy", true);
-				GlSingleton glob = GlSingleton.I();
 				(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 	
 				//go to arcade menu

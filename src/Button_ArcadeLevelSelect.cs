@@ -31,7 +31,6 @@ using UnityEngine;
 			transform.localScale-=ds;
 		}
 		public void  OnMouseDown (){
-			GlSingleton glob = GlSingleton.I();
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 			(GlSingleton.I().Get("ConfigArcade") as ConfigArcade).SetCursor(gameObject, level);
 		}

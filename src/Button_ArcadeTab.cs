@@ -37,7 +37,6 @@ using UnityScript.Lang;
 			if(!collider)collider = gameObject.AddComponent("MeshCollider") as MeshCollider;
 		}
 		public void  OnMouseEnter (){
-			GlSingleton glob = GlSingleton.I();
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonOverSound");
 			
 			foreach(GameObject load in deltaScale.Keys){
@@ -74,7 +73,6 @@ using UnityScript.Lang;
 			}
 		}
 		public void  OnMouseDown (){
-			GlSingleton glob = GlSingleton.I();
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 			
 			// A click undoes the hover and clears mouseenter, so a later exit does not undo it a

@@ -10,7 +10,6 @@ using UnityEngine;
 				//set busy
 				GlSingleton.I().Set("ButtonsBusy", true);
 				//play click
-				GlSingleton glob = GlSingleton.I();
 				(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 	
 				MenuManager menuman = GlSingleton.I().Get("MenuManager") as MenuManager;

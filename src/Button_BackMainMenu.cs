@@ -14,7 +14,6 @@ using System.Collections;
 				//set busy
 				GlSingleton.I().Set("ButtonsBusy", true);
 				//play click
-				GlSingleton glob = GlSingleton.I();
 				(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 	
 				MenuManager menuman = GlSingleton.I().Get("MenuManager") as MenuManager;

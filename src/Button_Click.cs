@@ -5,7 +5,6 @@ using UnityEngine;
 		public Button_Click() {
 		}
 		public void  OnMouseDown (){
-			GlSingleton glob = GlSingleton.I();
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "ButtonClickSound");
 			Msg.Call("Butterfly");
 		}

@@ -55,7 +55,6 @@ public class Button_ClickTips : MonoBehaviour
 		// Set before the sound and message so the next Update cannot fire HideMenu a second time.
 		butbusy = true;
 		if (Stat.isLog) Debug.Log("-- HideTips from Button_ClickTips");
-		GlSingleton gs = GlSingleton.I();
 		SoundUtils su = (SoundUtils)GlSingleton.I().Get("SoundUtils");
 		su.PlaySound(this.gameObject, "ButtonClickSound");
 		

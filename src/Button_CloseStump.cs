@@ -34,7 +34,6 @@ public class Button_CloseStump : MonoBehaviour
         if ((!GlSingleton.I().GetBoolean("ButtonsBusy")))
         {
             GlSingleton.I().Set("ButtonsBusy", (bool) (true));
-            GlSingleton gl_ = GlSingleton.I();
             (GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound((GameObject) (gameObject),
                 "ButtonClickSound");
             Msg.Call("HideStump");

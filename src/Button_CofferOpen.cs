@@ -6,7 +6,6 @@ public class Button_CofferOpen : MonoBehaviour
 
 	public void OnMouseDown()
 	{
-		GlSingleton gs = GlSingleton.I();
 		
 		SoundUtils su = (SoundUtils)GlSingleton.I().Get("SoundUtils");
 		su.PlaySound(this.gameObject, "ButtonClickSound");

@@ -27,7 +27,6 @@ public class Button_DoneResult1 : MonoBehaviour
 		// Skips when buttons are busy or the window is not the active modal.
 		if(!GlSingleton.I().GetBoolean("ButtonsBusy") && mmanager.CheckActiveModal(menuName))
 		{			
-			GlSingleton gs = GlSingleton.I();
 			
 			SoundUtils su = (SoundUtils)GlSingleton.I().Get("SoundUtils");
 			su.PlaySound(this.gameObject, "ButtonClickSound");

@@ -60,7 +60,6 @@ public class Button_DoneSave : MonoBehaviour {
 		public void HideMenu(){   
 		if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ !
             GlSingleton.I().Set("ButtonsBusy", true);
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
             ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
             ((LevelUtils) GlSingleton.I().Get("LevelUtils")).StartCoroutine( ((LevelUtils) GlSingleton.I().Get("LevelUtils")).SaveCfg() ); 

@@ -30,7 +30,6 @@ public class Button_DoneTips : MonoBehaviour {
 		public void HideMenu(){   
 		       butbusy = true;
         if(Stat.isLog) Debug.Log("-- HideTips from Button_DoneTips");
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
 		   // tipsnum tells the HideTips receiver which tip set to close.

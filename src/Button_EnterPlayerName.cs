@@ -26,7 +26,6 @@ public class Button_EnterPlayerName : MonoBehaviour {
 		}
 
 		public void OnMouseDown(){
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
            

@@ -9,7 +9,6 @@ public class Button_FullScreen : MonoBehaviour {
 		
 		public void OnMouseDown(){
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ !  
-			GlSingleton gl = GlSingleton.I();
 			// включить/выключить Fullscreen
 			
 			diam.active = !diam.active;

@@ -36,7 +36,6 @@ public class Button_Help : MonoBehaviour {
                 
             // The busy flag is set before TimeStop so a second click cannot stop time again.
             GlSingleton.I().Set("ButtonsBusy", true); // занято                                          
-			GlSingleton gl = GlSingleton.I();
 			
                 Msg.Call(@"TimeStop");
 			// звук щелчка                                        

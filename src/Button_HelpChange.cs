@@ -22,7 +22,6 @@ public class Button_HelpChange : MonoBehaviour {
 		
 
 		public void OnMouseDown(){
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
 		    ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
             // val is passed unchanged to ConfigHelp.Change; its default is 0.

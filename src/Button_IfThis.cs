@@ -16,7 +16,6 @@ public class Button_IfThis : MonoBehaviour {
 		 // the window code.
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ ! 		
 			GlSingleton.I().Set("ButtonsBusy", true); // занято 
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
             ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
             // If MenuManager was not found, no window opens and ButtonsBusy stays true.

@@ -23,7 +23,6 @@ public class Button_MainAdd : MonoBehaviour {
 		 // other buttons ignore hovering meanwhile.
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ ! 			
 			GlSingleton.I().Set("ButtonsBusy", true); // занято 
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
             ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
 

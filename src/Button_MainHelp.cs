@@ -25,7 +25,6 @@ public class Button_MainHelp : MonoBehaviour {
 		 // timer or load state.
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ ! 		
 			GlSingleton.I().Set("ButtonsBusy", true); // занято 
-			GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
             ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
            

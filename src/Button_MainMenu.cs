@@ -17,7 +17,6 @@ public class Button_MainMenu : MonoBehaviour {
 		// BreakGamePlay is cleared before leaving the game.
 		GlSingleton.I().Set("BreakGamePlay", false);
 		// звук щелчка
-		GlSingleton gl = GlSingleton.I();
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
 		
 		((LevelUtils) GlSingleton.I().Get("LevelUtils")).StartCoroutine( ((LevelUtils) GlSingleton.I().Get("LevelUtils")).SaveCfg() ); 

@@ -48,7 +48,6 @@ public class Button_MoreGames : MonoBehaviour {
 
 		public void Action(){
 		 if( Interface.CheckActive(gameObject) ) {	
-		    GlSingleton gl = GlSingleton.I();
 			// звук щелчка                                        
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
            // A link name missing from settings makes the click only play a sound.

@@ -9,7 +9,6 @@ public class Button_NewGame : MonoBehaviour {
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ !  		
 		// звук щелчка  
         GlSingleton.I().Set("ButtonsBusy", true); // занято                                        
-		GlSingleton gl = GlSingleton.I();
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
            
            MenuManager mmanager = (MenuManager) GlSingleton.I().Get("MenuManager");

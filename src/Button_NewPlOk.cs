@@ -27,7 +27,6 @@ public class Button_NewPlOk : MonoBehaviour {
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ ! 
 		// звук щелчка  
         GlSingleton.I().Set("ButtonsBusy", true); // занято                                        
-		GlSingleton gl = GlSingleton.I();
 		
 		    if( enable ){
            ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");

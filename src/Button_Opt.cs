@@ -8,7 +8,6 @@ public class Button_Opt : MonoBehaviour {
 		public void OnMouseDown(){
 		 if( Interface.CheckActive(gameObject) ) {  // для самостоятельного управления подсветкой В КОРУТИНЕ !  
 		     GlSingleton.I().Set("ButtonsBusy", true); // занято 
-			GlSingleton gl = GlSingleton.I();
 		    ((SoundUtils) GlSingleton.I().Get("SoundUtils")).PlaySound(gameObject, "ButtonClickSound");
 		    
 		    // расчет позиций

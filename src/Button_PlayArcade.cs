@@ -10,7 +10,6 @@ public class Button_PlayArcade : MonoBehaviour
 			// Arcade opens only when unlocked for this player or when "CheatMode" is non-zero.
 			if (!GlSingleton.I().Player().GetGameLock ("Arcade") || GlSingleton.I().GetInt ("CheatMode") != 0) {
 				GlSingleton.I().Set ("ButtonsBusy", true);
-				GlSingleton glSingleton = GlSingleton.I();
 				((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 				Msg.Call ("SetCastlesView");
 				((BackgroundManager)GlSingleton.I().Get ("BackgroundManager")).ShowBG ("Background_ArcadeM");

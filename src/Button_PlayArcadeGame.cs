@@ -36,7 +36,6 @@ public class Button_PlayArcadeGame : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// If gameplay is not loaded yet, clears the busy flag at once so the menu does not
 			// stay blocked.

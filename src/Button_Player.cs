@@ -12,7 +12,6 @@ public class Button_Player : MonoBehaviour
 	
 	public void OnMouseDown ()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 		// Marks a click; the flag is only set here and never reset, so the reader must clear it.
 		done = true;

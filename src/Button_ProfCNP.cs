@@ -17,7 +17,6 @@ public class Button_ProfCNP : MonoBehaviour
 		// opens.
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Without a MenuManager no window opens, and the busy flag stays set.
 			if ((bool) mm) {

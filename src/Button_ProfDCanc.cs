@@ -16,7 +16,6 @@ public class Button_ProfDCanc : MonoBehaviour
 		// Active check first; cancelling deletion goes back from "MenuProfD" to "MenuProf".
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Without a MenuManager, nothing clears the busy flag that was just set.
 			if ((bool) mm) {

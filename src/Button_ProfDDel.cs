@@ -19,7 +19,6 @@ public class Button_ProfDDel : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Raises the static flag; the actual deletion happens in whatever code reads it.
 			done = true;

@@ -16,7 +16,6 @@ public class Button_ProfDone : MonoBehaviour
 		// Runs only while the button is active; it closes the profile window "MenuProf".
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Without a MenuManager, the busy flag set just above stays set.
 			if ((bool) mm) {

@@ -15,7 +15,6 @@ public class Button_ProfNCancel : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			if ((bool) mm) {
 				mm.StartCoroutine_Auto (mm.ShowWindow1 ("MenuProf", "MenuProfN"));

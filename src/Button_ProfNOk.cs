@@ -17,7 +17,6 @@ public class Button_ProfNOk : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			// While disabled, the click plays "NoSound" and frees the buttons instead of
 			// submitting.
 			if ((bool) enable) {

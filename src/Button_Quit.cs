@@ -31,7 +31,6 @@ public class Button_Quit : MonoBehaviour
 		// is inactive.
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			mmanager.StartCoroutine_Auto (mmanager.ShowWindow ("MenuQuit"));
 		}

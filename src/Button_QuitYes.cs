@@ -12,7 +12,6 @@ public class Button_QuitYes : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Application.Quit is ignored in the editor, so the busy flag then stays set.
 			Application.Quit ();

@@ -18,7 +18,6 @@ public class Button_Relax : MonoBehaviour
 		// Checks the busy flag directly, unlike the other buttons that use Interface.CheckActive.
 		if (!GlSingleton.I().GetBoolean ("ButtonsBusy")) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			Msg.Call ("EndResult");
 			// A short delay after "EndResult" before the result window is hidden and relax mode is

@@ -15,7 +15,6 @@ public class Button_Scor : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			// Fills the hall of fame before the window opens so it shows up-to-date scores.
 			Msg.Call ("FillHallOfFame");

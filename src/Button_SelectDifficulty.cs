@@ -13,7 +13,6 @@ public class Button_SelectDifficulty : MonoBehaviour
 	{
 		if (Interface.CheckActive (gameObject)) {
 			GlSingleton.I().Set ("ButtonsBusy", true);
-			GlSingleton glSingleton = GlSingleton.I();
 			((SoundUtils)GlSingleton.I().Get ("SoundUtils")).PlaySound (gameObject, "ButtonClickSound");
 			MenuManager menuManager = ((MenuManager)GlSingleton.I().Get ("MenuManager"));
 			String difficulty = GlSingleton.I().Player().GetDifficulty ("Story");

@@ -10,7 +10,6 @@ public class Button_ShowTips : MonoBehaviour
 	{
 		// Toggling tips starts no transition, so it does not set the busy flag.
 		if (!GlSingleton.I().GetBoolean ("ButtonsBusy")) {
-			GlSingleton glSingleton = GlSingleton.I();
 			diam.active = !diam.active;
 			// Saves the new marker state, so the saved setting always matches what is shown.
 			GlSingleton.I().SetConfig ("ShowTips", diam.active);

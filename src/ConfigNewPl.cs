@@ -188,7 +188,6 @@ public class ConfigNewPl : MonoBehaviour
 
     public void NewPlayer()
     {
-        GlSingleton gl = GlSingleton.I();
         string name2 = ConfigNewPl.playerName.Trim();
         // Slot 0 is both created and made active; on failure nothing changes.
         if (PlayerProp.CreatePlayer(name2, 0))

@@ -59,7 +59,6 @@ public class ConfigProf : MonoBehaviour
 
 	public void Start()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		GameObject gameObject = null;
 		int num = default(int);
 		Interface.Add(base.gameObject, "iMenuProf");
@@ -187,7 +186,6 @@ public class ConfigProf : MonoBehaviour
 
 	public void CheckButton()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		int num = default(int);
 		for (num = 1; num <= PlayerProp.maxPlayers; num++)
 		{

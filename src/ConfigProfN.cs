@@ -70,7 +70,6 @@ public class ConfigProfN : MonoBehaviour
 
 	public void Start()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		Interface.Add(base.gameObject, "iMenuProfN");
 		btn = GameObject.Find("M_ProfN/Border_Cancel");
 		mo = (Button_MouseOverEx)btn.AddComponent("Button_MouseOverEx");
@@ -151,7 +150,6 @@ public class ConfigProfN : MonoBehaviour
 	/// </summary>
 	public bool NameDup()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		bool result = false;
 		string text = playerName.Trim();
 		string text2 = null;
@@ -170,7 +168,6 @@ public class ConfigProfN : MonoBehaviour
 
 	public void NewPlayer()
 	{
-		GlSingleton glSingleton = GlSingleton.I();
 		// The name is stored trimmed. State is reset only when creation succeeds, so a failure
 		// keeps the typed name and the chosen slot.
 		string text = playerName.Trim();
