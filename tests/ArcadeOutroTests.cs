@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static GameRun;
 
-// J17 arcade and J16 outro, through the host. Later runs of a test start
+// Arcade and outro, through the host. Later runs of a test start
 // from a profile the test writes; the arcade plays a test level whose one goal (one piece) falls
 // to the first click on the board.
 public class ArcadeOutroTests

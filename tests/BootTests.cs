@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// J1 boot, J2 intro, J3 first-run name, through the host.
+// Boot, intro and first-run name, through the host.
 public class BootTests
 {
 	[Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// J31 cheat mode and J32 level editor, through the host; then the scenario
+// Cheat mode and level editor, through the host; then the scenario
 // lookups and the empty-name checks they rest on, in-process.
 [Collection("game")]
 public class CheatEditorTests

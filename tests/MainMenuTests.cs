@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static GameRun;
 
-// J4–J13, the main-menu jobs, through the host.
+// The main-menu jobs, through the host.
 public class MainMenuTests
 {
 	// From the main menu: a second profile "Bob" in slot 2 through the profiles screen; it becomes active.

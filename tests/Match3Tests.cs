@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// J19 match-3 play, J20 magic devices, J21 the coin, through the host on story level 1
+// Match-3 play, magic devices and the coin, through the host on story level 1
 // (Load/Match3/L001: goal rows 1/2/3 at the bottom, a checkerboard row, a row of coins and bonuses
 // under a group of 4s and a group of 5s, an iced 1 at (20,5), a pair of 3s at (1,7)); then the
 // rules the board rests on, in-process.
@@ -30,7 +30,7 @@ public class Match3Tests
 	static Hashtable SavedLevel(GameRun run) { return Plist(Path.Combine(run.UserFolder, "Players", "1", "L001.plist")); }
 
 	[Fact]
-	public void J19GroupsOfThreeExplodeAndTheGoalsEndTheLevel()
+	public void GroupsOfThreeExplodeAndTheGoalsEndTheLevel()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -51,7 +51,7 @@ public class Match3Tests
 	}
 
 	[Fact]
-	public void J20AChargedDeviceActsOnACellAndEmptiesAndAnEmptyOneIsNotPicked()
+	public void AChargedDeviceActsOnACellAndEmptiesAndAnEmptyOneIsNotPicked()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -66,7 +66,7 @@ public class Match3Tests
 	}
 
 	[Fact]
-	public void J21AFullCoinResetsTheTimeBarAndAnEmptyOneOrARightClickDoesNothing()
+	public void AFullCoinResetsTheTimeBarAndAnEmptyOneOrARightClickDoesNothing()
 	{
 		using (GameRun run = new GameRun())
 		{

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameRun;
 
-// J25 puzzle, J23 hidden-object card, J24 ten hidden, J22 hint, through the host on the story
+// Puzzle, hidden-object card, ten hidden and hint, through the host on the story
 // levels 3-5 of Load/Scenario.plist.
 [Collection("game")]
 public class OtherModesTests

@@ -9,7 +9,7 @@ using Xunit;
 using static GameRun;
 using Assert = Xunit.Assert;
 
-// J14, J15, J18, J26-J30: story mode from the main menu to the end of a
+// Story mode from the main menu to the end of a
 // level, through the host; then the rules they rest on, in-process.
 [Collection("game")]
 public class StoryTests
