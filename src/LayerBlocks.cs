@@ -53,128 +53,126 @@ public class LayerBlocks : LayerBody
 
 	public virtual void InitLayer()
 	{
-		LayerBlocks xy = this;
 		alltex = ((Texture2D)(elMaterial.mainTexture));
-		int a = 0;
-		int d = 0;
-		int h = 0;
-		int i = 0;
-		bool n = false;
-		Element p = null;
-		int t = 0;
+		int weight = 0;
+		int sprite = 0;
+		int detonate = 0;
+		int age = 0;
+		bool enabled = false;
+		Element element = null;
+		int sound = 0;
 		// For each type, the first stage is registered with its own weight and sprite, and only
 		// that stage is enabled. Each further hit stage takes the next weight and the next sprite
 		// cell, with one hit fewer. Example: weight 17, sprite 16, age 3 gives 17/16 (age 3),
 		// 18/17 (age 2) and 19/18 (age 1).
-		for (int s = 0; s < ((System.Array)elWeights).Length; s++)
+		for (int i = 0; i < elWeights.Length; i++)
 		{
-			if(elWeights[RuntimeServices.NormalizeArrayIndex((System.Array)elWeights, s)] != 0) n = true; else n = false;
-			h = elDetonate[RuntimeServices.NormalizeArrayIndex((System.Array)elDetonate, s)];
-			a = elWeights[RuntimeServices.NormalizeArrayIndex((System.Array)elWeights, s)];
-			d = elSprites[RuntimeServices.NormalizeArrayIndex((System.Array)elSprites, s)];
-			i = elAge[RuntimeServices.NormalizeArrayIndex((System.Array)elAge, s)];
-			t = elSound[RuntimeServices.NormalizeArrayIndex((System.Array)elSound, s)];
-			p = InitDict(a, d, h, i, n, false);
-			p.elsound = t;
+			if(elWeights[RuntimeServices.NormalizeArrayIndex((System.Array)elWeights, i)] != 0) enabled = true; else enabled = false;
+			detonate = elDetonate[RuntimeServices.NormalizeArrayIndex((System.Array)elDetonate, i)];
+			weight = elWeights[RuntimeServices.NormalizeArrayIndex((System.Array)elWeights, i)];
+			sprite = elSprites[RuntimeServices.NormalizeArrayIndex((System.Array)elSprites, i)];
+			age = elAge[RuntimeServices.NormalizeArrayIndex((System.Array)elAge, i)];
+			sound = elSound[RuntimeServices.NormalizeArrayIndex((System.Array)elSound, i)];
+			element = InitDict(weight, sprite, detonate, age, enabled, false);
+			element.elsound = sound;
 			// Weight 0 is the empty cell. It never counts toward the level goal.
-			if (a == 0) p.elcollapserequired = 0;
-			while (i > 1)
+			if (weight == 0) element.elcollapserequired = 0;
+			while (age > 1)
 			{
-				a = a + 1; d = d + 1;
-				i = i - 1;
-				p = InitDict(a, d, h, i, false, false);
-				p.elsound = t;
+				weight = weight + 1; sprite = sprite + 1;
+				age = age - 1;
+				element = InitDict(weight, sprite, detonate, age, false, false);
+				element.elsound = sound;
 			}
 		}
-		GameObject v = null;
-		SpriteAnimatedTexture x = null;
+		GameObject icePrefab = null;
+		SpriteAnimatedTexture animatedTexture = null;
 		// Weights 33, 71, 109 and 147 are registered again with an animated sprite that starts at
 		// cells 32, 80, 128 and 176. Their sound is read from the entry the loop made, so this has
 		// to run after the loop.
-		t = xy.GetDictElement(33).elsound;
-		p = InitDict(33, 32, 1, 3, true, false);
-		p.elsound = t;
-		x = ((SpriteAnimatedTexture)(p.elsprite.AddComponent("SpriteAnimatedTexture")));
-		x.StartAnimation(elTexX, elTexY, 32, 4, 10, true);
+		sound = GetDictElement(33).elsound;
+		element = InitDict(33, 32, 1, 3, true, false);
+		element.elsound = sound;
+		animatedTexture = ((SpriteAnimatedTexture)(element.elsprite.AddComponent("SpriteAnimatedTexture")));
+		animatedTexture.StartAnimation(elTexX, elTexY, 32, 4, 10, true);
 		// Sprites tagged "nomerge" are skipped by the hide and fade logic in
 		// UpdateFromHashAndShow.
-		p.elsprite.tag = "nomerge";
-		t = xy.GetDictElement(71).elsound;
-		p = InitDict(71, 80, 1, 3, true, false);
-		p.elsound = t;
-		x = ((SpriteAnimatedTexture)(p.elsprite.AddComponent("SpriteAnimatedTexture")));
-		x.StartAnimation(elTexX, elTexY, 80, 4, 10, true);
-		p.elsprite.tag = "nomerge";
-		t = xy.GetDictElement(109).elsound;
-		p = InitDict(109, 128, 1, 3, true, false);
-		p.elsound = t;
-		x = ((SpriteAnimatedTexture)(p.elsprite.AddComponent("SpriteAnimatedTexture")));
-		x.StartAnimation(elTexX, elTexY, 128, 4, 10, true);
-		p.elsprite.tag = "nomerge";
-		t = xy.GetDictElement(147).elsound;
-		p = InitDict(147, 176, 1, 3, true, false);
-		p.elsound = t;
-		x = ((SpriteAnimatedTexture)(p.elsprite.AddComponent("SpriteAnimatedTexture")));
-		x.StartAnimation(elTexX, elTexY, 176, 4, 10, true);
-		p.elsprite.tag = "nomerge";
+		element.elsprite.tag = "nomerge";
+		sound = GetDictElement(71).elsound;
+		element = InitDict(71, 80, 1, 3, true, false);
+		element.elsound = sound;
+		animatedTexture = ((SpriteAnimatedTexture)(element.elsprite.AddComponent("SpriteAnimatedTexture")));
+		animatedTexture.StartAnimation(elTexX, elTexY, 80, 4, 10, true);
+		element.elsprite.tag = "nomerge";
+		sound = GetDictElement(109).elsound;
+		element = InitDict(109, 128, 1, 3, true, false);
+		element.elsound = sound;
+		animatedTexture = ((SpriteAnimatedTexture)(element.elsprite.AddComponent("SpriteAnimatedTexture")));
+		animatedTexture.StartAnimation(elTexX, elTexY, 128, 4, 10, true);
+		element.elsprite.tag = "nomerge";
+		sound = GetDictElement(147).elsound;
+		element = InitDict(147, 176, 1, 3, true, false);
+		element.elsound = sound;
+		animatedTexture = ((SpriteAnimatedTexture)(element.elsprite.AddComponent("SpriteAnimatedTexture")));
+		animatedTexture.StartAnimation(elTexX, elTexY, 176, 4, 10, true);
+		element.elsprite.tag = "nomerge";
 		// Ice uses weight 200 and its own prefab with a collider. It is kept under the "add" key
 		// prefix, so it sits beside a block in the same cell instead of replacing it.
-		v = ((GameObject)(Resources.Load("Element/Ice_prefab")));
-		a = iceWeight;
-		d = iceWeight;
-		GameObject z = ((GameObject)(UnityEngine.Object.Instantiate(v)));
-		p = InitDict(a, d, z, 2, 1, true, true);
-		p.elcollapserequired = 0;
-		p.eladdkey = "add";
+		icePrefab = ((GameObject)(Resources.Load("Element/Ice_prefab")));
+		weight = iceWeight;
+		sprite = iceWeight;
+		GameObject spriteObject = ((GameObject)(UnityEngine.Object.Instantiate(icePrefab)));
+		element = InitDict(weight, sprite, spriteObject, 2, 1, true, true);
+		element.elcollapserequired = 0;
+		element.eladdkey = "add";
 		// Artifacts take weights 301 to 392: 68 use artMaterial, sprite cells 0 to 67, and 24 use
 		// artMaterial3, sprite cells 0 to 23. Both array lengths must equal 68 + 24.
 		artSprites = new int[92];
 		artWeights = new int[92];
-		string @as = null;
-		int bb = 68;
-		for (int s = 0; s < bb; s++)
+		string name = null;
+		int count = 68;
+		for (int i = 0; i < count; i++)
 		{
-			artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)] = 301 + s;
-			artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)] = s;
+			artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)] = 301 + i;
+			artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)] = i;
 		}
-		for (int s = 0; s < bb; s++)
+		for (int i = 0; i < count; i++)
 		{
-			@as = layerName + "El" + (artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)] >= 0 ? "+" : string.Empty) + artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)];
-			z = new Sprite(@as, 2, 2, artMaterial, 8, 16, artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)], true, true, 0.25f, 0.25f);
-			z.tag = "nomerge";
-			p = InitDict(artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)], artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)], z, 3, 1, true, false);
-			p.elcollapserequired = 0;
+			name = layerName + "El" + (artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)] >= 0 ? "+" : string.Empty) + artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)];
+			spriteObject = new Sprite(name, 2, 2, artMaterial, 8, 16, artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)], true, true, 0.25f, 0.25f);
+			spriteObject.tag = "nomerge";
+			element = InitDict(artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)], artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)], spriteObject, 3, 1, true, false);
+			element.elcollapserequired = 0;
 		}
-		bb = 24;
-		// Weight 301 + s, so this group covers weights 369 to 392, while its sprite cells start
+		count = 24;
+		// Weight 301 + i, so this group covers weights 369 to 392, while its sprite cells start
 		// again at 0.
-		for (int s = 68; s < bb + 68; s++)
+		for (int i = 68; i < count + 68; i++)
 		{
-			artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)] = 301 + s;
-			artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)] = s - 68;
+			artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)] = 301 + i;
+			artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)] = i - 68;
 		}
-		for (int s = 68; s < bb + 68; s++)
+		for (int i = 68; i < count + 68; i++)
 		{
-			@as = layerName + "El" + (artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)] >= 0 ? "+" : string.Empty) + artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)];
-			z = new Sprite(@as, 2, 2, artMaterial3, 8, 4, artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)], true, true, 0.25f, 0.25f);
-			z.tag = "nomerge";
-			p = InitDict(artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, s)], artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, s)], z, 3, 1, true, false);
-			p.elcollapserequired = 0;
+			name = layerName + "El" + (artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)] >= 0 ? "+" : string.Empty) + artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)];
+			spriteObject = new Sprite(name, 2, 2, artMaterial3, 8, 4, artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)], true, true, 0.25f, 0.25f);
+			spriteObject.tag = "nomerge";
+			element = InitDict(artWeights[RuntimeServices.NormalizeArrayIndex((System.Array)artWeights, i)], artSprites[RuntimeServices.NormalizeArrayIndex((System.Array)artSprites, i)], spriteObject, 3, 1, true, false);
+			element.elcollapserequired = 0;
 		}
 	}
 
 	public virtual Element InitDict(int _elweight, int _elsprite, GameObject _spriteobject, int _eldetonate, int _elage, bool _elenable, bool _collider)
 	{
-		LayerBlocks n = this;
 		if (_collider) _spriteobject.AddComponent(typeof(BoxCollider));
-		string a = layerName + "El" + (_elweight >= 0 ? "+" : string.Empty) + _elweight;
-		_spriteobject.name = a;
-		Element d = n.InitElement(_elweight, _spriteobject);
-		d.elspritenum = _elsprite;
-		d.eldetonate = _eldetonate;
-		d.elage = _elage;
-		d.elenable = _elenable;
-		return d;
+		string name = layerName + "El" + (_elweight >= 0 ? "+" : string.Empty) + _elweight;
+		_spriteobject.name = name;
+		Element element = InitElement(_elweight, _spriteobject);
+		element.elspritenum = _elsprite;
+		element.eldetonate = _eldetonate;
+		element.elage = _elage;
+		element.elenable = _elenable;
+		return element;
 	}
 
 	/// <summary>
@@ -186,14 +184,12 @@ public class LayerBlocks : LayerBody
 	{
 		if (el.eldetonate == 3)
 		{
-			Element a = null;
-			Hashtable d = ((Hashtable)(elements.Clone()));
-			string h = null;
-			foreach(string h_loopVar in d.Keys)
+			Element element = null;
+			Hashtable elementsCopy = ((Hashtable)(elements.Clone()));
+			foreach(string key in elementsCopy.Keys)
 			{
-				h = (string)h_loopVar;
-				a = ((Element)(elements[h]));
-				if (RuntimeServices.EqualityOperator(a, el)) elements.Remove(h);
+				element = ((Element)(elements[key]));
+				if (RuntimeServices.EqualityOperator(element, el)) elements.Remove(key);
 			}
 			el.Destruct();
 		}
@@ -202,14 +198,13 @@ public class LayerBlocks : LayerBody
 
 	public virtual void SetBlock(Vector2 pos, Element val, bool destruct)
 	{
-		LayerBlocks h = this;
-		string a = val.eladdkey + GetKey(pos);
+		string key = val.eladdkey + GetKey(pos);
 		if (destruct)
 		{
-			Element d = ((Element)(elements[a]));
-			if (d != null) h.DeleteElement(d);
+			Element existing = ((Element)(elements[key]));
+			if (existing != null) DeleteElement(existing);
 		}
-		h.HashAdd(elements, a, val);
+		HashAdd(elements, key, val);
 	}
 
 	/// <summary>
@@ -218,22 +213,18 @@ public class LayerBlocks : LayerBody
 	/// </summary>
 	public override void SetElement(Vector2 pos, Element val, bool destruct)
 	{
-		LayerBlocks i = this;
-		i.SetBlock(pos, val, destruct);
+		SetBlock(pos, val, destruct);
 		if (val.eldetonate == 3)
 		{
-			int a = 0;
-			Vector2[] d = artArea;
-			for (int h = ((System.Array)d).Length; a < h; a++) i.SetBlock(pos + d[a], val, destruct);
+			for (int i = 0; i < artArea.Length; i++) SetBlock(pos + artArea[i], val, destruct);
 		}
 	}
 
 	public override bool GetElementRawBrake(string key)
 	{
-		LayerBlocks d = this;
-		Element a = d.GetRawElement(key);
+		Element element = GetRawElement(key);
 		// True only for a non-empty element whose eldetonate is neither 0 nor 2.
-		if (a != null && a.elweight != 0) if (a.eldetonate == 0 || a.eldetonate == 2) return false; else return true; else return false;
+		if (element != null && element.elweight != 0) if (element.eldetonate == 0 || element.eldetonate == 2) return false; else return true; else return false;
 	}
 
 	/// <summary>
@@ -242,127 +233,112 @@ public class LayerBlocks : LayerBody
 	/// </summary>
 	public virtual bool GetElementFreeze(Vector2 pos, string addkey)
 	{
-		LayerBlocks d = this;
-		int a = d.GetElementWeight(pos + new Vector2(0, 1), addkey);
-		if (a == iceWeight) return true; else return false;
+		int weight = GetElementWeight(pos + new Vector2(0, 1), addkey);
+		if (weight == iceWeight) return true; else return false;
 	}
 
 	public override void UpdateFromHashAndShow()
 	{
-		LayerBlocks y = this;
-		GameObject a = null;
-		Vector2 d;
-		int h = 0;
-		Element i = null;
-		UnityScript.Lang.Array n = new UnityScript.Lang.Array();
-		// Board positions are 1-based. The list n holds cells already claimed by a drawn artifact,
-		// so an artifact is drawn once and not again from the cells it covers.
-		for (int p = Mathf.CeilToInt(bodysize.y) - 1; p >= 0; p--)
+		GameObject sprite = null;
+		Vector2 pos;
+		int weight = 0;
+		Element element = null;
+		UnityScript.Lang.Array claimedCells = new UnityScript.Lang.Array();
+		// Board positions are 1-based. The list claimedCells holds cells already claimed by a
+		// drawn artifact, so an artifact is drawn once and not again from the cells it covers.
+		for (int row = Mathf.CeilToInt(bodysize.y) - 1; row >= 0; row--)
 		{
-			for (int s = 0; s < bodysize.x; s++)
+			for (int column = 0; column < bodysize.x; column++)
 			{
-				d = new Vector2(s + 1, p + 1);
-				h = y.GetElementWeight(d, string.Empty);
-				i = y.GetDictElement(h);
-				if (i.eldetonate == 3)
+				pos = new Vector2(column + 1, row + 1);
+				weight = GetElementWeight(pos, string.Empty);
+				element = GetDictElement(weight);
+				if (element.eldetonate == 3)
 				{
-					if (!((IList)n).Contains(d))
+					if (!((IList)claimedCells).Contains(pos))
 					{
-						n.Add(d);
-						for (int t = 0; t < ((System.Array)artArea).Length; t++) n.Add(d + artArea[RuntimeServices.NormalizeArrayIndex((System.Array)artArea, t)]);
-						a = y.DrawElement(d, h, false);
-						if (a)
+						claimedCells.Add(pos);
+						for (int i = 0; i < artArea.Length; i++) claimedCells.Add(pos + artArea[RuntimeServices.NormalizeArrayIndex((System.Array)artArea, i)]);
+						sprite = DrawElement(pos, weight, false);
+						if (sprite)
 						{
-							if (a.tag == "nomerge") continue;
-							(((FaderShower)(GlSingleton.I().Get("FaderShower")))).StartCoroutine_Auto((((FaderShower)(GlSingleton.I().Get("FaderShower")))).Show(a, 1, 0.5f));
+							if (sprite.tag == "nomerge") continue;
+							(((FaderShower)(GlSingleton.I().Get("FaderShower")))).StartCoroutine_Auto((((FaderShower)(GlSingleton.I().Get("FaderShower")))).Show(sprite, 1, 0.5f));
 						}
 					}
 				}
 				else
 				{
-					a = y.DrawElement(d, h, false);
-					if (a)
+					sprite = DrawElement(pos, weight, false);
+					if (sprite)
 					{
-						if (a.tag == "nomerge") continue;
+						if (sprite.tag == "nomerge") continue;
 						// Ordinary blocks start hidden and artifacts fade in. The whole anchor
 						// fades in after the loop.
-						a.renderer.enabled = false;
+						sprite.renderer.enabled = false;
 					}
 				}
 			}
 		}
-		n.Clear();
-		y.Merge(3);
+		claimedCells.Clear();
+		Merge(3);
 		(((FaderShower)(GlSingleton.I().Get("FaderShower")))).StartCoroutine_Auto((((FaderShower)(GlSingleton.I().Get("FaderShower")))).Show(elAnchor, 1, 0.5f));
 		(((FaderShower)(GlSingleton.I().Get("FaderShower")))).StartCoroutine_Auto((((FaderShower)(GlSingleton.I().Get("FaderShower")))).Show(textAnchor, 1, 0.5f));
 	}
 
 	public override GameObject DrawElement(Vector2 pos, string addkey, bool merge)
 	{
-		LayerBlocks ga = this;
-		Element a = ga.GetElement(pos, addkey);
-		GameObject d = null;
-		if (a != null && a.elweight != 0)
+		Element element = GetElement(pos, addkey);
+		GameObject sprite = null;
+		if (element != null && element.elweight != 0)
 		{
-			d = ga.CreateSprite(elAnchor, pos, addkey);
-			GameObject h = ga.DrawText(pos, addkey);
-			BlockInGame i;
-			if (a.eldetonate == 2)
+			sprite = CreateSprite(elAnchor, pos, addkey);
+			GameObject text = DrawText(pos, addkey);
+			BlockInGame block;
+			if (element.eldetonate == 2)
 			{
 				// Ice is moved 1.5 units toward the camera so it draws in front of the block it
 				// shares the cell with. Its text moves the same amount.
-				float n = d.transform.localPosition.z - 1.5f;
-				Vector3 p = d.transform.localPosition;
-				float s;
-				Vector3 t;
-				float x;
-				p.z = x = n;
-				Vector3 y;
-				d.transform.localPosition = y = p;
-				if (h)
+				Vector3 spritePos = sprite.transform.localPosition;
+				spritePos.z -= 1.5f;
+				sprite.transform.localPosition = spritePos;
+				if (text)
 				{
-					s = h.transform.localPosition.z - 1.5f;
-					t = h.transform.localPosition;
-					float @as;
-					t.z = @as = s;
-					Vector3 bb;
-					h.transform.localPosition = bb = t;
+					Vector3 labelPos = text.transform.localPosition;
+					labelPos.z -= 1.5f;
+					text.transform.localPosition = labelPos;
 				}
 			}
-			i = ((BlockInGame)(d.AddComponent("BlockInGame")));
-			i.Do(this, a, pos);
-			if (a.eldetonate == 3) d.AddComponent("ArtifactLiberty");
+			block = ((BlockInGame)(sprite.AddComponent("BlockInGame")));
+			block.Do(this, element, pos);
+			if (element.eldetonate == 3) sprite.AddComponent("ArtifactLiberty");
 		}
-		if (merge) ga.Merge(3);
-		return d;
+		if (merge) Merge(3);
+		return sprite;
 	}
 
 	public override GameObject FlyElement(Vector2 pos, string addkey, bool merge, Vector3 startPos)
 	{
-		LayerBlocks by = this;
-		Element a = by.GetElement(pos, addkey);
-		GameObject d = null;
-		if (a != null && a.elweight != 0)
+		Element element = GetElement(pos, addkey);
+		GameObject sprite = null;
+		if (element != null && element.elweight != 0)
 		{
-			d = by.CreateAloneSpriteXY(elAnchor, startPos, a.elweight);
-			a.elsprite = d;
-			Vector3 h = by.GetXYObject(Vector3.zero, pos);
-			if (a.eldetonate == 2)
+			sprite = CreateAloneSpriteXY(elAnchor, startPos, element.elweight);
+			element.elsprite = sprite;
+			Vector3 target = GetXYObject(Vector3.zero, pos);
+			if (element.eldetonate == 2)
 			{
 				// The flying sprite starts 3 units forward and lands 1.5 units forward, the same
 				// depth DrawElement uses for ice.
-				float i = d.transform.localPosition.z - 3;
-				Vector3 n = d.transform.localPosition;
-				float s;
-				n.z = s = i;
-				Vector3 t;
-				d.transform.localPosition = t = n;
-				h.z = h.z - 1.5f;
+				Vector3 spritePos = sprite.transform.localPosition;
+				spritePos.z -= 3;
+				sprite.transform.localPosition = spritePos;
+				target.z = target.z - 1.5f;
 			}
-			iTween.moveTo(d, new Boo.Lang.Hash{{"time", 0.5f}, {"position", h}, {"transition", "easeOutSine"}});
+			iTween.moveTo(sprite, new Boo.Lang.Hash{{"time", 0.5f}, {"position", target}, {"transition", "easeOutSine"}});
 		}
-		if (merge) by.Merge(3);
-		return d;
+		if (merge) Merge(3);
+		return sprite;
 	}
 
 	/// <summary>
@@ -371,9 +347,8 @@ public class LayerBlocks : LayerBody
 	/// </summary>
 	public override void CollapseInc(int _elweight)
 	{
-		LayerBlocks d = this;
-		Element a = d.GetDictElement(_elweight);
-		if (a.elcollapserequired != 0)
+		Element element = GetDictElement(_elweight);
+		if (element.elcollapserequired != 0)
 		{
 			elCollapseCount = elCollapseCount + 1;
 			Msg.Call("SetPiecesBar");
@@ -400,70 +375,54 @@ public class LayerBlocks : LayerBody
 
 	public override GameObject DrawElementForExplode(Vector2 pos, int _elweight, int _epicentreWeight)
 	{
-		LayerBlocks ok = this;
-		GameObject a = null;
-		a = ok.DrawAloneElement(pos, _elweight, false);
-		AudioSource d;
-		Element h;
-		FlyArtifact i;
-		Detonate n;
-		int p;
-		string s;
+		GameObject sprite = DrawAloneElement(pos, _elweight, false);
+		AudioSource audioSource;
+		Element element;
+		FlyArtifact flyArtifact;
+		Detonate detonate;
+		int age;
+		string soundSuffix;
 		// Moved 0.01 forward so the explosion copy draws over the sprite it replaces.
-		float t = a.transform.localPosition.z - 0.01f;
-		Vector3 v = a.transform.localPosition;
-		float x;
-		Vector3 y;
-		float z;
-		Vector3 @as;
-		float bf;
-		v.z = bf = t;
-		Vector3 by;
-		a.transform.localPosition = by = v;
-		a.name = a.name + "_exp";
-		d = ((AudioSource)(a.AddComponent("AudioSource")));
-		d.playOnAwake = false;
-		h = ok.GetDictElement(_elweight);
-		if (h.eldetonate == 3)
+		Vector3 spritePos = sprite.transform.localPosition;
+		spritePos.z -= 0.01f;
+		sprite.transform.localPosition = spritePos;
+		sprite.name = sprite.name + "_exp";
+		audioSource = ((AudioSource)(sprite.AddComponent("AudioSource")));
+		audioSource.playOnAwake = false;
+		element = GetDictElement(_elweight);
+		if (element.eldetonate == 3)
 		{
-			x = a.transform.localPosition.z - 3;
-			y = a.transform.localPosition;
-			float de;
-			y.z = de = x;
-			Vector3 @do;
-			a.transform.localPosition = @do = y;
-			i = ((FlyArtifact)(a.AddComponent("FlyArtifact")));
-			i.currentlayer = this;
-			i.elweight = _elweight;
+			spritePos = sprite.transform.localPosition;
+			spritePos.z -= 3;
+			sprite.transform.localPosition = spritePos;
+			flyArtifact = ((FlyArtifact)(sprite.AddComponent("FlyArtifact")));
+			flyArtifact.currentlayer = this;
+			flyArtifact.elweight = _elweight;
 		}
 		else
 		{
-			if (h.eldetonate == 2)
+			if (element.eldetonate == 2)
 			{
-				z = a.transform.localPosition.z - 1.5f;
-				@as = a.transform.localPosition;
-				float ed;
-				@as.z = ed = z;
-				Vector3 el;
-				a.transform.localPosition = el = @as;
+				spritePos = sprite.transform.localPosition;
+				spritePos.z -= 1.5f;
+				sprite.transform.localPosition = spritePos;
 			}
-			n = ((Detonate)(a.AddComponent("Detonate")));
-			n.currentlayer = this;
-			n.elweight = _elweight;
-			n.soundManager = "ExplodeBlockSoundManager";
-			if (_elweight == iceWeight) n.sndName = "BlockIceExplodeSound";
+			detonate = ((Detonate)(sprite.AddComponent("Detonate")));
+			detonate.currentlayer = this;
+			detonate.elweight = _elweight;
+			detonate.soundManager = "ExplodeBlockSoundManager";
+			if (_elweight == iceWeight) detonate.sndName = "BlockIceExplodeSound";
 			else
 			{
-				p = h.elage;
-				s = null;
+				age = element.elage;
 				// The sound name is built from the type's sound group and whether this is the last
 				// hit. Example: elsound 2 and age 1 give "Block2ExplodeSound", and age 3 gives
 				// "Block2CrackSound".
-				if (p == 1) s = "ExplodeSound"; else s = "CrackSound";
-				n.sndName = "Block" + h.elsound + s;
+				if (age == 1) soundSuffix = "ExplodeSound"; else soundSuffix = "CrackSound";
+				detonate.sndName = "Block" + element.elsound + soundSuffix;
 			}
 		}
-		return a;
+		return sprite;
 	}
 
 	/// <summary>
@@ -472,52 +431,50 @@ public class LayerBlocks : LayerBody
 	/// </summary>
 	public virtual void TransformElement(Vector2 pos, Element el, int elweight)
 	{
-		LayerBlocks y = this;
-		Element a = y.GetDictElement(elweight);
-		el.elweight = a.elweight;
-		el.elenable = a.elenable;
-		el.elage = a.elage;
-		el.eldetonate = a.eldetonate;
-		el.elcollapserequired = a.elcollapserequired;
-		el.eladdkey = a.eladdkey;
+		Element dictElement = GetDictElement(elweight);
+		el.elweight = dictElement.elweight;
+		el.elenable = dictElement.elenable;
+		el.elage = dictElement.elage;
+		el.eldetonate = dictElement.eldetonate;
+		el.elcollapserequired = dictElement.elcollapserequired;
+		el.eladdkey = dictElement.eladdkey;
 		if (el.elsprite)
 		{
-			string d = layerName + "El" + (el.elweight >= 0 ? "+" : string.Empty) + el.elweight;
-			el.elsprite.name = d;
-			SpriteAnimatedTexture h = (SpriteAnimatedTexture)(el.elsprite.GetComponent("SpriteAnimatedTexture"));
+			string name = layerName + "El" + (el.elweight >= 0 ? "+" : string.Empty) + el.elweight;
+			el.elsprite.name = name;
+			SpriteAnimatedTexture animatedTexture = (SpriteAnimatedTexture)(el.elsprite.GetComponent("SpriteAnimatedTexture"));
 			// The animation is removed so it cannot overwrite the new static UVs.
-			if (h) UnityEngine.Object.Destroy(h);
-			ElementID i = (ElementID)(el.elsprite.GetComponent("ElementID"));
-			if (i) i.elweight = el.elweight;
-			SpriteMesh n = (SpriteMesh)(el.elsprite.GetComponent("SpriteMesh"));
-			Material p = el.elsprite.renderer.material;
-			Vector2 s = new Vector2(0, 0);
-			if (p && ((UnityEngine.Object)(p.mainTexture))) s = new Vector2(1f / p.mainTexture.width, 1f / p.mainTexture.height);
-			Vector2[] t = Sprite.GetTexUV(s, _elTexX, _elTexY, a.elspritenum);
-			n.CreateMesh(t);
+			if (animatedTexture) UnityEngine.Object.Destroy(animatedTexture);
+			ElementID elementId = (ElementID)(el.elsprite.GetComponent("ElementID"));
+			if (elementId) elementId.elweight = el.elweight;
+			SpriteMesh spriteMesh = (SpriteMesh)(el.elsprite.GetComponent("SpriteMesh"));
+			Material material = el.elsprite.renderer.material;
+			Vector2 texelSize = new Vector2(0, 0);
+			if (material && material.mainTexture) texelSize = new Vector2(1f / material.mainTexture.width, 1f / material.mainTexture.height);
+			Vector2[] uv = Sprite.GetTexUV(texelSize, _elTexX, _elTexY, dictElement.elspritenum);
+			spriteMesh.CreateMesh(uv);
 		}
-		y.DrawText(pos, el.eladdkey);
-		y.Merge(3);
+		DrawText(pos, el.eladdkey);
+		Merge(3);
 	}
 
 	/// <summary>
 	/// Returns the hits left after this one. It returns -1 for an empty cell and 0 when this hit
-	/// clears the block. A surviving block moves to weight h + 1, the next crack stage built in
+	/// clears the block. A surviving block moves to weight + 1, the next crack stage built in
 	/// InitLayer.
 	/// </summary>
 	public virtual int KnockBlock(Vector2 pos, string addkey)
 	{
-		LayerBlocks n = this;
-		int a = -1;
-		Element d = n.GetElement(pos, addkey);
-		int h = n.GetElementWeight(pos, addkey);
-		if (h != 0)
+		int hitsLeft = -1;
+		Element element = GetElement(pos, addkey);
+		int weight = GetElementWeight(pos, addkey);
+		if (weight != 0)
 		{
-			int i = d.elage;
-			if (i > 1) n.TransformElement(pos, d, h + 1);
-			a = i - 1;
+			int age = element.elage;
+			if (age > 1) TransformElement(pos, element, weight + 1);
+			hitsLeft = age - 1;
 		}
-		return a;
+		return hitsLeft;
 	}
 
 	/// <summary>
@@ -527,54 +484,51 @@ public class LayerBlocks : LayerBody
 	/// </summary>
 	public override Hashtable GetWeightHash()
 	{
-		LayerBlocks x = this;
-		Hashtable a = new Hashtable();
-		UnityScript.Lang.Array d = new UnityScript.Lang.Array();
-		Element h = null;
-		Vector2 n;
-		Element p = null;
-		string s = null;
-		foreach(string t_loopVar in elements.Keys)
+		Hashtable weights = new Hashtable();
+		UnityScript.Lang.Array reported = new UnityScript.Lang.Array();
+		Element element = null;
+		Vector2 anchor;
+		Element neighbour = null;
+		string cellKey = null;
+		foreach(string key in elements.Keys)
 		{
-			string t = t_loopVar;
-			h = (Element)(elements[t]);
-			if (h.eldetonate == 3)
+			element = (Element)(elements[key]);
+			if (element.eldetonate == 3)
 			{
-				if (!((IList)d).Contains(h))
+				if (!((IList)reported).Contains(element))
 				{
-					d.Add(h);
-					n = x.GetXY(t);
-					s = GetKey(n + new Vector2(- 1, 0));
-					if (elements.Contains(s))
+					reported.Add(element);
+					anchor = GetXY(key);
+					cellKey = GetKey(anchor + new Vector2(- 1, 0));
+					if (elements.Contains(cellKey))
 					{
-						p = (Element)(elements[s]);
-						if (RuntimeServices.EqualityOperator(p, h)) n += new Vector2(- 1, 0);
+						neighbour = (Element)(elements[cellKey]);
+						if (RuntimeServices.EqualityOperator(neighbour, element)) anchor += new Vector2(- 1, 0);
 					}
-					s = GetKey(n + new Vector2(0, 1));
-					if (elements.Contains(s))
+					cellKey = GetKey(anchor + new Vector2(0, 1));
+					if (elements.Contains(cellKey))
 					{
-						p = (Element)(elements[s]);
-						if (RuntimeServices.EqualityOperator(p, h)) n += new Vector2(0, 1);
+						neighbour = (Element)(elements[cellKey]);
+						if (RuntimeServices.EqualityOperator(neighbour, element)) anchor += new Vector2(0, 1);
 					}
-					s = GetKey(n);
-					a.Add(s, ((Element)(elements[s])).elweight);
+					cellKey = GetKey(anchor);
+					weights.Add(cellKey, ((Element)(elements[cellKey])).elweight);
 				}
 			}
-			else a.Add(t, ((Element)(elements[t])).elweight);
+			else weights.Add(key, ((Element)(elements[key])).elweight);
 		}
-		d.Clear();
-		return a;
+		reported.Clear();
+		return weights;
 	}
 
 	public override void LayerClearArea(bool _merge)
 	{
 		// The objects held in defElements are destroyed before the base class clears the area.
-		foreach(object a_loopVar in defElements.Keys)
+		foreach(object key in defElements.Keys)
 		{
-			object a = a_loopVar;
-			if (RuntimeServices.ToBool(defElements[a]))
+			if (RuntimeServices.ToBool(defElements[key]))
 			{
-				UnityEngine.Object.Destroy(((UnityEngine.Object)(defElements[a])));
+				UnityEngine.Object.Destroy(((UnityEngine.Object)(defElements[key])));
 			}
 		}
 		defElements.Clear();
