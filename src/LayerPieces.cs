@@ -815,7 +815,6 @@ public class LayerPieces : LayerBody
 
     public override void UpdateFromHashAndShow()
     {
-        LayerPieces ddfs = this;
         GameObject obj = null;
         Grower gr = null;
         for (int I_6 = 0; I_6 < bodysize.y; I_6++)
@@ -825,8 +824,8 @@ public class LayerPieces : LayerBody
                 // Board coordinates are 1-based, so the grid runs from (1,1) to (bodysize.x,
                 // bodysize.y).
                 Vector2 _xy = new Vector2((I_7 + 1), (I_6 + 1));
-                int _elw = ddfs.GetElementWeight(_xy);
-                obj = ddfs.DrawElement(_xy, _elw, false);
+                int _elw = GetElementWeight(_xy);
+                obj = DrawElement(_xy, _elw, false);
                 elExplWeightUpd.DoOne(_xy);
                 if (obj)
                 {
@@ -843,7 +842,7 @@ public class LayerPieces : LayerBody
             }
         }
         // Merging runs once after the whole grid is drawn, then both anchors fade in.
-        ddfs.Merge(3);
+        Merge(3);
         FaderShower _fsh = GlSingleton.I().Get("FaderShower") as FaderShower;
         _fsh.StartCoroutine(_fsh.Show(elAnchor, 1.0f, 0.5f));
         _fsh.StartCoroutine(_fsh.Show(textAnchor, 1.0f, 0.5f));
