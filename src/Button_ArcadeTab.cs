@@ -77,21 +77,7 @@ using UnityScript.Lang;
 			
 			// A click undoes the hover and clears mouseenter, so a later exit does not undo it a
 			// second time.
-			if(mouseenter){
-				foreach(GameObject load in deltaScale.Keys){
-					ds = (Vector3)deltaScale[load];
-					load.transform.localScale-=ds;
-				}
-				
-				foreach(GameObject load in deltaMove.Keys){
-					ds = (Vector3)deltaMove[load];
-					Vector3 pos = load.transform.position;
-					pos.y -= ds.y;
-					load.transform.position = pos;
-				}
-				
-				mouseenter = false;
-			}
+			OnMouseExit();
 			
 			(GlSingleton.I().Get("ConfigArcade") as ConfigArcade).ShowTab(tab, GlSingleton.I().GetInt("SelectedLevel"));
 		}
