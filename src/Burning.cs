@@ -17,10 +17,10 @@ public class Burning : MonoBehaviour
 		// The fire effect is a separate object, not parented, so it must be destroyed explicitly
 		// at the end.
 		effectPrefab = UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("FireParticle4"), base.transform.position, base.transform.rotation) as GameObject;
-		float num = effectPrefab.transform.localPosition.z - 0.1f;
-		Vector3 vector = effectPrefab.transform.localPosition;
-		vector.z = num;
-		effectPrefab.transform.localPosition = vector;
+		float effectZ = effectPrefab.transform.localPosition.z - 0.1f;
+		Vector3 effectPos = effectPrefab.transform.localPosition;
+		effectPos.z = effectZ;
+		effectPrefab.transform.localPosition = effectPos;
 		// Blacken for proctime, then stop emitting and shrink for another proctime; total life is
 		// about 2*proctime + 1 seconds.
 		iTween.colorTo(base.gameObject, new Hash { { "time", proctime }, { "color", Color.black } });
@@ -30,10 +30,10 @@ public class Burning : MonoBehaviour
 		targetScale = base.transform.localScale * 0.05f;
 		iTween.scaleTo(base.gameObject, new Hash { { "time", proctime }, { "scale", targetScale } });
 		yield return new WaitForSeconds(proctime);
-		int num2 = -1;
-		Vector3 vector2 = base.transform.position;
-		vector2.z = num2;
-		base.transform.position = vector2;
+		int finalZ = -1;
+		Vector3 finalPos = base.transform.position;
+		finalPos.z = finalZ;
+		base.transform.position = finalPos;
 		// Stopping tweens before destruction keeps iTween from driving a destroyed object.
 		iTween.stop(base.gameObject);
 		// The extra second lets already emitted fire particles fade before the effect is

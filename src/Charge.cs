@@ -20,20 +20,20 @@ public class Charge : MonoBehaviour
 		// Placing the orb 0.1 nearer the camera than the device keeps it drawn in front.
 		chargePos.z += -0.1f;
 		float chargez = chargePos.z;
-		Vector3 vector = base.gameObject.transform.localPosition;
-		vector.z = chargez;
-		base.gameObject.transform.localPosition = vector;
+		Vector3 localPos = base.gameObject.transform.localPosition;
+		localPos.z = chargez;
+		base.gameObject.transform.localPosition = localPos;
 		// The control point sits one unit to the side away from the device and half a unit up, so
 		// the orb arcs outward before landing.
-		float num = 1f * -1;
+		float sideOffset = 1f * -1;
 		if (chargePos.x > base.gameObject.transform.localPosition.x)
 		{
-			num *= -1;
+			sideOffset *= -1;
 		}
-		Vector3 vector2 = base.gameObject.transform.localPosition + new Vector3(num, 0.5f, 0f);
+		Vector3 controlPoint = base.gameObject.transform.localPosition + new Vector3(sideOffset, 0.5f, 0f);
 		// The control point is clamped to the visible screen in world space, then converted back
 		// to local space.
-		vector2 = base.gameObject.transform.parent.InverseTransformPoint(TuneDot(base.gameObject.transform.parent.TransformPoint(vector2)));
+		controlPoint = base.gameObject.transform.parent.InverseTransformPoint(TuneDot(base.gameObject.transform.parent.TransformPoint(controlPoint)));
 		iTween.moveToBezier(base.gameObject, new Hash
 		{
 			{ "time", flytime },
@@ -43,7 +43,7 @@ public class Charge : MonoBehaviour
 			{ "orientToPath", true },
 			{
 				"bezier",
-				new Vector3[] { vector2, chargePos }
+				new Vector3[] { controlPoint, chargePos }
 			}
 		});
 		yield return new WaitForSeconds(flytime);
@@ -51,10 +51,10 @@ public class Charge : MonoBehaviour
 		// One unit is added only after the flight ends; the device ignores it unless energyID
 		// matches.
 		chargeDevice.AddCountCharge(chargeDevice.energyID, 1);
-		int num2 = -1;
-		Vector3 vector4 = base.gameObject.transform.position;
-		vector4.z = num2;
-		base.gameObject.transform.position = vector4;
+		int finalZ = -1;
+		Vector3 finalPos = base.gameObject.transform.position;
+		finalPos.z = finalZ;
+		base.gameObject.transform.position = finalPos;
 		UnityEngine.Object.Destroy(base.gameObject);
 		yield break;
 	}
@@ -65,23 +65,23 @@ public class Charge : MonoBehaviour
 	public Vector3 TuneDot(Vector3 dot)
 	{
 		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
-		Vector3 vector = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - new Vector3(0.5f, 0.5f, 0f);
-		Vector3 vector2 = camera.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)) + new Vector3(0.5f, 0.5f, 0f);
-		if (dot.x > vector.x)
+		Vector3 maxCorner = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - new Vector3(0.5f, 0.5f, 0f);
+		Vector3 minCorner = camera.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)) + new Vector3(0.5f, 0.5f, 0f);
+		if (dot.x > maxCorner.x)
 		{
-			dot.x = vector.x;
+			dot.x = maxCorner.x;
 		}
-		if (dot.y > vector.y)
+		if (dot.y > maxCorner.y)
 		{
-			dot.y = vector.y;
+			dot.y = maxCorner.y;
 		}
-		if (dot.x < vector2.x)
+		if (dot.x < minCorner.x)
 		{
-			dot.x = vector2.x;
+			dot.x = minCorner.x;
 		}
-		if (dot.y < vector2.y)
+		if (dot.y < minCorner.y)
 		{
-			dot.y = vector2.y;
+			dot.y = minCorner.y;
 		}
 		return dot;
 	}

@@ -110,10 +110,10 @@ public class ChargeDevice : MonoBehaviour
 			partLine = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("ParticleLine"));
 			partLine.transform.rotation = base.gameObject.transform.rotation;
 			partLine.transform.position = base.gameObject.transform.position;
-			float num = partLine.transform.position.z - 0.1f;
-			Vector3 vector = partLine.transform.position;
-			vector.z = num;
-			partLine.transform.position = vector;
+			float lineZ = partLine.transform.position.z - 0.1f;
+			Vector3 linePos = partLine.transform.position;
+			linePos.z = lineZ;
+			partLine.transform.position = linePos;
 			partLine.transform.parent = base.gameObject.transform;
 			MeshFilter meshFilter = (MeshFilter)base.gameObject.GetComponent("MeshFilter");
 			// Half the mesh depth serves as the radius for the fill line geometry in SetLine.
@@ -132,16 +132,16 @@ public class ChargeDevice : MonoBehaviour
 			if (count < maxCount)
 			{
 				// One point of charge per second of real time while below maxCount.
-				float num = time - oldTime;
+				float elapsed = time - oldTime;
 				// Reaching or passing maxCount goes through SetMax so the full effects and sound
 				// fire.
-				if (!(count + num < maxCount))
+				if (!(count + elapsed < maxCount))
 				{
 					SetMax();
 				}
 				else
 				{
-					SetCountNoSound(count + num);
+					SetCountNoSound(count + elapsed);
 				}
 			}
 			oldTime = time;
@@ -189,10 +189,10 @@ public class ChargeDevice : MonoBehaviour
 		// profile.
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(devices[energyID], this) && GlSingleton.I().Cont("GameType"))
 		{
-			string @string = GlSingleton.I().GetString("GameType");
-			if (@string != null && @string != string.Empty)
+			string gameType = GlSingleton.I().GetString("GameType");
+			if (gameType != null && gameType != string.Empty)
 			{
-				GlSingleton.I().Player().SetChargeTable(@string, energyID, count);
+				GlSingleton.I().Player().SetChargeTable(gameType, energyID, count);
 			}
 		}
 	}
@@ -265,13 +265,13 @@ public class ChargeDevice : MonoBehaviour
 	{
 		if ((bool)partLine)
 		{
-			bool flag = false;
+			bool fallingRange = false;
 			// Offsets may run either way; the coin setup uses a falling range.
 			if (maxOffs < minOffs)
 			{
-				flag = true;
+				fallingRange = true;
 			}
-			if (flag)
+			if (fallingRange)
 			{
 				// The line is hidden at or beyond either end of the range, so it never shows when
 				// empty or full.
@@ -289,16 +289,16 @@ public class ChargeDevice : MonoBehaviour
 			partLine.particleEmitter.emit = true;
 			// Maps percent 0..1 onto -devSize..devSize, the fill height measured from the mesh
 			// centre.
-			float num = percent * 2 * devSize - devSize;
-			float num2 = base.gameObject.transform.position.y + base.gameObject.transform.lossyScale.y * num + lineOffs;
-			Vector3 vector = partLine.transform.position;
-			vector.y = num2;
-			partLine.transform.position = vector;
+			float fillHeight = percent * 2 * devSize - devSize;
+			float lineY = base.gameObject.transform.position.y + base.gameObject.transform.lossyScale.y * fillHeight + lineOffs;
+			Vector3 linePos = partLine.transform.position;
+			linePos.y = lineY;
+			partLine.transform.position = linePos;
 			// Width of a circle chord at that height, e.g. devSize 1 and height 0.6 give 1.6
 			// before lineSizeOffs.
-			float num3 = 2 * Mathf.Sqrt(devSize * devSize - num * num) + lineSizeOffs;
+			float chordWidth = 2 * Mathf.Sqrt(devSize * devSize - fillHeight * fillHeight) + lineSizeOffs;
 			Vector3 localScale = partLine.transform.localScale;
-			localScale.x = num3;
+			localScale.x = chordWidth;
 			partLine.transform.localScale = localScale;
 		}
 	}
@@ -357,14 +357,14 @@ public class ChargeDevice : MonoBehaviour
 		// Waiting one frame lets other devices finish Start before the message is sent. The stored
 		// count is read from the profile, or 0 when absent.
 		yield return null;
-		float num = 0f;
+		float storedCount = 0f;
 		System.Collections.Hashtable chargeTable = GlSingleton.I().Player().GetChargeTable(gametype);
 		string key = energyID.ToString();
 		if (chargeTable != null && chargeTable.Contains(key))
 		{
-			num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(chargeTable[key]);
+			storedCount = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(chargeTable[key]);
 		}
-		Msg.Call("SetCountCharge", energyID, num);
+		Msg.Call("SetCountCharge", energyID, storedCount);
 	}
 
 	public IEnumerator SetCoinNonVisualCharge(string gametype)
@@ -407,8 +407,8 @@ public class ChargeDevice : MonoBehaviour
 	{
 		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
-			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_setCount);
-			SetCountNoSound(num);
+			float setCount = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_setCount);
+			SetCountNoSound(setCount);
 		}
 	}
 
@@ -416,16 +416,16 @@ public class ChargeDevice : MonoBehaviour
 	{
 		if (CheckMe(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(_energyID)))
 		{
-			float num = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_addCount);
+			float addCount = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(_addCount);
 			// Adding that reaches or passes the maximum triggers the full-charge path instead of a
 			// plain count.
-			if (!(count + num < maxCount))
+			if (!(count + addCount < maxCount))
 			{
 				SetMax();
 			}
 			else
 			{
-				SetCount(count + num);
+				SetCount(count + addCount);
 			}
 		}
 	}

@@ -49,10 +49,10 @@ public class CoinClone : MonoBehaviour
 	public Vector3 MousePos()
 	{
 		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
-		Vector3 vector = camera.ScreenToWorldPoint(Input.mousePosition);
+		Vector3 worldPos = camera.ScreenToWorldPoint(Input.mousePosition);
 		// A fixed z of 3 keeps the coin at one depth whatever the camera returns.
-		vector.z = 3;
-		return vector;
+		worldPos.z = 3;
+		return worldPos;
 	}
 
 	public void OnMouseDown()
@@ -64,68 +64,68 @@ public class CoinClone : MonoBehaviour
 			return;
 		}
 		int i = default(int);
-		RaycastHit[] array = null;
+		RaycastHit[] hits = null;
 		Camera camera = (Camera)Boo.Lang.Runtime.RuntimeServices.Coerce(GlSingleton.I().Get("Camera"), typeof(Camera));
 		Ray ray = camera.ScreenPointToRay(Input.mousePosition);
 		// Hits are scanned until one of them acts, so a coin over several targets acts only once.
-		array = Physics.RaycastAll(ray);
-		int num = default(int);
-		bool flag = false;
-		for (i = 0; i < array.Length && !flag; i = checked(i + 1))
+		hits = Physics.RaycastAll(ray);
+		int energyID = default(int);
+		bool acted = false;
+		for (i = 0; i < hits.Length && !acted; i = checked(i + 1))
 		{
-			switch (((UnityEngine.Object)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject).name)
+			switch (((UnityEngine.Object)hits[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(hits, i)].transform.gameObject).name)
 			{
 			case "Button_Hint":
-				flag = Action(100);
+				acted = Action(100);
 				break;
 			case "Border_Hint":
-				flag = Action(100);
+				acted = Action(100);
 				break;
 			case "Coin":
-				flag = true;
+				acted = true;
 				Destruct();
 				break;
 			case "Button_Menu":
 			{
-				flag = true;
-				Button_Abort button_Abort = (Button_Abort)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Abort");
+				acted = true;
+				Button_Abort button_Abort = (Button_Abort)hits[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(hits, i)].transform.gameObject.GetComponent("Button_Abort");
 				button_Abort.ShowMenu();
 				Destruct();
 				break;
 			}
 			case "Button_Quest":
 			{
-				flag = true;
-				Button_Help button_Help = (Button_Help)array[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(array, i)].transform.gameObject.GetComponent("Button_Help");
+				acted = true;
+				Button_Help button_Help = (Button_Help)hits[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(hits, i)].transform.gameObject.GetComponent("Button_Help");
 				button_Help.OnMouseDown();
 				Destruct();
 				break;
 			}
 			case "Border_TimeBack":
 			{
-				flag = true;
-				string @string = GlSingleton.I().GetString("GameType");
+				acted = true;
+				string gameType = GlSingleton.I().GetString("GameType");
 				// Time-back spends the coin charge and refills the timer unconditionally.
-				Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
+				Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(gameType));
 				Msg.Call("TimeSetMax");
 				Destruct();
 				break;
 			}
 			case "Border_MDD01":
-				num = GetMagicNum(0);
-				flag = Action(num);
+				energyID = GetMagicNum(0);
+				acted = Action(energyID);
 				break;
 			case "Border_MDD02":
-				num = GetMagicNum(1);
-				flag = Action(num);
+				energyID = GetMagicNum(1);
+				acted = Action(energyID);
 				break;
 			case "Border_MDD03":
-				num = GetMagicNum(2);
-				flag = Action(num);
+				energyID = GetMagicNum(2);
+				acted = Action(energyID);
 				break;
 			}
 		}
-		if (!flag)
+		if (!acted)
 		{
 			NoAction();
 		}
@@ -152,8 +152,8 @@ public class CoinClone : MonoBehaviour
 		// through to NoAction.
 		if (!ChargeDevice.GetChargeState(devnum))
 		{
-			string @string = GlSingleton.I().GetString("GameType");
-			Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(@string));
+			string gameType = GlSingleton.I().GetString("GameType");
+			Msg.Call("SetMinCharge", ChargeDevice.GetCoinEnergyID(gameType));
 			Msg.Call("SetMaxCharge", devnum);
 			result = true;
 			Destruct();
