@@ -259,9 +259,9 @@ public class ConfigArcade : MonoBehaviour
 			{
 				// The active tab loses its tab button so clicking it again does nothing; inactive
 				// tabs get one added below.
-				Button_ArcadeTab obj = btns[a].GetComponent("Button_ArcadeTab") as Button_ArcadeTab;
-				if(obj)
-					Destroy(obj);
+				Button_ArcadeTab tabButton = btns[a].GetComponent("Button_ArcadeTab") as Button_ArcadeTab;
+				if(tabButton)
+					Destroy(tabButton);
 	
 				float y = btnspos[a].y + .1f;
 				
@@ -363,8 +363,8 @@ public class ConfigArcade : MonoBehaviour
 			if (! ring)
 			{
 				Vector3 pos = colorRing.transform.position;
-				float num = -1;
-				pos.z = num;
+				float ringZ = -1;
+				pos.z = ringZ;
 				colorRing.transform.position = pos;
 			}
 		}

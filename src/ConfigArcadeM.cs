@@ -57,21 +57,21 @@ public class ConfigArcadeM : MonoBehaviour
 		GlSingleton gl	= GlSingleton.I();
 
 
-		GameObject obj 	= null;
+		GameObject border 	= null;
 
-		obj = GameObject.Find("M_ArcadeM/Border_Next");
-		Button_MouseOverEx btn				= (Button_MouseOverEx)obj.AddComponent("Button_MouseOverEx");
-		btn.scaleObjects.Add(obj);
+		border = GameObject.Find("M_ArcadeM/Border_Next");
+		Button_MouseOverEx btn				= (Button_MouseOverEx)border.AddComponent("Button_MouseOverEx");
+		btn.scaleObjects.Add(border);
 		btn.scaleObjects.Add(GameObject.Find("M_ArcadeM/Button_Next"));
-		obj.AddComponent("Button_Arcade");
-		Interface.Add(obj, "iArcadeMNext");
+		border.AddComponent("Button_Arcade");
+		Interface.Add(border, "iArcadeMNext");
 		
-		obj = GameObject.Find("M_ArcadeM/Border_Back");
-		Button_MouseOverEx btn2				= (Button_MouseOverEx)obj.AddComponent("Button_MouseOverEx");
-		btn2.scaleObjects.Add(obj);
+		border = GameObject.Find("M_ArcadeM/Border_Back");
+		Button_MouseOverEx btn2				= (Button_MouseOverEx)border.AddComponent("Button_MouseOverEx");
+		btn2.scaleObjects.Add(border);
 		btn2.scaleObjects.Add(GameObject.Find("M_ArcadeM/Button_Back"));
-		obj.AddComponent("Button_BackMainMenu");
-		Interface.Add(obj, "iArcadeMBack");
+		border.AddComponent("Button_BackMainMenu");
+		Interface.Add(border, "iArcadeMBack");
 
 
 		particlesFlashPrefab		= (GameObject)Resources.Load("Effect/FlashParticles4_prefab");
@@ -89,7 +89,7 @@ public class ConfigArcadeM : MonoBehaviour
 
 		string objName;
 		string objNum;
-		int num = 0;
+		int castleNum = 0;
 		Hashtable objsCastle;
 		
 		foreach (Component comp in list)
@@ -100,17 +100,17 @@ public class ConfigArcadeM : MonoBehaviour
 				// The two characters after "Castle" are the index, so names must look like
 				// "CastleNN"; a shorter name throws here, and non-digits throw in ToInt32.
 				objNum = objName.Substring(6,2);
-				num = Convert.ToInt32(objNum);
+				castleNum = Convert.ToInt32(objNum);
 				// Name indices are shifted by one and wrapped: "Castle00" goes to castle 1,
 				// "Castle11" to castle 12, "Castle12" also to castle 1.
-				num += 1;
+				castleNum += 1;
 				
-				if (num == 13)
-					num = 1;
+				if (castleNum == 13)
+					castleNum = 1;
 				
 				// An index above 12 after the shift finds no entry, so the cast gives null and Add
 				// throws.
-				objsCastle = (Hashtable)castles[num];
+				objsCastle = (Hashtable)castles[castleNum];
 				objsCastle.Add(comp.gameObject, 1);
 			}
 		}
@@ -263,23 +263,23 @@ public class ConfigArcadeM : MonoBehaviour
 		root.transform.localPosition = pos;
 		
 		
-		GameObject obj1 = null;
-		int i1;
+		GameObject flash = null;
+		int fireworkNum;
 		Vector3 pos1;
 		
 		for (int i = 0; i < 4; i += 1)
 		{
 			pos1 = UnityEngine.Random.insideUnitCircle*0.4f;
-			obj1 = (GameObject)Instantiate(particlesFlashPrefab);
-			obj1.transform.parent = root.transform;
-			obj1.transform.localPosition = pos1;
-			RndParticlesColor(obj1);
+			flash = (GameObject)Instantiate(particlesFlashPrefab);
+			flash.transform.parent = root.transform;
+			flash.transform.localPosition = pos1;
+			RndParticlesColor(flash);
 			
 			// Integer Range excludes the top, so this gives 1 or 2 and the sound is
 			// "Firework01Sound" or "Firework02Sound".
-			i1 = UnityEngine.Random.Range(1, 3);
+			fireworkNum = UnityEngine.Random.Range(1, 3);
 			
-			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(root, "Firework0" + i1 + "Sound");
+			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(root, "Firework0" + fireworkNum + "Sound");
 			
 			yield return new WaitForSeconds(UnityEngine.Random.Range(0.3f,0.7f));
 		}

@@ -94,16 +94,16 @@ public class ConfigLResult : MonoBehaviour
 		button_MouseOverEx.scaleObjects.Add(btn_done);
 		button_MouseOverEx.scaleObjects.Add(GameObject.Find("M_LResult/Button_Done"));
 		btn_relax = GameObject.Find("M_LResult/Button_Relax");
-		GameObject gameObject = GameObject.Find("M_LResult/RelaxGalo");
-		RotateY rotateY = (RotateY)((RotateY)gameObject.AddComponent("RotateY"));
+		GameObject relaxGalo = GameObject.Find("M_LResult/RelaxGalo");
+		RotateY rotateY = (RotateY)((RotateY)relaxGalo.AddComponent("RotateY"));
 		rotateY.angleRotate = 0.2f;
-		GameObject gameObject2 = GameObject.Find("M_LResult/RelaxGalo2");
-		rotateY = (RotateY)((RotateY)gameObject2.AddComponent("RotateY"));
+		GameObject relaxGalo2 = GameObject.Find("M_LResult/RelaxGalo2");
+		rotateY = (RotateY)((RotateY)relaxGalo2.AddComponent("RotateY"));
 		rotateY.angleRotate = 0.2f * -1;
 		Button_OverRelax button_OverRelax = (Button_OverRelax)((Button_OverRelax)btn_relax.AddComponent("Button_OverRelax"));
 		button_OverRelax.scaleObjects.Add(GameObject.Find("M_LResult/Button_RelaxActive"));
-		button_OverRelax.scaleObjects.Add(gameObject);
-		button_OverRelax.scaleObjects.Add(gameObject2);
+		button_OverRelax.scaleObjects.Add(relaxGalo);
+		button_OverRelax.scaleObjects.Add(relaxGalo2);
 		btn_relax.AddComponent("Button_Relax");
 		artPlane = GameObject.Find("M_LResult/Artifact");
 		// Position of the artifact relative to this menu, moved into the MenuManager's frame with
@@ -129,9 +129,9 @@ public class ConfigLResult : MonoBehaviour
 		snowstar.transform.position = artPlane.transform.position;
 		snowstar.transform.parent = artPlane.transform.parent;
 		// Places the star effect 0.1 in front of the artifact in local z.
-		float num = snowstar.transform.localPosition.z - 0.1f;
+		float starZ = snowstar.transform.localPosition.z - 0.1f;
 		Vector3 localPosition = snowstar.transform.localPosition;
-		localPosition.z = num;
+		localPosition.z = starZ;
 		snowstar.transform.localPosition = localPosition;
 		// Particles start off; DoShowResult turns them on.
 		ArtifactParticlesDisable();
@@ -153,11 +153,11 @@ public class ConfigLResult : MonoBehaviour
 		for (int i = 0; i < 5; i++)
 		{
 			GlSingleton glSingleton = GlSingleton.I();
-			GameObject[] array = textParams;
+			GameObject[] paramTexts = textParams;
 			// Index i must stay below 5, the size of both arrays.
-			glSingleton.SetText(array[RuntimeServices.NormalizeArrayIndex(array, i)], string.Empty);
-			GameObject[] array2 = nameParams;
-			array2[RuntimeServices.NormalizeArrayIndex(array2, i)].active = false;
+			glSingleton.SetText(paramTexts[RuntimeServices.NormalizeArrayIndex(paramTexts, i)], string.Empty);
+			GameObject[] paramNames = nameParams;
+			paramNames[RuntimeServices.NormalizeArrayIndex(paramNames, i)].active = false;
 		}
 		artPlane.active = false;
 		artName.active = false;
@@ -445,11 +445,11 @@ public class ConfigLResult : MonoBehaviour
 	public void ShowNameParam(GameObject obj)
 	{
 		obj.active = true;
-		GameObject obj2 = obj;
+		GameObject fadeObj = obj;
 		Hashtable hashtable = (Hashtable)new Hash();
 		hashtable.Add("time", 0.1f);
 		hashtable.Add("alpha", 0f);
-		iTween.fadeFrom(obj2, hashtable);
+		iTween.fadeFrom(fadeObj, hashtable);
 	}
 
 	/// <summary>
@@ -458,8 +458,8 @@ public class ConfigLResult : MonoBehaviour
 	public void SetText(GameObject obj, int val, int cnttype)
 	{
 		string text = string.Empty;
-		int num;
-		switch (num = cnttype)
+		int countType;
+		switch (countType = cnttype)
 		{
 		case 0:
 			text = val.ToString();
@@ -530,9 +530,9 @@ public class ConfigLResult : MonoBehaviour
 	public string GetTimeStr(int tm)
 	{
 		string text = string.Empty;
-		int num = tm / 60;
-		int num2 = tm % 60;
-		text = string.Format("{0:D2}:{1:D2}", num, num2);
+		int minutes = tm / 60;
+		int seconds = tm % 60;
+		text = string.Format("{0:D2}:{1:D2}", minutes, seconds);
 		return text;
 	}
 

@@ -79,7 +79,7 @@ public class ConfigNewPl : MonoBehaviour
     {  
         bool read = false;
         GlSingleton gl = GlSingleton.I();// registry !!
-        bool flag = false;
+        bool foundName = false;
         string name;
         // idxPlayer is read through NormalizeArrayIndex: -1 (no active player, a first run) reads
         // the last slot; slots are scanned as i - 1 for i from 1 to maxPlayers.
@@ -91,11 +91,11 @@ public class ConfigNewPl : MonoBehaviour
                 name = PlayerProp.namelist[i - 1].Trim();
                 if (name != "")
                 {
-                    flag = true;
+                    foundName = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!foundName)
             {
                 // The one-second pause comes before polling, so the window never opens sooner than
                 // that.

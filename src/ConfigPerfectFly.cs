@@ -256,8 +256,8 @@ public class ConfigPerfectFly : MonoBehaviour
     LayerBlocks lb = (LayerBlocks)GlSingleton.I().GetGA().GetLayer("Blocks");
     if(lb.defElements.Count > 0 )
     {
-      GameObject obj = GlSingleton.I().GetGO("ArtifactDefense");
-      obj.tag = "nomerge";
+      GameObject defensePrefab = GlSingleton.I().GetGO("ArtifactDefense");
+      defensePrefab.tag = "nomerge";
       List<GameObject> arrIce = new List<GameObject>();
       GameObject gDef ;
       foreach(Vector2 pos in lb.defElements.Keys)
@@ -275,9 +275,9 @@ public class ConfigPerfectFly : MonoBehaviour
         }
         // Each cell gets two explosion bursts one frame apart, each with its own random delay of
         // up to one second.
-        this.StartCoroutine(ExplodeDefense(obj, lb, pos));
+        this.StartCoroutine(ExplodeDefense(defensePrefab, lb, pos));
         yield return null;
-        this.StartCoroutine(ExplodeDefense(obj, lb, pos));
+        this.StartCoroutine(ExplodeDefense(defensePrefab, lb, pos));
         yield return null;
       }
 
@@ -294,8 +294,8 @@ public class ConfigPerfectFly : MonoBehaviour
 
     if (GlSingleton.I().GetString("GameType") == "Story")
     {
-      int num = GlSingleton.I().GetInt("LevelNumber");
-      switch (num)
+      int levelNumber = GlSingleton.I().GetInt("LevelNumber");
+      switch (levelNumber)
       {
       case 1:
         Msg.Call("ShowTipsWait", 4, 2f);
