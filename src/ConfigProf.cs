@@ -59,58 +59,58 @@ public class ConfigProf : MonoBehaviour
 
 	public void Start()
 	{
-		GameObject gameObject = null;
-		int num = default(int);
+		GameObject sceneObject = null;
+		int slot = default(int);
 		Interface.Add(base.gameObject, "iMenuProf");
-		gameObject = GameObject.Find("M_Prof/Border_ButtonCenter");
-		mo = (Button_MouseOverEx)gameObject.AddComponent("Button_MouseOverEx");
-		mo.scaleObjects.Add(gameObject);
+		sceneObject = GameObject.Find("M_Prof/Border_ButtonCenter");
+		mo = (Button_MouseOverEx)sceneObject.AddComponent("Button_MouseOverEx");
+		mo.scaleObjects.Add(sceneObject);
 		mo.scaleObjects.Add(GameObject.Find("M_Prof/Button_Done"));
-		gameObject.AddComponent("Button_ProfDone");
-		Interface.Add(gameObject, "iProfDone");
-		gameObject = GameObject.Find("M_Prof/Border_ButtonCenter01");
-		mo = (Button_MouseOverEx)gameObject.AddComponent("Button_MouseOverEx");
-		mo.scaleObjects.Add(gameObject);
+		sceneObject.AddComponent("Button_ProfDone");
+		Interface.Add(sceneObject, "iProfDone");
+		sceneObject = GameObject.Find("M_Prof/Border_ButtonCenter01");
+		mo = (Button_MouseOverEx)sceneObject.AddComponent("Button_MouseOverEx");
+		mo.scaleObjects.Add(sceneObject);
 		mo.scaleObjects.Add(GameObject.Find("M_Prof/Button_Delete"));
-		gameObject.AddComponent("Button_ProfDelete");
-		Interface.Add(gameObject, "iProfDelete");
+		sceneObject.AddComponent("Button_ProfDelete");
+		Interface.Add(sceneObject, "iProfDelete");
 		// Slots are numbered from 1 in the scene object names but stored from 0, so slot n sits at
-		// index n-1. The name suffix is "0" + num, which gives "Border_SelectedPlayer01" for slot
+		// index n-1. The name suffix is "0" + slot, which gives "Border_SelectedPlayer01" for slot
 		// 1.
-		for (num = 1; num <= PlayerProp.maxPlayers; num++)
+		for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 		{
-			gameObject = GameObject.Find("M_Prof/Border_SelectedPlayer0" + num);
-			bSelected.Add(gameObject);
+			sceneObject = GameObject.Find("M_Prof/Border_SelectedPlayer0" + slot);
+			bSelected.Add(sceneObject);
 		}
-		for (num = 1; num <= PlayerProp.maxPlayers; num++)
+		for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 		{
-			gameObject = GameObject.Find("M_Prof/Button_CNP0" + num);
-			bCNP.Add(gameObject);
+			sceneObject = GameObject.Find("M_Prof/Button_CNP0" + slot);
+			bCNP.Add(sceneObject);
 		}
-		for (num = 1; num <= PlayerProp.maxPlayers; num++)
+		for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 		{
-			gameObject = GameObject.Find("MenuProf/Text_Player" + num);
-			tPlayer.Add(gameObject);
+			sceneObject = GameObject.Find("MenuProf/Text_Player" + slot);
+			tPlayer.Add(sceneObject);
 		}
 		// This must run after the three lists above are filled, because each slot's hover effect
 		// scales that slot's label, selection border and create-new marker by the same index.
-		for (num = 1; num <= PlayerProp.maxPlayers; num++)
+		for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 		{
-			gameObject = GameObject.Find("M_Prof/Border_Player0" + num);
-			gameObject.AddComponent("Button_Player");
-			mo = (Button_MouseOverEx)gameObject.AddComponent("Button_MouseOverEx");
-			mo.scaleObjects.Add(gameObject);
-			mo.scaleObjects.Add(tPlayer[num - 1]);
-			mo.scaleObjects.Add(bSelected[num - 1]);
-			mo.scaleObjects.Add(bCNP[num - 1]);
-			bPlayer.Add(gameObject.GetComponent("Button_Player") as Button_Player);
+			sceneObject = GameObject.Find("M_Prof/Border_Player0" + slot);
+			sceneObject.AddComponent("Button_Player");
+			mo = (Button_MouseOverEx)sceneObject.AddComponent("Button_MouseOverEx");
+			mo.scaleObjects.Add(sceneObject);
+			mo.scaleObjects.Add(tPlayer[slot - 1]);
+			mo.scaleObjects.Add(bSelected[slot - 1]);
+			mo.scaleObjects.Add(bCNP[slot - 1]);
+			bPlayer.Add(sceneObject.GetComponent("Button_Player") as Button_Player);
 		}
-		gameObject = GameObject.Find("MenuProfN");
-		bNew = gameObject.GetComponent("ConfigProfN") as ConfigProfN;
-		gameObject = GameObject.Find("MenuProfD");
-		bDel = gameObject.GetComponent("ConfigProfD") as ConfigProfD;
-		gameObject = GameObject.Find("MenuNewPl");
-		bNewPl = gameObject.GetComponent("ConfigNewPl") as ConfigNewPl;
+		sceneObject = GameObject.Find("MenuProfN");
+		bNew = sceneObject.GetComponent("ConfigProfN") as ConfigProfN;
+		sceneObject = GameObject.Find("MenuProfD");
+		bDel = sceneObject.GetComponent("ConfigProfD") as ConfigProfD;
+		sceneObject = GameObject.Find("MenuNewPl");
+		bNewPl = sceneObject.GetComponent("ConfigNewPl") as ConfigNewPl;
 	}
 
 	public void Update()
@@ -132,22 +132,22 @@ public class ConfigProf : MonoBehaviour
 		GlSingleton glSingleton = GlSingleton.I();
 		if (PlayerProp.idxPlayer != lastidx)
 		{
-			int num = default(int);
+			int slot = default(int);
 			lastidx = PlayerProp.idxPlayer;
 			DisplayPlayer();
 			// All borders are cleared first, so at most one slot shows as selected. With idxPlayer
 			// at -1 none is shown.
-			for (num = 1; num <= PlayerProp.maxPlayers; num++)
+			for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 			{
-				(bSelected[num - 1] as GameObject).active = false;
+				(bSelected[slot - 1] as GameObject).active = false;
 			}
 			if (PlayerProp.idxPlayer > -1)
 			{
 				(bSelected[PlayerProp.idxPlayer] as GameObject).active = true;
 				GlSingleton glSingleton2 = glSingleton;
-				string text = "MenuProfD/Text_Player";
-				string[] array = PlayerProp.namelist;
-				glSingleton2.SetText(text, array[PlayerProp.idxPlayer]);
+				string labelPath = "MenuProfD/Text_Player";
+				string[] playerNames = PlayerProp.namelist;
+				glSingleton2.SetText(labelPath, playerNames[PlayerProp.idxPlayer]);
 			}
 		}
 	}
@@ -159,55 +159,55 @@ public class ConfigProf : MonoBehaviour
 		// every slot is redrawn at once.
 		if (ConfigProfN.needupdate || ConfigProfD.needupdate || ConfigNewPl.needupdate)
 		{
-			string text = null;
+			string shownName = null;
 			ConfigProfN.needupdate = false;
 			ConfigProfD.needupdate = false;
 			ConfigNewPl.needupdate = false;
 			for (int i = 1; i <= PlayerProp.maxPlayers; i++)
 			{
-				string[] array = PlayerProp.namelist;
+				string[] playerNames = PlayerProp.namelist;
 				// An empty name marks a free slot: its "create new" marker is shown and its label
 				// is blanked.
-				if (array[i - 1] == string.Empty)
+				if (playerNames[i - 1] == string.Empty)
 				{
 					(bCNP[i - 1] as GameObject).active = true;
-					text = string.Empty;
+					shownName = string.Empty;
 				}
 				else
 				{
 					(bCNP[i - 1] as GameObject).active = false;
-					string[] array2 = PlayerProp.namelist;
-					text = array2[i - 1];
+					string[] labelNames = PlayerProp.namelist;
+					shownName = labelNames[i - 1];
 				}
-				UnityRuntimeServices.Invoke(glSingleton, "SetText", new object[2] { tPlayer[i - 1], text }, typeof(MonoBehaviour));
+				UnityRuntimeServices.Invoke(glSingleton, "SetText", new object[2] { tPlayer[i - 1], shownName }, typeof(MonoBehaviour));
 			}
 		}
 	}
 
 	public void CheckButton()
 	{
-		int num = default(int);
-		for (num = 1; num <= PlayerProp.maxPlayers; num++)
+		int slot = default(int);
+		for (slot = 1; slot <= PlayerProp.maxPlayers; slot++)
 		{
 			// Click flags are consumed here so a single click is handled once.
-			if ((bPlayer[num - 1] as Button_Player).done)
+			if ((bPlayer[slot - 1] as Button_Player).done)
 			{
-				(bPlayer[num - 1] as Button_Player).done = false;
+				(bPlayer[slot - 1] as Button_Player).done = false;
 				// Clicking the already active slot returns from the whole method, so keyboard
 				// input is skipped for that frame.
-				if (num - 1 == PlayerProp.idxPlayer)
+				if (slot - 1 == PlayerProp.idxPlayer)
 				{
 					return;
 				}
-				string[] array = PlayerProp.namelist;
-				if (array[num - 1] != string.Empty)
+				string[] playerNames = PlayerProp.namelist;
+				if (playerNames[slot - 1] != string.Empty)
 				{
-					ChangePlayer(num - 1);
+					ChangePlayer(slot - 1);
 					continue;
 				}
 				// Clicking an empty slot records which slot to fill and opens the new-profile
 				// dialog.
-				ConfigProfN.idxNew = num - 1;
+				ConfigProfN.idxNew = slot - 1;
 				if ((bool)(UnityEngine.Object)mm)
 				{
 					mm.StartCoroutine_Auto(mm.ShowWindow("MenuProfN"));
@@ -233,31 +233,31 @@ public class ConfigProf : MonoBehaviour
 		{
 			// Up and Down skip empty slots and stop at either end without wrapping. For example,
 			// with slots 0 and 2 used and 1 active, Up selects 0, and Up again does nothing.
-			num = PlayerProp.idxPlayer - 1;
-			while (num > -1)
+			slot = PlayerProp.idxPlayer - 1;
+			while (slot > -1)
 			{
-				string[] array2 = PlayerProp.namelist;
-				if (array2[num] != string.Empty)
+				string[] playerNames = PlayerProp.namelist;
+				if (playerNames[slot] != string.Empty)
 				{
-					ChangePlayer(num);
+					ChangePlayer(slot);
 					break;
 				}
-				num--;
+				slot--;
 			}
 			return;
 		}
 		if (Input.GetKeyDown(KeyCode.Keypad2) || Input.GetKeyDown(KeyCode.DownArrow))
 		{
-			num = PlayerProp.idxPlayer + 1;
-			while (num < PlayerProp.maxPlayers)
+			slot = PlayerProp.idxPlayer + 1;
+			while (slot < PlayerProp.maxPlayers)
 			{
-				string[] array3 = PlayerProp.namelist;
-				if (array3[num] != string.Empty)
+				string[] playerNames = PlayerProp.namelist;
+				if (playerNames[slot] != string.Empty)
 				{
-					ChangePlayer(num);
+					ChangePlayer(slot);
 					break;
 				}
-				num++;
+				slot++;
 			}
 		}
 	}

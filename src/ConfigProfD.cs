@@ -105,28 +105,28 @@ public class ConfigProfD : MonoBehaviour
 	public void DelPlayer()
 	{
 		GlSingleton glSingleton = GlSingleton.I();
-		bool flag = false;
+		bool profileLeft = false;
 		// The click flag is cleared before the deletion is attempted, so a failed delete waits for
 		// another click.
 		Button_ProfDDel.done = false;
 		if (PlayerProp.DeletePlayer())
 		{
 			needupdate = true;
-			flag = false;
+			profileLeft = false;
 			if ((bool)(UnityEngine.Object)mm)
 			{
 				for (int i = 1; i <= PlayerProp.maxPlayers; i++)
 				{
-					string[] array = PlayerProp.namelist;
-					if (array[i - 1] != string.Empty)
+					string[] playerNames = PlayerProp.namelist;
+					if (playerNames[i - 1] != string.Empty)
 					{
-						flag = true;
+						profileLeft = true;
 						break;
 					}
 				}
 				// If any profile is left, the dialog goes back to the list. Otherwise the
 				// main-menu name is cleared and the player is made to create a new profile.
-				if (flag)
+				if (profileLeft)
 				{
 					ShowProf();
 					return;

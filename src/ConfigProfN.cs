@@ -151,13 +151,13 @@ public class ConfigProfN : MonoBehaviour
 	public bool NameDup()
 	{
 		bool result = false;
-		string text = playerName.Trim();
-		string text2 = null;
+		string trimmedName = playerName.Trim();
+		string slotName = null;
 		for (int i = 1; i <= PlayerProp.maxPlayers; i++)
 		{
-			string[] array = PlayerProp.namelist;
-			text2 = array[i - 1].Trim();
-			if (text2 == text)
+			string[] playerNames = PlayerProp.namelist;
+			slotName = playerNames[i - 1].Trim();
+			if (slotName == trimmedName)
 			{
 				result = true;
 				break;
@@ -170,8 +170,8 @@ public class ConfigProfN : MonoBehaviour
 	{
 		// The name is stored trimmed. State is reset only when creation succeeds, so a failure
 		// keeps the typed name and the chosen slot.
-		string text = playerName.Trim();
-		if (PlayerProp.CreatePlayer(text, idxNew))
+		string trimmedName = playerName.Trim();
+		if (PlayerProp.CreatePlayer(trimmedName, idxNew))
 		{
 			PlayerProp.ChangeActivePlayer(idxNew, true);
 			DisplayPlayer();
@@ -184,8 +184,8 @@ public class ConfigProfN : MonoBehaviour
 	public void DisplayPlayer()
 	{
 		GlSingleton glSingleton = GlSingleton.I();
-		string text = playerName.Trim();
-		glSingleton.SetText("MenuMain/Text_Player", text);
+		string trimmedName = playerName.Trim();
+		glSingleton.SetText("MenuMain/Text_Player", trimmedName);
 	}
 
 	public void Main()
