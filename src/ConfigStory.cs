@@ -439,7 +439,7 @@ public class ConfigStory : MonoBehaviour
 		// Pers is an index into pArray.
 		int pers = RuntimeServices.UnboxInt32(hash["Pers" + n]);
 		currPers = pers;
-		int text = RuntimeServices.UnboxInt32(hash["Story" + n]);
+		int storyNum = RuntimeServices.UnboxInt32(hash["Story" + n]);
 
 		if (texts != null)
 		{
@@ -460,9 +460,9 @@ public class ConfigStory : MonoBehaviour
 			(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(
 				(GameObject) RuntimeServices.Coerce(pArray[pers], typeof (GameObject)), "PersAppearanceSound");
 
-			string text2 = (string)RuntimeServices.Coerce((texts["Story"] as Hashtable)[text.ToString()], typeof (string));
+			string storyText = (string)RuntimeServices.Coerce((texts["Story"] as Hashtable)[storyNum.ToString()], typeof (string));
 
-			if (text2 != null)
+			if (storyText != null)
 			{
 				// Ends any running ParticleMeshEffect early; the yield lets that loop see the flag
 				// before a new effect starts.
@@ -470,7 +470,7 @@ public class ConfigStory : MonoBehaviour
 				yield return null;
 
 				SimpleShow(textStory, 0);
-				GI.SetText(textStory, text2);
+				GI.SetText(textStory, storyText);
 				SimpleShow(textStory, 0);
 
 				if (GlSingleton.I().GetInt("CheatMode") == 0)
@@ -490,7 +490,7 @@ public class ConfigStory : MonoBehaviour
 			}
 			else
 			{
-				Debug.LogWarning("Story Text " + text + " not found!");
+				Debug.LogWarning("Story Text " + storyNum + " not found!");
 			}
 		}
 
@@ -534,17 +534,17 @@ public class ConfigStory : MonoBehaviour
 
 	public Hashtable StoryParseEx(string s)
 	{
-		string[] array = null;
+		string[] lines = null;
 		var hashtable = new Hashtable();
 		string[] separator =
 		{
 			"\n"
 		};
-		array = s.Split(separator, StringSplitOptions.None);
+		lines = s.Split(separator, StringSplitOptions.None);
 
-		for (var i = 0; i < array.Length; i++)
+		for (var i = 0; i < lines.Length; i++)
 		{
-			hashtable.Add(i.ToString(), array[i]);
+			hashtable.Add(i.ToString(), lines[i]);
 		}
 
 		return hashtable;
@@ -552,17 +552,17 @@ public class ConfigStory : MonoBehaviour
 
 	public Hashtable StoryParse(string s)
 	{
-		string[] array = null;
+		string[] words = null;
 		string text = " ";
-		int num = 0;
+		int lineNum = 0;
 		var hashtable = new Hashtable();
 		// Splits on single spaces, so several spaces in a row give empty words.
-		array = s.Split(text[0]);
+		words = s.Split(text[0]);
 		text = string.Empty;
 
-		for (var i = 0; i < array.Length; i++)
+		for (var i = 0; i < words.Length; i++)
 		{
-			text = text + " " + array[i];
+			text = text + " " + words[i];
 
 			// Builds lines of about 30 characters. A line that goes past 30 loses its last word,
 			// which starts the next line. Every line but the first begins with a space. A single
@@ -570,14 +570,14 @@ public class ConfigStory : MonoBehaviour
 			// stored before it.
 			if (text.Length > 30)
 			{
-				text = text.Remove(text.Length - array[i].Length - 1);
-				hashtable.Add(Convert.ToString(num), text);
-				num++;
-				text = array[i];
+				text = text.Remove(text.Length - words[i].Length - 1);
+				hashtable.Add(Convert.ToString(lineNum), text);
+				lineNum++;
+				text = words[i];
 			}
 		}
 
-		hashtable.Add(Convert.ToString(num), text);
+		hashtable.Add(Convert.ToString(lineNum), text);
 		return hashtable;
 	}
 
@@ -1333,12 +1333,12 @@ public class ConfigStory : MonoBehaviour
 		if (Stat.isLog) Debug.Log(GlSingleton.I().DateTimeStr() + "OutroGo 5");
 
 		GameObject go = (GameObject) Resources.Load("Effect/MagicAppear16_prefab");
-		var gameObject2 = (GameObject) Instantiate(go);
-		gameObject2.transform.rotation = go.transform.rotation;
-		gameObject2.transform.parent = ((GameObject) pArray[0]).transform;
-		gameObject2.transform.localPosition = new Vector3(0.48f * -1, 1.9f, 0.6936755f);
+		var magicAppear = (GameObject) Instantiate(go);
+		magicAppear.transform.rotation = go.transform.rotation;
+		magicAppear.transform.parent = ((GameObject) pArray[0]).transform;
+		magicAppear.transform.localPosition = new Vector3(0.48f * -1, 1.9f, 0.6936755f);
 
-		gameObject2.particleEmitter.emit = true;
+		magicAppear.particleEmitter.emit = true;
 
 		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(
 			(GameObject) RuntimeServices.Coerce(pArray[0], typeof (GameObject)), "CrowMagicSound");
@@ -1353,7 +1353,7 @@ public class ConfigStory : MonoBehaviour
 
 		yield return new WaitForSeconds(2.5f);
 		if (Stat.isLog) Debug.Log(GlSingleton.I().DateTimeStr() + "OutroGo 7");
-		gameObject2.particleEmitter.emit = false;
+		magicAppear.particleEmitter.emit = false;
 
 		((GameObject) pArray[1]).AddComponent(typeof (StoryPersParticles));
 		SimpleShow((GameObject) RuntimeServices.Coerce(pArray[1], typeof (GameObject)), 0);
@@ -1362,7 +1362,7 @@ public class ConfigStory : MonoBehaviour
 		if (Stat.isLog) Debug.Log(GlSingleton.I().DateTimeStr() + "OutroGo 8");
 
 		Destroy(starClone);
-		Destroy(gameObject2);
+		Destroy(magicAppear);
 		SimpleShow(icons[1], 0);
 		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(gameObject, "PersAppearanceSound");
 		nextText = (string)RuntimeServices.Coerce((texts["Outro"] as Hashtable)["2"], typeof (string));

@@ -300,20 +300,20 @@ public class ConfigTips : MonoBehaviour
 		// The table index is tipsnum - 1, so hints are numbered from 1. Values of 900 or more
 		// select a piece sprite from the "Pieces" layer at value - 900; for example, 913 selects
 		// piece 13.
-		int num = tipsSprite[tipsnum - 1];
+		int spriteNum = tipsSprite[tipsnum - 1];
 		TipsQuake ttps;
 		
-		if (num >= 900)
+		if (spriteNum >= 900)
 		{
 			artifact.active = false;
 			imageHint.active = false;
 			
-			num -= 900;
+			spriteNum -= 900;
 			
 			// Only one piece sprite exists at a time. The previous one is destroyed before it is
 			// replaced, and also when a non-piece picture is shown.
 			if (sp) Destroy (sp);
-			sp = (GameObject) Instantiate( GlSingleton.I().GetGA().GetLayer("Pieces").GetDictElement(num).elsprite );
+			sp = (GameObject) Instantiate( GlSingleton.I().GetGA().GetLayer("Pieces").GetDictElement(spriteNum).elsprite );
 			
 			sp.transform.parent = artifact.transform.parent;
 			
@@ -354,7 +354,7 @@ public class ConfigTips : MonoBehaviour
 				artifact.renderer.material = (Material) GlSingleton.I().Get("ArtifactMaterial");
 				
 				GraphicUtils gu = (GraphicUtils) GlSingleton.I().Get("GraphicUtils");
-				gu.SetSpriteAtlas(artifact, 8, 16, num, false);
+				gu.SetSpriteAtlas(artifact, 8, 16, spriteNum, false);
 				
 				imageHint.active = false;
 				ttps = (TipsQuake) artifact.GetComponent("TipsQuake");
@@ -366,7 +366,7 @@ public class ConfigTips : MonoBehaviour
 				artifact.renderer.material = (Material) GlSingleton.I().Get("Artifact2Material");
 
 				GraphicUtils gu = (GraphicUtils) GlSingleton.I().Get("GraphicUtils");		
-				gu.SetSpriteAtlas(artifact, 8, 8, num, false);
+				gu.SetSpriteAtlas(artifact, 8, 8, spriteNum, false);
 				
 				imageHint.active = false;
 				ttps = (TipsQuake) artifact.GetComponent("TipsQuake");
