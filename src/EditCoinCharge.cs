@@ -16,20 +16,20 @@ public class EditCoinCharge : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		float num = 0f;
+		float newCount = 0f;
 		string cgen = null;
 		if(Input.GetKeyDown (KeyCode.KeypadPlus))
 		{
-			num = cdev.count+1;
+			newCount = cdev.count+1;
 			cgen = GlSingleton.I().GetString("GameType");
-			Msg.Call ("SetCountCharge", ChargeDevice.GetCoinEnergyID(cgen), num);
+			Msg.Call ("SetCountCharge", ChargeDevice.GetCoinEnergyID(cgen), newCount);
 		}
 		if(Input.GetKeyDown (KeyCode.KeypadMinus))
 		{
 			// Nothing here stops the value going below zero.
-			num = cdev.count-1;
+			newCount = cdev.count-1;
 			cgen = GlSingleton.I().GetString("GameType");
-			Msg.Call ("SetCountCharge", ChargeDevice.GetCoinEnergyID(cgen), num);
+			Msg.Call ("SetCountCharge", ChargeDevice.GetCoinEnergyID(cgen), newCount);
 		}
 	}
 

@@ -340,28 +340,28 @@ public class GlobalIntro : MonoBehaviour
 
 		//find all objects and add alpha shrink script
 		Component[] objs = intro.GetComponentsInChildren(typeof(Transform));
-		GameObject obj = null;
+		GameObject childObj = null;
 		foreach (Component comp in objs)
 		{
-			obj = comp.gameObject;
+			childObj = comp.gameObject;
 			// Objects named Star* or Pine* and objects with no renderer get no ShrinkAlpha. Logo*
 			// and the particle-name check are tested separately, so one object can get more than
 			// one script.
 			if (
-				(!obj.name.StartsWith("Star"))
-				&& (!obj.name.StartsWith("Pine"))
-				&& (obj.renderer != null)
+				(!childObj.name.StartsWith("Star"))
+				&& (!childObj.name.StartsWith("Pine"))
+				&& (childObj.renderer != null)
 			   )
 			{
-				obj.AddComponent("ShrinkAlpha");
+				childObj.AddComponent("ShrinkAlpha");
 			}
-			if (obj.name.StartsWith("Logo"))
+			if (childObj.name.StartsWith("Logo"))
 			{
-				obj.AddComponent("LogoParticles");
+				childObj.AddComponent("LogoParticles");
 			}
-			if (obj.name == "GalbeTo")
+			if (childObj.name == "GalbeTo")
 			{
-				obj.AddComponent("ElvinexParticles");
+				childObj.AddComponent("ElvinexParticles");
 			}
 		}
 	}
