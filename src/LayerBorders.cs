@@ -123,8 +123,8 @@ public class LayerBorders : LayerBody
 		{
 			// Weight -1 is the only entry whose last InitDict flag is false; all 31 other border
 			// types pass true.
-			bool flag = this.elWeights[Runtime.RuntimeServices.NormalizeArrayIndex(this.elWeights, i)] != -1;
-			if (flag)
+			bool hasSprite = this.elWeights[Runtime.RuntimeServices.NormalizeArrayIndex(this.elWeights, i)] != -1;
+			if (hasSprite)
 			{
 				base.InitDict(this.elWeights[Runtime.RuntimeServices.NormalizeArrayIndex(this.elWeights, i)], this.elSprites[Runtime.RuntimeServices.NormalizeArrayIndex(this.elSprites, i)], -1, 1, true, true);
 			}
@@ -139,36 +139,36 @@ public class LayerBorders : LayerBody
 	public override GameObject DrawElement(Vector2 pos, string addkey, bool merge)
 	{
 		Element element = this.GetElement(pos, addkey);
-		GameObject gameObject = null;
+		GameObject borderObject = null;
 		// A weight of -1 draws no sprite and returns null, though its text label is still drawn.
-		bool flag = element.elweight != -1;
-		if (flag)
+		bool hasSprite = element.elweight != -1;
+		if (hasSprite)
 		{
-			gameObject = this.CreateSprite(this.elAnchor, pos, addkey);
-			BorderInGame borderInGame = gameObject.AddComponent("BorderInGame") as BorderInGame;
+			borderObject = this.CreateSprite(this.elAnchor, pos, addkey);
+			BorderInGame borderInGame = borderObject.AddComponent("BorderInGame") as BorderInGame;
 			borderInGame.pos = pos;
 		}
 		this.DrawText(pos, addkey);
 		// Mother is added only when a border was created, so every weight in bordersMother must
-		// differ from -1; a weight of -1 there would leave gameObject null and fail here.
-		bool flag2 = Runtime.RuntimeServices.op_Member(element.elweight, this.bordersMother);
-		if (flag2)
+		// differ from -1; a weight of -1 there would leave borderObject null and fail here.
+		bool isMother = Runtime.RuntimeServices.op_Member(element.elweight, this.bordersMother);
+		if (isMother)
 		{
-			Mother mother = gameObject.AddComponent("Mother") as Mother;
+			Mother mother = borderObject.AddComponent("Mother") as Mother;
 			mother.pos = pos;
 		}
-		bool flag3 = merge;
-		if (flag3)
+		bool doMerge = merge;
+		if (doMerge)
 		{
 			this.Merge(3);
 		}
-		return gameObject;
+		return borderObject;
 	}
 
 	public override void ShowText()
 	{
-		bool flag = this.textAnchor;
-		if (flag)
+		bool hasTextAnchor = this.textAnchor;
+		if (hasTextAnchor)
 		{
 			this.textLabel = true;
 			this.textAnchor.SetActiveRecursively(true);
@@ -178,9 +178,9 @@ public class LayerBorders : LayerBody
 				string s = (string)Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(string));
 				Element element = (Element)Runtime.RuntimeServices.Coerce(this.elements[s], typeof(Element));
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, s);
-				bool flag2 = element.eladdkey != string.Empty;
+				bool hasAddkey = element.eladdkey != string.Empty;
 				string key;
-				if (flag2)
+				if (hasAddkey)
 				{
 					// The element's addkey is stripped from the dictionary key before it is passed
 					// to GetXY; for example "5_7b" with addkey "b" becomes "5_7".
@@ -193,8 +193,8 @@ public class LayerBorders : LayerBody
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, s);
 				}
 				// Labels are created only for elements whose eltext is false.
-				bool flag3 = !element.eltext;
-				if (flag3)
+				bool needsLabel = !element.eltext;
+				if (needsLabel)
 				{
 					Vector2 xY = this.GetXY(key);
 					this.CreateText(this.textAnchor, xY, element.eladdkey);
@@ -203,9 +203,9 @@ public class LayerBorders : LayerBody
 			this.textMeshMergerUpd.Do();
 			// After labels are built, text visibility follows the element anchor's current active
 			// state.
-			GameObject gameObject = this.textAnchor;
+			GameObject labelAnchor = this.textAnchor;
 			bool active = this.elAnchor.active;
-			gameObject.SetActiveRecursively(active);
+			labelAnchor.SetActiveRecursively(active);
 		}
 	}
 

@@ -183,7 +183,7 @@ public class MagicAction : MonoBehaviour
     /// </summary>
     public bool CheckDrop()
     {
-        bool flag = false;
+        bool hitTarget = false;
         var cam = (Camera)GlSingleton.I().Get("Camera");
         RaycastHit[] hitInfo;
         string objName;
@@ -204,7 +204,7 @@ public class MagicAction : MonoBehaviour
                     abortScript = objResult.GetComponent("Button_Abort") as Button_Abort;
                 if (abortScript)
                     abortScript.ShowMenu();
-                flag = true;
+                hitTarget = true;
                 break;
             }
             if (objName == "Button_Quest")
@@ -215,16 +215,16 @@ public class MagicAction : MonoBehaviour
                     questScript = objResult.GetComponent("Button_Help") as Button_Help;
                 if (questScript)
                     questScript.ShowHelp();
-                flag = true;
+                hitTarget = true;
                 break;
             }
             if (objName.StartsWith("Border_MDD0"))
             {
-                flag = true;
+                hitTarget = true;
                 break;
             }
         }
-        return flag;
+        return hitTarget;
     }
 
     /// <summary>

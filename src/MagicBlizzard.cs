@@ -221,9 +221,9 @@ public class MagicBlizzard : MonoBehaviour
 		// sent.
 		if (GlSingleton.I().GetString("GameType") == "Story")
 		{
-			int num = GlSingleton.I().GetInt("LevelNumber");
+			int levelNumber = GlSingleton.I().GetInt("LevelNumber");
 			
-			switch (num)
+			switch (levelNumber)
 			{
 			case 3:
 			{

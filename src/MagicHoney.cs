@@ -46,29 +46,29 @@ public class MagicHoney : MonoBehaviour
 				"linear"
 			}
 		});
-		Vector3 vector;
-		startvCR = layerPieces.GetCRObject(vector = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
+		Vector3 anchorPos;
+		startvCR = layerPieces.GetCRObject(anchorPos = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
 		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(null, enableSound);
-		Vector3 vector2 = layerPieces.elAnchor.transform.TransformPoint(layerPieces.GetXYObject(Vector3.zero, startvCR));
-		GameObject gameObject2 = null;
+		Vector3 cellWorldPos = layerPieces.elAnchor.transform.TransformPoint(layerPieces.GetXYObject(Vector3.zero, startvCR));
+		GameObject bee = null;
 		FlyBee flyBee = null;
-		int num = 0;
+		int beeAngle = 0;
 		// One bee per direction; each is turned 90 degrees further clockwise (0, -90, -180, -270)
 		// to match envdirect[i], so envdirect needs at least four entries.
 		for (int i = 0; i < 4; i++)
 		{
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("BeeParticle0"));
-			gameObject2.tag = "nomerge";
-			gameObject2.transform.parent = layerPieces.elAnchor.transform;
-			gameObject2.transform.localScale = gameObject2.transform.localScale * layerPieces.elSize;
-			gameObject2.transform.localPosition = layerPieces.GetXYObject(Vector3.zero, startvCR);
-			Vector3 localPosition = gameObject2.transform.localPosition;
+			bee = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("BeeParticle0"));
+			bee.tag = "nomerge";
+			bee.transform.parent = layerPieces.elAnchor.transform;
+			bee.transform.localScale = bee.transform.localScale * layerPieces.elSize;
+			bee.transform.localPosition = layerPieces.GetXYObject(Vector3.zero, startvCR);
+			Vector3 localPosition = bee.transform.localPosition;
 			// Pull the bee to z = -1.5, in front of the pieces layer.
 			localPosition.z = 1.5f * -1;
-			gameObject2.transform.localPosition = localPosition;
-			gameObject2.transform.Rotate(0f, 0f, num);
-			num -= 90;
-			flyBee = (FlyBee)gameObject2.AddComponent("FlyBee");
+			bee.transform.localPosition = localPosition;
+			bee.transform.Rotate(0f, 0f, beeAngle);
+			beeAngle -= 90;
+			flyBee = (FlyBee)bee.AddComponent("FlyBee");
 			flyBee.currentlayer = layerPieces;
 			flyBee.directionLaunch = layerPieces.envdirect[i];
 			flyBee.Do();

@@ -43,9 +43,9 @@ public class MagicInJan : MonoBehaviour
 				"linear"
 			}
 		});
-		Vector3 vector;
+		Vector3 anchorPos;
 		// The cell is taken from the position at activation, before the shrink has moved anything.
-		startvCR = layerPieces.GetCRObject(vector = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
+		startvCR = layerPieces.GetCRObject(anchorPos = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
 		(GlSingleton.I().Get("SoundUtils") as SoundUtils).PlaySound(null, enableSound);
 		// DoMagic starts before the 0.5 second wait, so recolouring overlaps the shrink.
 		StartCoroutine(DoMagic());

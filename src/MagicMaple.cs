@@ -71,8 +71,8 @@ public class MagicMaple : MonoBehaviour
 				"linear"
 			}
 		});
-		Vector3 vector;
-		startvCR = layerPieces.GetCRObject(vector = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
+		Vector3 anchorPos;
+		startvCR = layerPieces.GetCRObject(anchorPos = layerPieces.elAnchor.transform.InverseTransformPoint(this.gameObject.transform.position));
 		// The particle effect is destroyed in DestroyNow along with the device.
 		effectPrefab = (GameObject)UnityEngine.Object.Instantiate(GlSingleton.I().GetGO("BombParticleMaple"), this.transform.position, this.transform.rotation);
 		PlayEnableSound();
