@@ -267,8 +267,8 @@ public partial class PlayerProp
 	if (reminder == 0) {
 	    for (int i = 0; i < cnt; i++) {
 		string item = filename.Substring(i * 4, 4);
-		ushort num = System.Convert.ToUInt16(item, 16);
-		res += System.Convert.ToChar(num);
+		ushort charCode = System.Convert.ToUInt16(item, 16);
+		res += System.Convert.ToChar(charCode);
 	    }
 	}
 

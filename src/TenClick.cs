@@ -12,10 +12,10 @@ public class TenClick : UnityEngine.MonoBehaviour
 	public void OnMouseDown()
 	{
 		UnityEngine.Camera camera = (UnityEngine.Camera)GlSingleton.I().@Get("Camera");
-		UnityEngine.Vector3 vector = UnityEngine.Input.mousePosition;
+		UnityEngine.Vector3 mousePos = UnityEngine.Input.mousePosition;
 		if (!found)
 		{
-			found = FindObject(camera.ScreenPointToRay(vector));
+			found = FindObject(camera.ScreenPointToRay(mousePos));
 		}
 	}
 	
@@ -23,7 +23,7 @@ public class TenClick : UnityEngine.MonoBehaviour
 	{
 		UnityEngine.RaycastHit[] arr = (UnityEngine.RaycastHit[])null;
 		int i = 0;
-		UnityEngine.Vector2 vector;
+		UnityEngine.Vector2 texPos;
 		UnityEngine.Renderer render = (UnityEngine.Renderer)null;
 		UnityEngine.Texture2D texture2D = (UnityEngine.Texture2D)null;
 		UnityEngine.Color color;
@@ -35,14 +35,14 @@ public class TenClick : UnityEngine.MonoBehaviour
 			// wins.
 			if (arr[i].transform.gameObject.renderer != null && arr[i].transform.gameObject.renderer.enabled)
 			{
-				vector = arr[i].textureCoord;
+				texPos = arr[i].textureCoord;
 				render = arr[i].collider.renderer;
 				texture2D = (UnityEngine.Texture2D)render.material.mainTexture;
 				// textureCoord is 0..1 UV, scaled to pixels: UV (0.5, 0.25) on a 256x128 texture
 				// reads pixel (128, 32).
-				vector.x *= texture2D.width;
-				vector.y *= texture2D.height;
-				color = texture2D.GetPixel((int)vector.x, (int)vector.y);
+				texPos.x *= texture2D.width;
+				texPos.y *= texture2D.height;
+				color = texture2D.GetPixel((int)texPos.x, (int)texPos.y);
 				// A fully transparent pixel lets the tap pass through to the other hits.
 				if (color.a != 0f)
 				{

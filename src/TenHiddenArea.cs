@@ -139,8 +139,8 @@ public IEnumerator ScoreCounter(int cnt) {
 public IEnumerator Active(bool enable) {
 	if(enable)
 		if(GlSingleton.I().Cont("LevelNumber")) {
-			string num = System.Convert.ToString(GlSingleton.I().GetInt("LevelNumber"));
-			GlSingleton.I().SetText(goLevelNum, num);
+			string levelNum = System.Convert.ToString(GlSingleton.I().GetInt("LevelNumber"));
+			GlSingleton.I().SetText(goLevelNum, levelNum);
 		}
 	// переместить ГО на сцену или убрать с нее
 	float dx;
@@ -366,10 +366,10 @@ public IEnumerator ObjectFound(GameObject go) {
 	GameObject goAnim = null;
 	Component[] ages = null;
 	GameObject goAnimObj = null;
-	string str = null;
+	string particlesName = null;
 	GameObject goPart = null;
 	GameObject goLightning = null;
-	GameObject go3 = null;
+	GameObject flyingCopy = null;
 	bool flag = false;
 	int cnt = 0;
 	int cnt2 = 0;
@@ -489,9 +489,9 @@ public IEnumerator ObjectFound(GameObject go) {
 				go.transform.parent = goAnim.transform;
 			
 			// - particles
-			str = (string)hashEffect["Particles"];
-			if(str != null) {
-				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
+			particlesName = (string)hashEffect["Particles"];
+			if(particlesName != null) {
+				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
 				if(go2) {
 					goPart.transform.position = go2.transform.position;
 					goPart.transform.parent = go2.transform;
@@ -563,9 +563,9 @@ public IEnumerator ObjectFound(GameObject go) {
 				go2.renderer.enabled = true;
 				
 				// - particles
-				str = (string)hashEffect["Particles"];
-				if(str != null) {
-					goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
+				particlesName = (string)hashEffect["Particles"];
+				if(particlesName != null) {
+					goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
 					if(go2) {
 						goPart.transform.position = go2.transform.position;
 						goPart.transform.parent = go2.transform;
@@ -752,9 +752,9 @@ public IEnumerator ObjectFound(GameObject go) {
 				yield return new WaitForSeconds(0.5f);
 			}
 			
-			str = (string)hashEffect["Particles"];
-			if(str != null) {
-				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
+			particlesName = (string)hashEffect["Particles"];
+			if(particlesName != null) {
+				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
 				goPart.transform.position = go.transform.position;
 				pos = goPart.transform.localPosition;
 				pos.z -= 1;
@@ -790,9 +790,9 @@ public IEnumerator ObjectFound(GameObject go) {
 			break;
 			
 		case 7:	// эффект + 1 звук + двойник
-			str = (string)hashEffect["Particles"];
-			if(str != null) {
-				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
+			particlesName = (string)hashEffect["Particles"];
+			if(particlesName != null) {
+				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
 				goPart.transform.position = go.transform.position;
 				pos = goPart.transform.localPosition;
 				pos.z -= 1;
@@ -858,30 +858,30 @@ public IEnumerator ObjectFound(GameObject go) {
 				}
 			}
 			if(go2)
-				go3 = (GameObject)Instantiate(go2, go2.transform.position, go2.transform.rotation);
+				flyingCopy = (GameObject)Instantiate(go2, go2.transform.position, go2.transform.rotation);
 			else
-				go3 = (GameObject)Instantiate(go, go.transform.position, go.transform.rotation);
+				flyingCopy = (GameObject)Instantiate(go, go.transform.position, go.transform.rotation);
 				
-			go3.transform.parent = go.transform.parent;
-			go3.renderer.enabled = true;
+			flyingCopy.transform.parent = go.transform.parent;
+			flyingCopy.renderer.enabled = true;
 			go.renderer.enabled = false;
-			pos = go3.transform.position;
+			pos = flyingCopy.transform.position;
 			// Placed just in front of the coin in depth so it flies over the console.
 			pos.z = goCoin.transform.position.z - 1;
-			go3.transform.position = pos;
+			flyingCopy.transform.position = pos;
 			
 			// - частицы
-			str = (string)hashEffect["Particles"];
-			if(str != null) {
-				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
-				goPart.transform.position = go3.transform.position;
-				goPart.transform.parent = go3.transform;
+			particlesName = (string)hashEffect["Particles"];
+			if(particlesName != null) {
+				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
+				goPart.transform.position = flyingCopy.transform.position;
+				goPart.transform.parent = flyingCopy.transform;
 				pos = goPart.transform.localPosition;
 				pos.z -= 0.1f;
 				goPart.transform.localPosition = pos;
 			}
 			
-			FlyCoin fc = (FlyCoin)go3.AddComponent("FlyCoin");
+			FlyCoin fc = (FlyCoin)flyingCopy.AddComponent("FlyCoin");
 			// FlyCoin moves the copy to goCoin; this method does not wait for the flight to end.
 			fc.cointype = 1;
 			fc.targ = goCoin;
@@ -913,9 +913,9 @@ public IEnumerator ObjectFound(GameObject go) {
 					go.transform.Rotate(Vector3.up, 180, Space.Self);
 			}
 			// - particles
-			str = (string)hashEffect["Particles"];
-			if(str != null) {
-				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+str+"_prefab"));
+			particlesName = (string)hashEffect["Particles"];
+			if(particlesName != null) {
+				goPart = (GameObject)Instantiate(Resources.Load("Effect/"+particlesName+"_prefab"));
 				goPart.transform.position = go.transform.position;
 				goPart.transform.parent = go.transform;
 				pos = goPart.transform.localPosition;
