@@ -116,7 +116,7 @@ public class ConfigStory : MonoBehaviour
 
 	private bool playStoryInPlay;
 
-	public ConfigStory()
+	public void Awake()
 	{
 		spiral = (GameObject) Resources.Load("Effect/FX_GeneralParticles02_prefab");
 

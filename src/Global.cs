@@ -20,7 +20,6 @@ private Object starparticle;
 public Global (){
     pathApp = FileUtils.GetAppPath() ;
 	allowQuitting = false ;
- 	starparticle = Resources.Load("Effect/StarParticle5_prefab");
 }
  
 
@@ -117,6 +116,7 @@ public void  OnApplicationQuit (){
 }
 
 public void  Awake (){
+ 	starparticle = Resources.Load("Effect/StarParticle5_prefab");
     GlSingleton.I().Reg("Cursor", cursor);
     // ReReg is used so the flag is overwritten if a previous scene already registered it.
     GlSingleton.I().ReReg("CursorTextureLoaded", true);
@@ -375,7 +375,7 @@ public IEnumerator LoadParam() {
 }
 
 /// <summary>
-/// Every butterfly gets the star particle prefab loaded in the constructor.
+/// Every butterfly gets the star particle prefab loaded in Awake.
 /// </summary>
 public GameObject  OneButterflyEffect (string bfname){
 GameObject _butery =  GameObject.Find(bfname);

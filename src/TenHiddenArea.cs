@@ -58,7 +58,7 @@ private Hashtable tipsmsg = new Hashtable() {
 	/// Runs when Unity creates the component, so GetGO("TenAnchor") must already be registered in
 	/// GlSingleton by then.
 	/// </summary>
-	public TenHiddenArea() {	// анонимные массивы можно инициализировать только в конструкторе
+	public void Awake() {
 		anch = GlSingleton.I().GetGO("TenAnchor");
 		
 		// эффект, запускаемый кликом по объекту
